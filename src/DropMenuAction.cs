@@ -1,0 +1,7 @@
+public class DropMenuAction : MenuAction
+{
+    public override void Execute()
+    {
+        
+    }
+}

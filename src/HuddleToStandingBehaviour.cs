@@ -1,0 +1,13 @@
+using RENNOTIA.Nullpoint;
+using RENNOTIA.Nullpoint.Managers;
+using UnityEngine;
+
+public class HuddleToStandingBehaviour : StateMachineBehaviour
+{
+    public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
+    {
+        CompoundEntity e = animator.GetComponent<CompoundEntity>();
+        e.agent.EnableTurning();
+        if (CrewManager.current.CrewSize == 0) CrewManager.current.DelayCrewMemberStandup(e);
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public abstract class MenuAction : MonoBehaviour
+{
+    public string Name;
+    public Sprite sprite;
+
+    public abstract void Execute();
+}

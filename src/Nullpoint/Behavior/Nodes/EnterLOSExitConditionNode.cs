@@ -1,0 +1,24 @@
+using UnityEngine;
+using LanleVan.Vignette.Graph;
+using RENNOTIA.Behavior;
+using RENNOTIA.Behavior.Nodes;
+
+
+namespace RENNOTIA.Nullpoint.Behavior.Nodes {
+	[OutputsContextType(typeof(DestructableEntity))]
+	[BehaviorNodeMenu("Exit Conditions/Enter LOS")]
+	public class EnterLOSExitConditionNode : ExitConditionBehaviorNode {
+
+		[EnumFlags]
+		public Visibility aggroMask;
+
+		public override BehaviorExitCondition GetExitCondition() {
+
+			if ( (int)this.aggroMask == 0  ) {
+				Debug.LogWarning( string.Format( "aggroMask of '{0} [{1}]' is set to 'Nothing'. This ExitCondition will never execute.", this.name, this.NodeID ) );
+			}
+
+			return new RENNOTIA.Nullpoint.Behavior.ExitConditions.EnterLOSExitCondition( this.aggroMask, this );
+		}
+	}
+}

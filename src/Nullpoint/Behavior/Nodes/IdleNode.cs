@@ -1,0 +1,18 @@
+using RENNOTIA.Behavior;
+using RENNOTIA.Behavior.Nodes;
+using RENNOTIA.Nullpoint.Behavior.Actions;
+using RENNOTIA.Nullpoint.Behavior.ExitConditions;
+
+
+namespace RENNOTIA.Nullpoint.Behavior.Nodes
+{
+	[System.Serializable]
+	[BehaviorNodeMenu("Action/Idle")]
+	public class IdleNode : ActionBehaviorNode 
+	{
+		public override BehaviorAction Enter(IBehaviorActor actor, object context)
+		{
+			return new IdleAction(actor as AIBehaviors, this.GatherExitConditions(actor), this);
+		}
+	}
+}

@@ -1,0 +1,11 @@
+using RENNOTIA.Nullpoint.Items;
+using RENNOTIA.Nullpoint.Managers;
+using UnityEngine;
+
+namespace RENNOTIA.Nullpoint.Environment
+{
+    public class AmmoPickup : ConsumablePickupIEO<AmmoItem>, Spawning.IRandomizable<int>
+    {
+        void Spawning.IRandomizable<int>.Randomize(int value) => Randomize(value);
+    }
+}

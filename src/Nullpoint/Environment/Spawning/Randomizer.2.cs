@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace RENNOTIA.Nullpoint.Environment.Spawning
+{
+	public abstract class Randomizer : MonoBehaviour 
+	{
+	
+		public abstract void Randomize (); 
+	
+	}
+
+
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace RENNOTIA.Nullpoint.MecanimBehaviours
+{
+    public class ShamblerAttackBehaviour : AttackBehaviour
+    {
+
+    }
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+using RENNOTIA.Nullpoint.VisualFilters;
+using RENNOTIA.Nullpoint;
+
+namespace RENNOTIA.Nullpoint.Modules
+{
+    [RequireComponent(typeof(SphereCollider))]
+    public class AILoSManager : LoSManager
+    {
+
+    }
+}

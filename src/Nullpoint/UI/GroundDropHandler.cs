@@ -1,0 +1,34 @@
+using UnityEngine;
+
+using UnityEngine.Events;
+using UnityEngine.EventSystems;
+
+namespace RENNOTIA.Nullpoint.UI
+{
+    /// <summary>
+    /// Drop handler for specifically for the ground.
+    /// </summary>
+    public class GroundDropHandler : MonoBehaviour, IDropHandler
+    {
+        public void OnDrop(PointerEventData eventData)
+        {
+            //Trying to drag, and left-click
+            if (!Draggable.ObjectBeingDragged || eventData.button != PointerEventData.InputButton.Left)
+            {
+                return;
+            }
+
+            var inventoryGUI = Draggable.ObjectBeingDragged.GetComponent<InventoryItemGUI>();
+            Debug.Log("Ground Drop Recieved.");
+            //No inventory ..
+            if (inventoryGUI == null)
+            {
+                return;
+            }
+            inventoryGUI.Slot.inventoryGUI.Drop(inventoryGUI.Slot.LinkedSlot);
+            Draggable.ObjectBeingDragged.OnEndDrag(eventData);
+            
+        }
+
+    }
+}

@@ -1,0 +1,21 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UI;
+
+namespace RENNOTIA.Nullpoint.UI
+{
+    public class MenuGUIOption : MonoBehaviour
+    {
+        public MenuAction action;
+        public Image Icon;
+        public Text OptionText;
+
+        private MenuGUIController myController;
+        
+        public void Execute()
+        {
+            action.Execute();
+            
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+using RENNOTIA.Rallaren.Core;
+
+namespace RENNOTIA.Rallaren.UI {
+
+	public class ResetMenuController : MenuGUIController  {
+
+		public void ResetExperience()
+		{
+			GameManager.current.Reset();
+		}
+	}
+}

@@ -1,0 +1,53 @@
+using System.Collections;
+using RENNOTIA.Rallaren.Core;
+using RENNOTIA.Rallaren.Managers;
+using UnityEngine;
+
+namespace RENNOTIA.Rallaren.UI {
+
+	public class StartMenuController : MenuGUIController {
+
+		private Animator controller;
+
+		public AudioClip ButtonSFX;
+		public float CloseTime = 5.0f;
+
+		public new void Start()
+		{
+			CrewManager.current.initialCrewMember.crewAcquisition.AcquireInProgress();
+			controller = GetComponent<Animator>();
+		}
+
+		public void BeginExperience()
+		{
+			CrewManager.current.initialCrewMember.crewAcquisition.ForceAcquire();
+
+			//close menu after some time
+			controller.SetTrigger("CloseTrigger");
+			Dismiss();
+			
+			if (ButtonSFX != null)
+			{
+				GUIAudioManager.current.PlaySound(ButtonSFX);	
+			}
+		}
+
+		public override void Dismiss()
+		{
+			if (controller != null)
+			{
+				StartCoroutine(DismissCoroutine());
+			}
+			else
+			{
+				base.Dismiss();
+			}
+		}
+
+		private IEnumerator DismissCoroutine()
+		{
+			yield return new WaitForSeconds(CloseTime);
+			gameObject.SetActive(false);
+		}
+	}
+}

@@ -1,0 +1,7 @@
+public class UseMenuAction : MenuAction
+{
+    public override void Execute()
+    {
+
+    }
+}
