@@ -7,7 +7,6 @@
  */
 using System.Collections.Generic;
 using RENNOTIA.Behavior.Nodes;
-using UnityEditor;
 using UnityEngine;
 
 namespace RENNOTIA.Behavior

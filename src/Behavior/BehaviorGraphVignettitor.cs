@@ -9,7 +9,6 @@ using XNode;
 using LanleVan.Vignette.Graph;
 using UnityEngine.Assertions;
 using LanleVan.Vignette.NodeViews;
-using UnityEditor;
 using LanleVan.Vignette.NodeViews.States;
 
 namespace RENNOTIA.Behavior {

@@ -7,7 +7,6 @@ using LanleVan.Vignette.Graph;
 using LanleVan.Vignette.VignettitorCore;
 using LanleVan.Vignette.VignettitorCore.States;
 using RENNOTIA.Behavior.Nodes;
-using UnityEditor;
 
 namespace RENNOTIA.Behavior
 {

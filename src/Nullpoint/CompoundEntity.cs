@@ -6,7 +6,6 @@ using DunGen;
 using System;
 using RENNOTIA.Nullpoint.Inventory;
 using RENNOTIA.Nullpoint.SimpleSelect;
-using RENNOTIA.Nullpoint.Stealth;
 using RENNOTIA.Nullpoint.Modules;
 
 namespace RENNOTIA.Nullpoint

@@ -1,6 +1,4 @@
 using UnityEngine;
-using RENNOTIA.Nullpoint.Entities;
-using RENNOTIA.Nullpoint.Stealth;
 using RENNOTIA.Behavior;
 using System.Collections.Generic;
 using System;

@@ -9,7 +9,6 @@
 using UnityEngine;
 using RENNOTIA.Behavior;
 using RENNOTIA.Nullpoint.Behavior;
-using RENNOTIA.Nullpoint.Serialization;
 using System.Collections.Generic;
 using RENNOTIA.Nullpoint.Managers;
 

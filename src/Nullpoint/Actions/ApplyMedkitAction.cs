@@ -1,12 +1,9 @@
 using UnityEngine;
 
-using RENNOTIA.Nullpoint.Actions.UserInput;
-using RENNOTIA.Nullpoint.Data.Input;
 using RENNOTIA.Nullpoint.Items;
 using RENNOTIA.Nullpoint.Modules;
 using RENNOTIA.Nullpoint.Behavior;
 using RENNOTIA.Nullpoint.Environment;
-using RENNOTIA.Nullpoint.Utils;
 
 namespace RENNOTIA.Nullpoint.Actions
 {

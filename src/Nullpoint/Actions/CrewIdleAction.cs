@@ -1,12 +1,8 @@
 using UnityEngine;
 
-using RENNOTIA.Nullpoint.Actions.UserInput;
-using RENNOTIA.Nullpoint.Data.Input;
 using RENNOTIA.Nullpoint.Behavior;
-using RENNOTIA.Nullpoint.Distributions;
 using RENNOTIA.Nullpoint.Managers;
 using RENNOTIA.Nullpoint.Modules;
-using RENNOTIA.Nullpoint.Utils;
 using RENNOTIA.Nullpoint.Data;
 
 namespace RENNOTIA.Nullpoint.Actions

@@ -9,12 +9,9 @@ using RENNOTIA.Nullpoint.Combat;
 using RENNOTIA.Nullpoint.Core;
 using RENNOTIA.Nullpoint.Data;
 using RENNOTIA.Nullpoint.Environment;
-using RENNOTIA.Nullpoint.IO_Subsystems;
 using RENNOTIA.Nullpoint.Managers;
-using RENNOTIA.Nullpoint.Mono;
 using RENNOTIA.Nullpoint.Modules;
 using RENNOTIA.Nullpoint.SimpleSelect;
-using RENNOTIA.Nullpoint.Utility;
 using RENNOTIA.Nullpoint.Behavior;
 using UnityEngine;
 

@@ -1,10 +1,7 @@
 using UnityEngine;
 
 using RENNOTIA.Nullpoint.Behavior;
-using RENNOTIA.Nullpoint.Data.Input;
-using RENNOTIA.Nullpoint.Distributions;
 using RENNOTIA.Nullpoint.Modules;
-using RENNOTIA.Nullpoint.Utils;
 
 namespace RENNOTIA.Nullpoint.Actions
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using RENNOTIA.Nullpoint.Behavior;
-using RENNOTIA.Nullpoint.Data.Input;
 using RENNOTIA.Nullpoint.Modules;
 
 namespace RENNOTIA.Nullpoint.Actions

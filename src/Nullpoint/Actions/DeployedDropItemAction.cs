@@ -3,8 +3,6 @@ using System;
 using UnityEngine;
 using Pathfinding;
 
-using RENNOTIA.Nullpoint.Actions.UserInput;
-using RENNOTIA.Nullpoint.Data.Input;
 using RENNOTIA.Nullpoint.Environment;
 using RENNOTIA.Nullpoint.Behavior;
 using RENNOTIA.Nullpoint.Inventory;

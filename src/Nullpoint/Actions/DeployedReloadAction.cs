@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using RENNOTIA.Nullpoint.Actions.UserInput;
-using RENNOTIA.Nullpoint.Data.Input;
 using RENNOTIA.Nullpoint.Behavior;
 using RENNOTIA.Nullpoint.Modules;
 

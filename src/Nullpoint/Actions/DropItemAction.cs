@@ -3,17 +3,11 @@
  * starts it, after stopping any path movement. Update has nothing to do because the action never
  * stays running.
  */
-using RENNOTIA.Nullpoint.Controllers;
 using RENNOTIA.Nullpoint.Inventory;
-using RENNOTIA.Nullpoint.Model;
-using RENNOTIA.Nullpoint.IO_Subsystems;
 using RENNOTIA.Nullpoint.SimpleSelect;
-using RENNOTIA.Nullpoint.SimpleSelect.SelectionTypes;
 using UnityEngine;
 using RENNOTIA.Nullpoint.Behavior;
-using RENNOTIA.Nullpoint.Mono;
 using RENNOTIA.Nullpoint.Modules;
-using RENNOTIA.Nullpoint.Utility;
 using RENNOTIA.Nullpoint.Environment;
 
 namespace RENNOTIA.Nullpoint.Actions

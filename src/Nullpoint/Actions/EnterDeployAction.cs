@@ -3,7 +3,6 @@ using System;
 using UnityEngine;
 
 using RENNOTIA.Nullpoint.Behavior;
-using RENNOTIA.Nullpoint.Data.Input;
 using RENNOTIA.Nullpoint.Modules;
 
 namespace RENNOTIA.Nullpoint.Actions

@@ -5,12 +5,8 @@
  * member walk toward it through a MoveAction.
  */
 using RENNOTIA.Nullpoint.Combat;
-using RENNOTIA.Nullpoint.Controllers;
 using RENNOTIA.Nullpoint.Core;
-using RENNOTIA.Nullpoint.IO_Subsystems;
-using RENNOTIA.Nullpoint.Model;
 using RENNOTIA.Nullpoint.Modules;
-using RENNOTIA.Nullpoint.Utility;
 using RENNOTIA.Nullpoint.Behavior;
 using UnityEngine;
 

@@ -7,10 +7,8 @@
  * deployed stance.
  */
 using UnityEngine;
-using RENNOTIA.Nullpoint.Mono;
 using RENNOTIA.Nullpoint.Modules;
 using RENNOTIA.Nullpoint.Data;
-using RENNOTIA.Nullpoint.Utility;
 using RENNOTIA.Nullpoint.Core;
 using RENNOTIA.Nullpoint.Behavior;
 

@@ -5,11 +5,8 @@
  * and Cancel and Override also stop the A* move.
  */
 using RENNOTIA.Nullpoint.Behavior;
-using RENNOTIA.Nullpoint.Controllers;
-using RENNOTIA.Nullpoint.IO_Subsystems;
 using RENNOTIA.Nullpoint.Environment;
 using RENNOTIA.Nullpoint.Modules;
-using RENNOTIA.Nullpoint.Utility;
 using UnityEngine;
 
 namespace RENNOTIA.Nullpoint.Actions

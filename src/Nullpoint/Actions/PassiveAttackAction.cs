@@ -8,12 +8,9 @@
  * held target from a new one.
  */
 using RENNOTIA.Nullpoint.Combat;
-using RENNOTIA.Nullpoint.Controllers;
 using RENNOTIA.Nullpoint.Core;
 using RENNOTIA.Nullpoint.Data;
-using RENNOTIA.Nullpoint.IO_Subsystems;
 using RENNOTIA.Nullpoint.Modules;
-using RENNOTIA.Nullpoint.Utility;
 using RENNOTIA.Nullpoint.Behavior;
 using UnityEngine;
 

@@ -6,11 +6,7 @@
  * for ToString.
  */
 using RENNOTIA.Nullpoint.Combat;
-using RENNOTIA.Nullpoint.Controllers;
-using RENNOTIA.Nullpoint.IO_Subsystems;
-using RENNOTIA.Nullpoint.Model;
 using RENNOTIA.Nullpoint.Modules;
-using RENNOTIA.Nullpoint.Utility;
 using UnityEngine;
 using RENNOTIA.Nullpoint.Behavior;
 

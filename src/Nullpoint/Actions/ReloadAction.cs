@@ -6,16 +6,12 @@
  * bar. Every exit goes through Exit, which cancels the module's reload on early exits, closes the
  * bar and detaches both events.
  */
-using RENNOTIA.Nullpoint.IO_Subsystems;
-using RENNOTIA.Nullpoint.Model;
 using RENNOTIA.Nullpoint.SimpleSelect;
-using RENNOTIA.Nullpoint.SimpleSelect.SelectionTypes;
 using UnityEngine;
 using RENNOTIA.Nullpoint.Behavior;
 using RENNOTIA.Nullpoint.Modules;
 using RENNOTIA.Nullpoint.Combat;
 using RENNOTIA.Nullpoint.Inventory;
-using RENNOTIA.Nullpoint.Mono;
 
 namespace RENNOTIA.Nullpoint.Actions
 {

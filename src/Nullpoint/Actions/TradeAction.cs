@@ -4,11 +4,8 @@
  * dead. Otherwise it stops movement, performs the trade and completes, so Update has nothing to
  * do.
  */
-using RENNOTIA.Nullpoint.Controllers;
 using RENNOTIA.Nullpoint.Inventory;
-using RENNOTIA.Nullpoint.Model;
 using RENNOTIA.Nullpoint.SimpleSelect;
-using RENNOTIA.Nullpoint.SimpleSelect.SelectionTypes;
 using UnityEngine;
 using RENNOTIA.Nullpoint.Behavior;
 using RENNOTIA.Nullpoint.Modules;

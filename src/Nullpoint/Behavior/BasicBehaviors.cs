@@ -1,10 +1,8 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using RENNOTIA.Nullpoint.Stealth;
 using RENNOTIA.Nullpoint.Inventory;
 using RENNOTIA.Nullpoint.Data;
-using RENNOTIA.Nullpoint.UnitControl;
 using RENNOTIA.Nullpoint.Actions;
 using RENNOTIA.Nullpoint.Managers;
 using RENNOTIA.Nullpoint.Modules;

@@ -3,7 +3,6 @@ using RENNOTIA.Behavior;
 using System.Collections.Generic;
 using System;
 using RENNOTIA.Nullpoint.Actions;
-using RENNOTIA.Nullpoint.VisualFilters;
 using RENNOTIA.Nullpoint.Modules;
 
 namespace RENNOTIA.Nullpoint.Behavior

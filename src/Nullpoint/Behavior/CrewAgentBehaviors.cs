@@ -6,7 +6,6 @@ using RENNOTIA.Nullpoint.Managers;
 using RENNOTIA.Nullpoint.UI;
 using RENNOTIA.Nullpoint.Items;
 using RENNOTIA.Nullpoint.Inventory;
-using RENNOTIA.Nullpoint.Navigation;
 using DunGen;
 
 namespace RENNOTIA.Nullpoint.Behavior {

@@ -11,11 +11,9 @@ using System;
 using UnityEngine;
 using RENNOTIA.Nullpoint.Items;
 using RENNOTIA.Nullpoint.Modules;
-using RENNOTIA.Nullpoint.Utils;
 using RENNOTIA.Nullpoint.Data;
 using RENNOTIA.Nullpoint.Actions;
 using System.Collections.Generic;
-using Action = RENNOTIA.Nullpoint.Actions.Action;
 
 namespace RENNOTIA.Nullpoint.Combat {
     [RequireComponent(typeof(Rigidbody))]

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using RENNOTIA.Nullpoint.Behavior.AI;
 using RENNOTIA.Nullpoint.Behavior.ContextData;
 using RENNOTIA.Nullpoint.Combat;
 using RENNOTIA.Nullpoint.Items;

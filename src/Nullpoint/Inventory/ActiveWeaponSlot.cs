@@ -12,7 +12,6 @@ using RENNOTIA.Nullpoint.Managers;
 using RENNOTIA.Nullpoint.Modules;
 using RENNOTIA.Nullpoint.Utilities;
 
-using StarterAssets;
 
 using UnityEngine;
 

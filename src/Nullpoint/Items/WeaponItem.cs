@@ -186,7 +186,7 @@ namespace RENNOTIA.Nullpoint.Items
         {
             // Delay reload request until the entity is moving on their own.
             if (WeaponType != EnumWeaponType.Melee)
-                if (user.agent.MoveState == MovableAgent.MoveStateType.Static || user.agent.MoveState == MovableAgent.MoveStateType.Deployed)
+                if (user.agent.MoveState == MovableAgent.MoveStateType.Idle || user.agent.MoveState == MovableAgent.MoveStateType.Deployed)
                     if (HasClip && user.weaponMod.Weapon.Ammo == 0 && user.inventory.Contains(ammo) && user.weaponMod.Weapon.RequestReload())
                         return new ReloadAction(user.behavior as CrewAgentBehaviors, user.inventory.GetSlotsContainingItem(ammo)[0]);
             return null;

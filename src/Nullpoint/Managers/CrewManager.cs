@@ -295,12 +295,12 @@ namespace RENNOTIA.Nullpoint.Managers
 			{
 				switch(gender)
 				{
-					case GenderType.male:
+					case GenderType.Male:
 						randomIndex = UnityEngine.Random.Range(0, Portrait_Lib.PortraitList_Male.Count);
 						output = Portrait_Lib.PortraitList_Male[randomIndex];
 						break;
 						
-					case GenderType.female:
+					case GenderType.Female:
 						randomIndex = UnityEngine.Random.Range(0, Portrait_Lib.PortraitList_Female.Count);
 						output = Portrait_Lib.PortraitList_Female[randomIndex];
 						break;

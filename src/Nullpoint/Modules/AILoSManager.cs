@@ -1,5 +1,4 @@
 using UnityEngine;
-using RENNOTIA.Nullpoint.VisualFilters;
 using RENNOTIA.Nullpoint;
 
 namespace RENNOTIA.Nullpoint.Modules

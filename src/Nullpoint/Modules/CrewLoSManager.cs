@@ -1,7 +1,5 @@
-using Async;
 using RENNOTIA.Nullpoint.Core;
 using RENNOTIA.Nullpoint.Managers;
-using RENNOTIA.Nullpoint.Modes;
 using UnityEngine;
 using UnityEngine.Events;
 

@@ -38,7 +38,7 @@ namespace RENNOTIA.Nullpoint.Modules
 
         public void OnPointerEnter(PointerEventData eventData)
         {
-            if(CursorManager.current.state != CursorManager.State.NORMAL)
+            if(CursorManager.current.state != CursorManager.State.Primary)
             {
                 return;// Not our place to change the cursor atm.
             }

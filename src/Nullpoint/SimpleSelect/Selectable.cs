@@ -10,8 +10,6 @@ using System;
 using RENNOTIA.Nullpoint.Actions;
 using RENNOTIA.Nullpoint.Behavior;
 using RENNOTIA.Nullpoint.Managers;
-using RENNOTIA.Nullpoint.Modules.LogicComponents;
-using RENNOTIA.Nullpoint.SoundFx;
 using UnityEngine;
 using UnityEngine.EventSystems;
 

@@ -31,7 +31,7 @@ namespace RENNOTIA.Nullpoint.UI
                 return;
             }
 
-            invUI.Slot.inventoryGUI.Trade(invUI.Slot.GetLinkedSlotID(), _compoundEntity);
+            invUI.Slot.inventoryGUI.Trade(invUI.Slot.GetLinkedSlotID(), _compoundEntity, null);
             Draggable.ObjectBeingDragged.OnEndDrag(eventData);
         }
 

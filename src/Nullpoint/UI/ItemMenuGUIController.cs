@@ -2,7 +2,6 @@ using RENNOTIA.Nullpoint.Core;
 using RENNOTIA.Nullpoint.Inventory;
 using RENNOTIA.Nullpoint.Items;
 using UnityEngine;
-using UI;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
@@ -85,7 +84,7 @@ namespace RENNOTIA.Nullpoint.UI
             }
 
             var overlapCondition = ScreenOverlapUtility.CheckOnScreenOverlaps(_rectTransform);
-            if ((overlapCondition & (ScreenOverlapUtility.Overlaps.Right | ScreenOverlapUtility.Overlaps.LongHorizontal)) > 0)
+            if ((overlapCondition & (ScreenOverlapUtility.Overlaps.TopRight | ScreenOverlapUtility.Overlaps.BottomRight)) > 0)
             {
                 _rectTransform.pivot = new Vector2(1 - _originalPivot.x, _originalPivot.y);
                 if (LayoutGroup != null)

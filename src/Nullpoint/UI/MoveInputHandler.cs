@@ -20,7 +20,7 @@ namespace RENNOTIA.Nullpoint.UI
             switch (eventData.button)
             {
                 case PointerEventData.InputButton.Left:
-                    if(cursor != CursorManager.CursorType.None)
+                    if(cursor != CursorManager.CursorType.Default)
                     {
                         CrewInputController.current.OnClickInteract(cursor);
                     }
@@ -30,7 +30,7 @@ namespace RENNOTIA.Nullpoint.UI
                     }
                     break;
                 case PointerEventData.InputButton.Right:
-                    if(cursor != CursorManager.CursorType.None)
+                    if(cursor != CursorManager.CursorType.Default)
                         CrewInputController.current.OnClickInteract(cursor);
                     break;
                 case PointerEventData.InputButton.Middle:

@@ -1,10 +1,8 @@
-using Data;
 using RENNOTIA.Nullpoint.Core;
 using RENNOTIA.Nullpoint.Managers;
 using RENNOTIA.Nullpoint.Utilities;
 using UnityEngine;
 using UnityEngine.UI;
-using UI;
 using Image = UnityEngine.UI.Image;
 
 namespace RENNOTIA.Nullpoint.UI

@@ -1,7 +1,6 @@
 using RENNOTIA.Nullpoint.Data;
 using UnityEngine;
 using UnityEngine.UI;
-using UI;
 using UnityEngine.SceneManagement;
 
 namespace RENNOTIA.Nullpoint.UI

@@ -4,7 +4,6 @@ using RENNOTIA.Nullpoint.Managers;
 using RENNOTIA.Nullpoint.Utilities;
 using UnityEngine;
 using UnityEngine.UI;
-using UI;
 using Debug = UnityEngine.Debug;
 
 namespace RENNOTIA.Nullpoint.UI

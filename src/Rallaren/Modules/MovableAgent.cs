@@ -3,15 +3,13 @@ using System.Collections.Generic;
 using UnityEngine;
 using Pathfinding;
 using Pathfinding.Util;
-using RENNOTIA.Rallaren.Player;
-using RENNOTIA.Rallaren.Actions;
-using RENNOTIA.Rallaren.Scene;
-using RENNOTIA.Rallaren.Modules.Weapons;
-using RENNOTIA.Rallaren.Environment;
-using RENNOTIA.Rallaren.Behavior;
-using RENNOTIA.Rallaren.Inventory;
+using RENNOTIA.Nullpoint;
+using RENNOTIA.Nullpoint.Actions;
+using RENNOTIA.Nullpoint.Environment;
+using RENNOTIA.Nullpoint.Behavior;
+using RENNOTIA.Nullpoint.Inventory;
 
-namespace RENNOTIA.Rallaren.Modules
+namespace RENNOTIA.Nullpoint.Modules
 {
 	[RequireComponent (typeof (CharacterController))]
 	[RequireComponent (typeof (Seeker))]

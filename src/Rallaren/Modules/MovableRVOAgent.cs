@@ -1,11 +1,11 @@
-using RENNOTIA.Rallaren.Player;
+using RENNOTIA.Nullpoint;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Pathfinding;
 using Pathfinding.RVO;
 
-namespace RENNOTIA.Rallaren.Modules
+namespace RENNOTIA.Nullpoint.Modules
 {
 	[RequireComponent (typeof (RVOController))]
 	[RequireComponent(typeof(Seeker))]

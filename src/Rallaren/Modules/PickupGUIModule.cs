@@ -1,9 +1,9 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
-using RENNOTIA.Rallaren.Environment;
-using RENNOTIA.Rallaren.UI;
+using RENNOTIA.Nullpoint.Environment;
+using RENNOTIA.Nullpoint.UI;
 
-namespace RENNOTIA.Rallaren.Modules
+namespace RENNOTIA.Nullpoint.Modules
 {
     [RequireComponent(typeof (PickupIEO))]
     public class PickupGUIModule : BaseModule<PickupIEO>,

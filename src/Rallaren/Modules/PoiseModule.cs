@@ -1,9 +1,9 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using RENNOTIA.Rallaren.Behavior;
+using RENNOTIA.Nullpoint.Behavior;
 
-namespace RENNOTIA.Rallaren.Modules
+namespace RENNOTIA.Nullpoint.Modules
 {
 	[RequireComponent (typeof (DestructableEntity))]
 	public class PoiseModule : BaseModule<DestructableEntity>

@@ -1,8 +1,8 @@
 using UnityEngine;
-using RENNOTIA.Rallaren.Actions;
+using RENNOTIA.Nullpoint.Actions;
 
 
-namespace RENNOTIA.Rallaren.Modules
+namespace RENNOTIA.Nullpoint.Modules
 {
     [RequireComponent(typeof(CompoundEntity))]
     public class RagdollModule : BaseModule

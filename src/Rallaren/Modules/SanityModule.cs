@@ -1,7 +1,6 @@
-using RENNOTIA.Rallaren.Modules.Weapons;
 using UnityEngine;
 
-namespace RENNOTIA.Rallaren.Modules 
+namespace RENNOTIA.Nullpoint.Modules 
 {
 	public class SanityModule : BaseModule
 	{

@@ -1,6 +1,6 @@
 using UnityEngine;
 
-namespace RENNOTIA.Rallaren.Modules
+namespace RENNOTIA.Nullpoint.Modules
 {
 	public class TargetReticleController : MonoBehaviour
 	{

@@ -1,14 +1,14 @@
-using RENNOTIA.Rallaren.Behavior;
+using RENNOTIA.Nullpoint.Behavior;
 using UnityEngine;
 using UnityEngine.UI;
-using RENNOTIA.Rallaren.Combat;
-using RENNOTIA.Rallaren.Core;
-using RENNOTIA.Rallaren.Data;
-using RENNOTIA.Rallaren.Items;
-using RENNOTIA.Rallaren.Managers;
-using RENNOTIA.Rallaren.SimpleSelect;
+using RENNOTIA.Nullpoint.Combat;
+using RENNOTIA.Nullpoint.Core;
+using RENNOTIA.Nullpoint.Data;
+using RENNOTIA.Nullpoint.Items;
+using RENNOTIA.Nullpoint.Managers;
+using RENNOTIA.Nullpoint.SimpleSelect;
 
-namespace RENNOTIA.Rallaren.UI {
+namespace RENNOTIA.Nullpoint.UI {
 	public class PortraitController : MonoBehaviour {
 
 		public AudioClip GUI_AudioBleep;

@@ -1,7 +1,7 @@
 using UnityEngine;
 using UnityEngine.EventSystems;
 
-namespace RENNOTIA.Rallaren.UI
+namespace RENNOTIA.Nullpoint.UI
 {
 
 	[RequireComponent(typeof(PortraitController))]
@@ -28,7 +28,7 @@ namespace RENNOTIA.Rallaren.UI
 				return;
 			}
 
-			itemGUI.Slot.inventoryGUI.Trade(itemGUI.Slot.GetLinkedSlotID(), _portraitController.myCrewEntity);
+			itemGUI.Slot.inventoryGUI.Trade(itemGUI.Slot.GetLinkedSlotID(), _portraitController.myCrewEntity, null);
 			Draggable.ObjectBeingDragged.OnEndDrag(eventData);
 		}
 	}

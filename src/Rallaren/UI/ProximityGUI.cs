@@ -1,7 +1,7 @@
-using RENNOTIA.Rallaren.Data;
+using RENNOTIA.Nullpoint.Data;
 using UnityEngine;
 
-namespace RENNOTIA.Rallaren.UI {
+namespace RENNOTIA.Nullpoint.UI {
 
 	/// <summary>
 	/// Display contextual tips or upgrade information when approaching specified colliders attached to or near a unit.

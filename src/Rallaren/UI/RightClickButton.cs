@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-namespace RENNOTIA.Rallaren.UI
+namespace RENNOTIA.Nullpoint.UI
 {
 	public class RightClickButton : Button
 	{

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-namespace RENNOTIA.Rallaren.UI
+namespace RENNOTIA.Nullpoint.UI
 {
 	public static class ScreenOverlapUtility
 	{

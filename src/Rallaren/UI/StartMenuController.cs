@@ -1,9 +1,9 @@
 using System.Collections;
-using RENNOTIA.Rallaren.Core;
-using RENNOTIA.Rallaren.Managers;
+using RENNOTIA.Nullpoint.Core;
+using RENNOTIA.Nullpoint.Managers;
 using UnityEngine;
 
-namespace RENNOTIA.Rallaren.UI {
+namespace RENNOTIA.Nullpoint.UI {
 
 	public class StartMenuController : MenuGUIController {
 

@@ -1,7 +1,7 @@
 using UnityEngine;
-using RENNOTIA.Rallaren.Core;
+using RENNOTIA.Nullpoint.Core;
 
-namespace RENNOTIA.Rallaren.UI {
+namespace RENNOTIA.Nullpoint.UI {
 
 	public class SuccessMenuController : MenuGUIController {
 		public void ResetExperience()

@@ -1,10 +1,10 @@
-using RENNOTIA.Rallaren.Data;
+using RENNOTIA.Nullpoint.Data;
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-namespace RENNOTIA.Rallaren.UI
+namespace RENNOTIA.Nullpoint.UI
 {
 	[System.Serializable]
 	public class SurvivorNameValid : UnityEvent<bool> { }

@@ -2,7 +2,7 @@ using UnityEngine;
 
 namespace RENNOTIA.Nullpoint.Environment.Spawning
 {
-	public abstract class StaticSpawnMarker : SpawnMarker 
+	public abstract partial class StaticSpawnMarker : SpawnMarker 
 	{
 		[SerializeField]
 		[Tooltip("If True, this Component's GameObject will be deactivated immediately following the call to Spawn.")]

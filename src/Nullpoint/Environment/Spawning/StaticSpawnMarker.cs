@@ -13,7 +13,7 @@ namespace RENNOTIA.Nullpoint.Environment.Spawning {
     /// <summary>
     /// A StaticSpawnMarker Spawns only once, and is forgotten.
     /// </summary>
-    public abstract class StaticSpawnMarker : SpawnMarker {
+    public abstract partial class StaticSpawnMarker : SpawnMarker {
 
         protected override void Awake() {
             base.Awake();

@@ -1,0 +1,11 @@
+namespace RENNOTIA.Nullpoint.Behavior.ContextData
+{
+    /// <summary>
+    /// Context that carries the entity it came from.
+    /// </summary>
+    public interface ISourceEntityContextData
+    {
+        VisibleEntity GetSource();
+        T GetSource<T>() where T : VisibleEntity;
+    }
+}

@@ -1,0 +1,8 @@
+namespace RENNOTIA.Nullpoint.Data
+{
+	public enum GenderType
+	{
+		Male,
+		Female
+	}
+}

@@ -1,0 +1,12 @@
+namespace RENNOTIA.Nullpoint.Data
+{
+	public enum SkinToneType
+	{
+		pale,
+		light,
+		olive,
+		caramel,
+		brown,
+		black
+	}
+}

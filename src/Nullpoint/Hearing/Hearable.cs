@@ -1,0 +1,15 @@
+/*
+ * The layers a noise can be made and heard on. A mask may combine several; HearableModule.Silent
+ * sets every bit.
+ */
+using System;
+
+namespace RENNOTIA.Nullpoint.Hearing
+{
+    [Flags]
+    public enum Hearable
+    {
+        Crew = 1 << 0,
+        AI = 1 << 1
+    }
+}

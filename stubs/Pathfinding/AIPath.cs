@@ -1,0 +1,168 @@
+// Stand-in for the A* package's AIPath: asks its Seeker for a path to the target every repathRate seconds and steers its transform along the path.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using Pathfinding.RVO;
+using Pathfinding.Util;
+using UnityEngine;
+
+namespace Pathfinding
+{
+	[RequireComponent(typeof(Seeker))]
+	public class AIPath : MonoBehaviour
+	{
+		public Transform target;
+		public float repathRate = 0.5f;
+		public bool canSearch = true;
+		public bool canMove = true;
+		public float Speed = 3f;
+		// Share of the remaining turn taken per second.
+		public float turningSpeed = 5f;
+		public float slowdownDistance = 0.6f;
+		public float pickNextWaypointDist = 2f;
+		public float forwardLook = 1f;
+		public float endReachedDistance = 0.2f;
+		protected float minMoveScale = 0.05f;
+
+		[NonSerialized] protected Seeker seeker;
+		[NonSerialized] protected Transform tr;
+		[NonSerialized] protected CharacterController controller;
+		[NonSerialized] protected RVOController rvoController;
+		[NonSerialized] protected Path path;
+		[NonSerialized] protected int currentWaypointIndex;
+		[NonSerialized] protected bool targetReached;
+		[NonSerialized] protected Vector3 targetDirection;
+		[NonSerialized] protected Vector3 targetPoint;
+		[NonSerialized] protected Vector3 lastFoundWaypointPosition;
+		[NonSerialized] protected float lastFoundWaypointTime;
+		[NonSerialized] float _lastRepath = float.NegativeInfinity;
+		[NonSerialized] Coroutine _repath;
+
+		protected virtual void Awake()
+		{
+			seeker = GetComponent<Seeker>();
+			tr = transform;
+			controller = GetComponent<CharacterController>();
+			rvoController = GetComponent<RVOController>();
+		}
+
+		protected virtual void Start()
+		{
+			_repath ??= StartCoroutine(RepeatSearch());
+		}
+
+		protected virtual void OnEnable()
+		{
+			if (started)
+				_repath ??= StartCoroutine(RepeatSearch());
+		}
+
+		protected virtual void OnDisable()
+		{
+			if (_repath != null)
+				StopCoroutine(_repath);
+			_repath = null;
+		}
+
+		IEnumerator RepeatSearch()
+		{
+			while (true)
+			{
+				if (canSearch && target != null && Time.time - _lastRepath >= repathRate)
+					SearchPath();
+				yield return null;
+			}
+		}
+
+		public virtual void SearchPath()
+		{
+			_lastRepath = Time.time;
+			seeker.StartPath(GetFeetPosition(), target.position, OnPathComplete);
+		}
+
+		// A failed path leaves the one being followed in place.
+		public virtual void OnPathComplete(Path p)
+		{
+			if (p.error)
+				return;
+			path = p;
+			currentWaypointIndex = 0;
+			targetReached = false;
+		}
+
+		public virtual void OnTargetReached() { }
+
+		public virtual Vector3 GetFeetPosition() => tr.position;
+
+		public virtual void Update()
+		{
+			if (!canMove)
+				return;
+			Vector3 velocity = CalculateVelocity(GetFeetPosition());
+			RotateTowards(targetDirection);
+			if (rvoController != null)
+				rvoController.Move(velocity);
+			else if (controller != null)
+				controller.SimpleMove(velocity);
+			else
+				tr.position += velocity * Time.deltaTime;
+		}
+
+		// Along the agent's forward, faster the better it faces the target point, slowing down near the end.
+		protected Vector3 CalculateVelocity(Vector3 position)
+		{
+			if (path == null || path.vectorPath == null || path.vectorPath.Count < 2)
+				return Vector3.zero;
+			List<Vector3> points = path.vectorPath;
+			currentWaypointIndex = Mathf.Clamp(currentWaypointIndex, 1, points.Count - 1);
+			while (currentWaypointIndex < points.Count - 1 && XZSqrMagnitude(points[currentWaypointIndex], position) < pickNextWaypointDist * pickNextWaypointDist)
+			{
+				lastFoundWaypointPosition = position;
+				lastFoundWaypointTime = Time.time;
+				currentWaypointIndex++;
+			}
+			targetPoint = CalculateTargetPoint(position, points[currentWaypointIndex - 1], points[currentWaypointIndex]);
+			targetDirection = targetPoint - position;
+			targetDirection.y = 0f;
+			float distance = targetDirection.magnitude;
+			if (currentWaypointIndex == points.Count - 1 && distance <= endReachedDistance)
+			{
+				if (!targetReached)
+				{
+					targetReached = true;
+					OnTargetReached();
+				}
+				return Vector3.zero;
+			}
+			float speed = Speed * Mathf.Max(Vector3.Dot(targetDirection.normalized, tr.forward), minMoveScale) * Mathf.Clamp01(distance / slowdownDistance);
+			if (Time.deltaTime > 0f)
+				speed = Mathf.Min(speed, distance / (Time.deltaTime * 2f));
+			return tr.forward * speed;
+		}
+
+		// The point forwardLook ahead of p's nearest point on segment a-b (less the farther p is from it), at p's height.
+		protected Vector3 CalculateTargetPoint(Vector3 p, Vector3 a, Vector3 b)
+		{
+			a.y = p.y;
+			b.y = p.y;
+			Vector3 ab = b - a;
+			float length = ab.magnitude;
+			if (length == 0f)
+				return a;
+			float t = Mathf.Clamp01(Vector3.Dot(p - a, ab) / (length * length));
+			float ahead = Mathf.Clamp(forwardLook - (a + ab * t - p).magnitude, 0f, forwardLook);
+			return a + ab * Mathf.Clamp01(t + ahead / length);
+		}
+
+		protected float XZSqrMagnitude(Vector3 a, Vector3 b) => XZ.SqrDistance(a, b);
+
+		// Turns about the up axis towards dir at turningSpeed.
+		protected virtual void RotateTowards(Vector3 dir)
+		{
+			dir.y = 0f;
+			if (dir == Vector3.zero)
+				return;
+			tr.rotation = Quaternion.Slerp(tr.rotation, Quaternion.LookRotation(dir), turningSpeed * Time.deltaTime);
+		}
+	}
+}

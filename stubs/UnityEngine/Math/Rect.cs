@@ -1,0 +1,19 @@
+// Stand-in for UnityEngine.Rect (engine maths).
+using System;
+
+namespace UnityEngine
+{
+	// A 2D rectangle from its corner (x, y) and its width and height.
+	[Serializable]
+	public struct Rect
+	{
+		public float x, y, width, height;
+
+		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+
+		public float xMin => x;
+		public float yMin => y;
+		public float xMax => x + width;
+		public float yMax => y + height;
+	}
+}
