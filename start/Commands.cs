@@ -1,5 +1,6 @@
-// Turns typed commands into frames and input.
+// Turns typed commands into frames and input: keys, clicks and drags on world points or on named UI objects, typed text, and the screen.
 using System;
+using System.Globalization;
 using UnityEngine;
 using UnityEngine.Host;
 
@@ -7,11 +8,14 @@ namespace Start
 {
 	public class Commands
 	{
+		const int DragSteps = 4;
+
 		public void Run(string line)
 		{
 			string[] words = line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries);
 			if (words.Length == 0 || words[0].StartsWith("#"))
 				return;
+			string rest = line.Trim().Substring(words[0].Length).Trim();
 			switch (words[0])
 			{
 				case "wait":
@@ -30,12 +34,113 @@ namespace Start
 				case "release":
 					HostInput.Release(Key(words[1]));
 					break;
+				case "click":
+				case "rclick":
+					Click(words[0] == "click" ? KeyCode.Mouse0 : KeyCode.Mouse1, rest);
+					break;
+				case "drag":
+				case "rdrag":
+					Drag(words[0] == "drag" ? KeyCode.Mouse0 : KeyCode.Mouse1, words);
+					break;
+				case "type":
+					HostInput.Type(rest.Replace("\\b", "\b"));
+					Engine.Frame();
+					break;
+				case "screen":
+					foreach (string shown in HostScreen.Lines())
+						Console.WriteLine(shown);
+					break;
 				default:
 					Console.WriteLine("? unknown command: " + line);
 					break;
 			}
 		}
 
+		void Click(KeyCode button, string target)
+		{
+			string[] xz = target.Split(' ');
+			if (xz.Length == 2 && IsNumber(xz[0]) && IsNumber(xz[1]))
+				PointAtWorld(Number(xz[0]), Number(xz[1]));
+			else
+			{
+				GameObject ui = FindUI(target);
+				if (ui == null)
+				{
+					// No UI object of that name: an IMGUI button or toggle with that label, in the next OnGUI pass.
+					HostGUI.Press(target);
+					Engine.Frame();
+					return;
+				}
+				HostUI.PointAt(ui);
+			}
+			HostInput.Press(button);
+			Engine.Frame();
+			HostInput.Release(button);
+			Engine.Frame();
+		}
+
+		// drag X1 Z1 X2 Z2 (world points), or drag NAME TARGET where TARGET is a UI object's name or X Z.
+		void Drag(KeyCode button, string[] words)
+		{
+			bool fromWorld = words.Length == 5 && IsNumber(words[1]);
+			Vector3 from, to;
+			GameObject toUI = null;
+			if (fromWorld)
+			{
+				from = PointAtWorld(Number(words[1]), Number(words[2]));
+				to = ScreenPoint(Number(words[3]), Number(words[4]));
+			}
+			else
+			{
+				GameObject source = FindUI(words[1]) ?? throw new ArgumentException("no UI object " + words[1]);
+				HostUI.PointAt(source);
+				from = source.transform.position;
+				bool toWorld = words.Length == 4 && IsNumber(words[2]);
+				toUI = toWorld ? null : FindUI(words[2]) ?? throw new ArgumentException("no UI object " + words[2]);
+				to = toWorld ? ScreenPoint(Number(words[2]), Number(words[3])) : toUI.transform.position;
+			}
+			HostInput.Press(button);
+			Engine.Frame();
+			if (!fromWorld)
+				HostUI.PointAtWorld();
+			for (int i = 1; i <= DragSteps; i++)
+			{
+				HostInput.MoveMouse(Vector3.Lerp(from, to, (float)i / DragSteps));
+				Engine.Frame();
+			}
+			if (toUI != null)
+				HostUI.PointAt(toUI);
+			HostInput.Release(button);
+			Engine.Frame();
+			HostUI.PointAtWorld();
+		}
+
+		static Vector3 PointAtWorld(float x, float z)
+		{
+			HostUI.PointAtWorld();
+			Vector3 screen = ScreenPoint(x, z);
+			HostInput.MoveMouse(screen);
+			return screen;
+		}
+
+		static Vector3 ScreenPoint(float x, float z)
+		{
+			Vector3 p = Camera.main.WorldToScreenPoint(new Vector3(x, 0f, z));
+			return new Vector3(p.x, p.y, 0f);
+		}
+
+		// The active UI object with that name (a Canvas's descendant); the last found wins, as later siblings draw on top.
+		static GameObject FindUI(string name)
+		{
+			GameObject found = null;
+			foreach (RectTransform rect in UnityEngine.Object.FindObjectsOfType<RectTransform>())
+				if (rect.gameObject.name == name)
+					found = rect.gameObject;
+			return found;
+		}
+
+		static bool IsNumber(string s) => float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out _);
+		static float Number(string s) => float.Parse(s, NumberStyles.Float, CultureInfo.InvariantCulture);
 		static KeyCode Key(string name) => (KeyCode)Enum.Parse(typeof(KeyCode), name, true);
 	}
 }

@@ -1,4 +1,4 @@
-// The start's scene: registers the scene builder and resources and loads the scene.
+// The start's game: the project's settings (layers), the scene registered under its name, Random seeded, the scene loaded.
 using UnityEngine;
 using UnityEngine.Host;
 
@@ -11,8 +11,13 @@ namespace Start
 		public static void Boot(int seed)
 		{
 			Engine.Reset();
+			HostPhysics.SetLayers(
+				"Default", "TransparentFX", "Ignore Raycast", null, "Water", "UI", null, null,
+				"Entity", "Agent Ragdoll", "MoveTarget", "Projectile", "DeadEntity", "Floor", "Wall (Rendered)", "Door",
+				"Damageable", "LOS Blocker", "InternalSystems", "Kill Plane", "Backdrop", "NavMesh Blocker", "Pickup", "Wall",
+				"Fog of War");
 			Random.InitState(seed);
-			Engine.RegisterScene(SceneName, () => { });
+			Engine.RegisterScene(SceneName, MainScene.Build);
 			Engine.LoadScene(SceneName);
 		}
 	}

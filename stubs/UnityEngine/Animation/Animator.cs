@@ -183,6 +183,27 @@ namespace UnityEngine
 				float from = l.time;
 				l.time += deltaTime;
 				FireEvents(l, from);
+				ApplyCurves(l);
+			}
+		}
+
+		// Writes the animated properties of the state's clip at its current time.
+		void ApplyCurves(LayerState l)
+		{
+			AnimationClip clip = l.state.clip;
+			if (clip == null)
+				return;
+			float time = clip.isLooping && clip.length > 0f ? l.time % clip.length : Mathf.Min(l.time, clip.length);
+			foreach (var (path, type, property, curve) in clip._curves)
+			{
+				Transform target = path.Length == 0 ? transform : transform.Find(path);
+				Component component = target != null ? target.GetComponent(type) : null;
+				System.Reflection.PropertyInfo info = type.GetProperty(property);
+				if (component == null || info == null)
+					continue;
+				float value = curve.Evaluate(time);
+				object boxed = info.PropertyType == typeof(bool) ? value > 0.5f : info.PropertyType == typeof(int) ? (object)Mathf.RoundToInt(value) : value;
+				info.SetValue(component, boxed);
 			}
 		}
 
