@@ -13,7 +13,13 @@ namespace Start
 		{
 			using (Engine.AssetScope())
 			{
-				return new List<GameObject> { Room("Entrance", false, true), Room("Hall", true, true), Room("Deep Room", true, false) };
+				var tiles = new List<GameObject> { Room("Entrance", false, true), Room("Hall", true, true), Room("Deep Room", true, false) };
+				// What each area places in the rooms (tile-local positions; a room spans -8..8 on x and z).
+				Survivors.Place(tiles);
+				Items.Place(tiles);
+				Enemies.Place(tiles);
+				World.Place(tiles);
+				return tiles;
 			}
 		}
 

@@ -13,7 +13,7 @@ namespace Start
 	{
 		// UI building blocks: positions are screen pixels (the canvas spans the 1280x720 screen).
 
-		static GameObject Rect(string name, Transform parent, float x, float y, float w = 160f, float h = 40f)
+		public static GameObject Rect(string name, Transform parent, float x, float y, float w = 160f, float h = 40f)
 		{
 			GameObject go = Make.Go(name, parent);
 			RectTransform rect = go.AddComponent<RectTransform>();
@@ -22,21 +22,21 @@ namespace Start
 			return go;
 		}
 
-		static Text Label(string name, Transform parent, float x, float y, string text)
+		public static Text Label(string name, Transform parent, float x, float y, string text)
 		{
 			Text label = Rect(name, parent, x, y).AddComponent<Text>();
 			label.text = text;
 			return label;
 		}
 
-		static Image Picture(string name, Transform parent, float x, float y, Sprite sprite = null)
+		public static Image Picture(string name, Transform parent, float x, float y, Sprite sprite = null)
 		{
 			Image image = Rect(name, parent, x, y, 64f, 64f).AddComponent<Image>();
 			image.sprite = sprite;
 			return image;
 		}
 
-		static T Button<T>(string name, Transform parent, float x, float y, Object target, string method, object argument = null) where T : Button
+		public static T Button<T>(string name, Transform parent, float x, float y, Object target, string method, object argument = null) where T : Button
 		{
 			GameObject go = Rect(name, parent, x, y);
 			go.AddComponent<Image>();
@@ -47,16 +47,16 @@ namespace Start
 			return button;
 		}
 
-		static Button Button(string name, Transform parent, float x, float y, Object target, string method, object argument = null) => Button<Button>(name, parent, x, y, target, method, argument);
+		public static Button Button(string name, Transform parent, float x, float y, Object target, string method, object argument = null) => Button<Button>(name, parent, x, y, target, method, argument);
 
-		static EnergyBar Bar(string name, Transform parent, float x, float y)
+		public static EnergyBar Bar(string name, Transform parent, float x, float y)
 		{
 			EnergyBar bar = Rect(name, parent, x, y, 100f, 10f).AddComponent<EnergyBar>();
 			bar.valueCurrent = bar.valueMax;
 			return bar;
 		}
 
-		static RuntimeAnimatorController MenuAnimator(string trigger)
+		public static RuntimeAnimatorController MenuAnimator(string trigger)
 		{
 			var c = new RuntimeAnimatorController("Menu");
 			c.AddParameter(trigger, AnimatorControllerParameterType.Trigger);
