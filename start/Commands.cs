@@ -1,6 +1,7 @@
-// Turns typed commands into frames and input: keys, clicks and drags on world points or on named UI objects, typed text, and the screen.
+// Turns typed commands into frames and input: keys, mouse moves, clicks and drags on world points or on named UI objects, typed text, and the screen.
 using System;
 using System.Globalization;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.Host;
 
@@ -37,6 +38,9 @@ namespace Start
 				case "click":
 				case "rclick":
 					Click(words[0] == "click" ? KeyCode.Mouse0 : KeyCode.Mouse1, rest);
+					break;
+				case "point":
+					Glide(ScreenPoint(Number(words[1]), Number(words[2])));
 					break;
 				case "drag":
 				case "rdrag":
@@ -115,6 +119,18 @@ namespace Start
 			HostUI.PointAtWorld();
 		}
 
+		// The mouse moves over the world to the screen point in a few steps, a frame each, as a hand moves it (hovering, no press).
+		static void Glide(Vector3 to)
+		{
+			HostUI.PointAtWorld();
+			Vector3 from = Input.mousePosition;
+			for (int i = 1; i <= DragSteps; i++)
+			{
+				HostInput.MoveMouse(Vector3.Lerp(from, to, (float)i / DragSteps));
+				Engine.Frame();
+			}
+		}
+
 		static Vector3 PointAtWorld(float x, float z)
 		{
 			HostUI.PointAtWorld();
@@ -129,14 +145,22 @@ namespace Start
 			return new Vector3(p.x, p.y, 0f);
 		}
 
-		// The active UI object with that name (a Canvas's descendant); the last found wins, as later siblings draw on top.
+		// The active UI object with that name (a Canvas's descendant), else the one on a Canvas whose Text shows that text (a crew member's portrait by its name); the last found wins, as later siblings draw on top.
+		// OWNER/NAME: the one next to what OWNER names (under its parent), e.g. Ada/Item1 in Ada's portrait.
 		static GameObject FindUI(string name)
 		{
-			GameObject found = null;
-			foreach (RectTransform rect in UnityEngine.Object.FindObjectsOfType<RectTransform>())
+			int slash = name.LastIndexOf('/');
+			Transform within = slash > 0 ? FindUI(name.Substring(0, slash))?.transform.parent : null;
+			if (slash > 0 && within == null)
+				return null;
+			name = name.Substring(slash + 1);
+			GameObject found = null, shows = null;
+			foreach (RectTransform rect in UnityEngine.Object.FindObjectsOfType<RectTransform>().Where(r => within == null || r.IsChildOf(within)))
 				if (rect.gameObject.name == name)
 					found = rect.gameObject;
-			return found;
+				else if (rect.GetComponent<UnityEngine.UI.Text>() is UnityEngine.UI.Text text && text.text == name && rect.GetComponentInParent<Canvas>() != null)
+					shows = rect.gameObject;
+			return found ?? shows;
 		}
 
 		static bool IsNumber(string s) => float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out _);

@@ -37,8 +37,8 @@ namespace Tests
 
 			graph.Initialize();
 
-			Assert.Equal(new BehaviorNode[] { timeout, branch }, idle.BehaviorNodeChildren);
-			Assert.Equal(2, probe.entryChildrenAtStart);
+			Assert.Equal(new BehaviorNode[] { timeout, null, branch }, idle.BehaviorNodeChildren);
+			Assert.Equal(3, probe.entryChildrenAtStart);
 			BehaviorExitCondition[] conditions = idle.GatherExitConditions(null);
 			Assert.Equal(2, conditions.Length);
 			Assert.Same(timeout, conditions[0].Owner);
@@ -46,7 +46,7 @@ namespace Tests
 
 			graph.Connect(idle, 3, right);
 			graph.Initialize();
-			Assert.Equal(2, idle.BehaviorNodeChildren.Length);
+			Assert.Equal(3, idle.BehaviorNodeChildren.Length);
 		}
 	}
 }

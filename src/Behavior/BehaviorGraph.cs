@@ -1,6 +1,6 @@
 /*
  * Prepares a behaviour graph for use: it gathers every node, records the entry as a BehaviorNode,
- * gives each BehaviorNode an array of those children that are themselves BehaviorNodes, and lets
+ * gives each BehaviorNode an array of its children as BehaviorNodes (one per output), and lets
  * nodes that implement the collect interfaces build their own exit-condition, evaluation and jump
  * lists. Initialize runs this collection once and then tells every node the graph has started.
  * Because of that order, nodes already have filled child arrays when OnGraphStarted runs.
@@ -60,16 +60,13 @@ namespace RENNOTIA.Behavior
 
             for (int i = 0; i < allNodes.Count; i++)
             {
-                // Null children and children that are not BehaviorNodes are dropped, so indexes
-                // shift: Children [A, null, B] becomes BehaviorNodeChildren [A, B].
+                // One slot per output, null where the child is missing or not a BehaviorNode, so
+                // indexes match the outputs: Children [A, null, B] stays [A, null, B].
                 List<BehaviorNode> children = new System.Collections.Generic.List<BehaviorNode>(); 
                 for (int j = 0; j < allNodes[i].Children.Length; j++)
                 {
                     BehaviorNode tmp = allNodes[i].Children[j] as BehaviorNode;
-                    if (tmp != null)
-                    {
-                        children.Add(tmp);
-                    }
+                    children.Add(tmp);
                 } 
 
                 BehaviorNode node = allNodes[i] as BehaviorNode;

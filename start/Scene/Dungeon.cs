@@ -27,6 +27,10 @@ namespace Start
 		{
 			GameObject tile = Make.Go(name);
 			Transform floors = Make.Go("Floors", tile.transform).transform;
+			// Clicks on the floor are move orders (right) or clear the selection (left).
+			floors.gameObject.AddComponent<RENNOTIA.Nullpoint.UI.MoveInputHandler>();
+			// An inventory item dragged onto the floor is dropped there.
+			floors.gameObject.AddComponent<RENNOTIA.Nullpoint.UI.GroundDropHandler>();
 			Block("Floor", floors, Layer.Floor, new Vector3(0f, -0.5f, 0f), new Vector3(Size, 1f, Size)).isStatic = true;
 			Transform walls = Make.Go("Walls", tile.transform).transform;
 			float h = Size / 2f;

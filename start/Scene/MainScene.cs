@@ -27,6 +27,8 @@ namespace Start
 			camGo.transform.rotation = Quaternion.Euler(55f, 0f, 0f);
 			Camera cam = camGo.AddComponent<Camera>();
 			cam.farClipPlane = 200f;
+			// The pointer's physics ray (the camera's event mask) passes through the crew's sight volumes.
+			UnityEngine.Host.HostUI.worldEventMask = ~Layer.GetMask(Layer.IgnoreRaycast, Layer.InternalSystems);
 			RtsCamera rts = camGo.AddComponent<RtsCamera>();
 			camGo.AddComponent<RtsCameraMouse>();
 			camGo.AddComponent<RtsCameraKeys>();
@@ -85,6 +87,7 @@ namespace Start
 			selection.Add<SelectionStarter>(s =>
 			{
 				s.emptyClickClears = true;
+				s.selectionPrefab = SelectionMarker();
 				s.layerMask = Layer.GetMask(Layer.Entity);
 			});
 
@@ -101,14 +104,24 @@ namespace Start
 			GameObject tutorials = Make.Go("Tutorial Manager");
 			GameObject tutorialObjects = Make.Go("Tutorials", tutorials.transform);
 			tutorials.AddComponent<TutorialManager>().TutorialObjects = tutorialObjects;
+			World.Scene(camGo, tutorialObjects.transform);
 
-			Make.Go("Action Debugger Manager").AddComponent<ActionDebuggerManager>();
+			// The debug panels, hidden until the debugger key; the style tokens colour action names. The level director shows its debug info.
+			Make.Go("Action Debugger Manager").Add<ActionDebuggerManager>(d =>
+			{
+				d.crewActionStyleToken = DebugStyle("Crew Action", new Color(0.4f, 0.8f, 1f, 1f));
+				d.aiActionStyleToken = DebugStyle("AI Action", new Color(1f, 0.6f, 0.2f, 1f));
+				d.exitConditionStyleToken = DebugStyle("Exit Condition", new Color(1f, 0.4f, 0.4f, 1f));
+				d.enabled = false;
+			});
+			Make.Go("Level Director").Add<LevelDirector>(l => l.debugInfo = true);
 
 			// The kill plane lies below the floor: what falls off the level dies, and a click on it is a click on nothing.
 			GameObject killPlane = Make.Go("Kill Plane", null, Layer.KillPlane);
 			killPlane.transform.position = new Vector3(0f, -20f, 0f);
 			killPlane.Add<BoxCollider>(b => { b.size = new Vector3(1000f, 1f, 1000f); b.isTrigger = true; });
 			killPlane.AddComponent<KillPlane>();
+			killPlane.AddComponent<MoveInputHandler>();
 
 			GameObject manager = Make.Go("Game Manager");
 			manager.Add<GameManager>(g =>
@@ -122,6 +135,25 @@ namespace Start
 				g.RTSCamControls = rts;
 				g.BypassStartSequence = false;
 			});
+		}
+
+		// The marker under a selected crew member.
+		static GameObject SelectionMarker()
+		{
+			using (UnityEngine.Host.Engine.AssetScope())
+			{
+				GameObject go = Make.Go("Selection Marker");
+				go.AddComponent<MeshRenderer>();
+				return go;
+			}
+		}
+
+		static DebugStyleToken DebugStyle(string name, Color color)
+		{
+			DebugStyleToken token = Make.Asset<DebugStyleToken>(name);
+			token.bold = token.tint = true;
+			token.color = color;
+			return token;
 		}
 
 		static GameObject FogMarker()

@@ -128,6 +128,7 @@ namespace Start
 			go.Add<Animator>(a => a.runtimeAnimatorController = MenuAnimator("CloseTrigger"));
 			Label("Title", go.transform, 640f, 420f, "Nullpoint");
 			Button("Begin", go.transform, 640f, 300f, start, "BeginExperience");
+			start.ButtonSFX = Make.Clip("Button Click");
 			return go;
 		}
 
@@ -243,7 +244,8 @@ namespace Start
 				portrait.Name = Label("Name", go.transform, 100f, 120f, "");
 				portrait.Portrait = Picture("Face", go.transform, 40f, 80f);
 				portrait.Health = Bar("Health", go.transform, 100f, 100f);
-				portrait.SelectedHighlight = Rect("Selected", go.transform, 100f, 80f).gameObject;
+				portrait.SelectedHighlight = Picture("Selected", go.transform, 100f, 80f, Make.Sprite("Selected Highlight")).gameObject;
+				portrait.SelectedHighlight.SetActive(false);
 				portrait.BleedingIconGroup = Rect("Bleeding", go.transform, 160f, 120f);
 				portrait.BleedingIcon = Picture("Bleeding Icon", portrait.BleedingIconGroup.transform, 160f, 120f);
 				portrait.MoveBleedingIcon = Picture("Move Bleeding Icon", portrait.BleedingIconGroup.transform, 170f, 120f);
@@ -254,6 +256,7 @@ namespace Start
 				portrait.DurabilityBar = Bar("Durability Bar", portrait.DurabilityGroup.transform, 160f, 50f);
 				portrait.FireToggle_Standing = Button("Fire At Will", go.transform, 60f, 30f, portrait, "ToggleWeaponsFree").gameObject;
 				portrait.FireToggle_Deployed = Button("Fire At Will Deployed", go.transform, 60f, 30f, portrait, "ToggleWeaponsFreeDeployed").gameObject;
+				portrait.FireToggle_Deployed.SetActive(false);
 				portrait.SplatGraphic = Picture("Splat", go.transform, 40f, 80f);
 				portrait.inventoryGUI = Inventory(go.transform);
 				return go;
@@ -268,13 +271,14 @@ namespace Start
 			for (int i = 0; i < inventory.ItemSlots.Length; i++)
 			{
 				float x = 80f + 45f * i;
-				GameObject slotGo = Rect(i == 0 ? "Weapon Slot" : "Slot " + i, go.transform, x, 20f, 40f, 40f);
+				// One-word names, so commands can drag them: WeaponSlot/Weapon, Slot1/Item1, ...
+				GameObject slotGo = Rect(i == 0 ? "WeaponSlot" : "Slot" + i, go.transform, x, 20f, 40f, 40f);
 				slotGo.AddComponent<Image>();
 				InventorySlotGUI slot = slotGo.AddComponent<InventorySlotGUI>();
 				slot.IconRoot = Rect("Icon Root", slotGo.transform, x, 20f, 40f, 40f);
 				slot.ItemIcon = Picture("Icon", slot.IconRoot.transform, x, 20f);
 				slot.ItemCount = Label("Count", slot.IconRoot.transform, x + 10f, 10f, "");
-				Button item = Button("Item", slot.IconRoot.transform, x, 20f, slot, "RequestItemMenuOpen");
+				Button item = Button(i == 0 ? "Weapon" : "Item" + i, slot.IconRoot.transform, x, 20f, slot, "RequestItemMenuOpen");
 				slot.itemGUI = item.gameObject.AddComponent<InventoryItemGUI>();
 				slot.itemGUI.Slot = slot;
 				item.gameObject.AddComponent<Draggable>();

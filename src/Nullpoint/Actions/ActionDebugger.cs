@@ -67,6 +67,7 @@ namespace RENNOTIA.Nullpoint.Actions
 		private void OnEnable()
 		{
 			ActionDebugger.agents.Add(this);
+			ActionDebuggerManager.Instance.Register(this);
 
 			SetupLogger();
 		}
@@ -209,7 +210,7 @@ namespace RENNOTIA.Nullpoint.Actions
 			GUILayout.EndScrollView();
 		}
 
-		private void DrawGUI()
+		public void DrawGUI()
 		{
 			if (entity == null) return;
 

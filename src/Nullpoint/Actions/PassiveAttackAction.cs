@@ -155,7 +155,7 @@ namespace RENNOTIA.Nullpoint.Actions
 		{
 			// Owner targets are written only when nothing is visible or a different entity has
 			// become the closest one.
-			VisibleEntity entity = _los.GetClosest(Visibility.AI, Owner.Entity.Position.position);
+			VisibleEntity entity = _los.GetClosest<DestructableEntity>(Visibility.AI, Owner.Entity.Position.position);
 
 			if (entity == null)
 			{
@@ -197,8 +197,7 @@ namespace RENNOTIA.Nullpoint.Actions
 
 			GetClosest();
 
-			// The target is dropped when there is none, when it is not a DestructableEntity (the
-			// as-cast in GetClosest then gives null), when it lacks the aggro mask or when it is
+			// The target is dropped when there is none, when it lacks the aggro mask or when it is
 			// already dead.
 			if (Owner.Target == null || Owner.TargetEntity == null || !Owner.TargetEntity.EvaluateMask(AGGRO_MASK) || Owner.TargetEntity.healthMod.IsDead())
 			{

@@ -44,6 +44,7 @@ namespace RENNOTIA.Nullpoint.Environment {
                 if (Data != null && NoteGUI != null) {
                     // The GUI is created even without Data; it is just left unfilled in that case.
                     NoteGUI.ApplyNoteData(Data);
+                    NoteGUI.SetIEOPosition(transform);
                 }
             }
         }

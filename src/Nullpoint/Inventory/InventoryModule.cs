@@ -268,6 +268,10 @@ namespace RENNOTIA.Nullpoint.Inventory
             {
                 itemSlot.Clear();
             }
+            else if (itemSlot.Amount > 0)
+            {
+                itemSlot.Deplete(0); // Reports what is left after a part went over.
+            }
         }
 
         public List<InventorySlot> GetSlotsContainingItem(Item item)

@@ -51,6 +51,16 @@ namespace RENNOTIA.Nullpoint.Managers
 			enabled = !enabled;
 		}
 
+		private void OnGUI()
+		{
+			scroll = GUILayout.BeginScrollView(scroll);
+			for (int i = 0; i < list.Count; ++i)
+			{
+				list[i].DrawGUI();
+			}
+			GUILayout.EndScrollView();
+		}
+
 		//////////////////////////////////////////////////////////////////////////////
 
 		public void Register(ActionDebugger agent)

@@ -168,18 +168,18 @@ namespace RENNOTIA.Nullpoint.Managers {
             // Create Live Texture Camera
             t_go = new GameObject("FOW Live Camera");
             t_go.transform.position = bounds.center + Vector3.up * bounds.extents.y;
-            fowCamera = t_go.AddComponent<Camera>();
-            fowCamera.orthographic = true;
-            fowCamera.targetTexture = liveMaskTex;
-            fowCamera.orthographicSize = bounds.extents.z;
-            fowCamera.transform.forward = -Vector3.up;
-            fowCamera.aspect = (2f * bounds.extents.x) / (2f * bounds.extents.z);
-            fowCamera.cullingMask = Layer.GetMask(Layer.FogOfWar);
+            fowLiveCamera = t_go.AddComponent<Camera>();
+            fowLiveCamera.orthographic = true;
+            fowLiveCamera.targetTexture = liveMaskTex;
+            fowLiveCamera.orthographicSize = bounds.extents.z;
+            fowLiveCamera.transform.forward = -Vector3.up;
+            fowLiveCamera.aspect = (2f * bounds.extents.x) / (2f * bounds.extents.z);
+            fowLiveCamera.cullingMask = Layer.GetMask(Layer.FogOfWar);
             // Cleared to black every frame, so this buffer shows only what markers cover right
             // now.
-            fowCamera.clearFlags = CameraClearFlags.SolidColor;
-            fowCamera.backgroundColor = Color.black;
-            fowCamera.depth = Camera.main.depth - 2f;
+            fowLiveCamera.clearFlags = CameraClearFlags.SolidColor;
+            fowLiveCamera.backgroundColor = Color.black;
+            fowLiveCamera.depth = Camera.main.depth - 2f;
 
             if (debugQuad != null) {
                 // Reading material gives this renderer its own material instance, which then

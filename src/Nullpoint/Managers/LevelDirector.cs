@@ -27,6 +27,7 @@ namespace RENNOTIA.Nullpoint.Managers
 				throw new System.Exception("Singleton Error.");
 			}
 
+			_instance = this;
 			SpawnTokens = new List<SpawnerToken>();
 		}
 		

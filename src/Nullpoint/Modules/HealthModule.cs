@@ -19,7 +19,7 @@ namespace RENNOTIA.Nullpoint.Modules
 		public bool Invulnerable
 		{
 			get { return _invulnerable; }
-			set { }
+			set { _invulnerable = value; }
 		}
 		
 

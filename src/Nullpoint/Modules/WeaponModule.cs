@@ -22,6 +22,7 @@ namespace RENNOTIA.Nullpoint.Modules
             }
             set
             {
+                _infiniteAmmo = value;
             }
         }
         public System.Action<WeaponController> EquipmentChanged;

@@ -24,7 +24,7 @@ namespace RENNOTIA.Nullpoint.UI
                     {
                         CrewInputController.current.OnClickInteract(cursor);
                     }
-                    else if (EmptyClickClears())
+                    else if (!_selectionDragging && EmptyClickClears())
                     {
                         ClearSelection();
                     }

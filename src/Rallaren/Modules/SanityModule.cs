@@ -47,7 +47,7 @@ namespace RENNOTIA.Nullpoint.Modules
 
         public void ImpactfulDeath(LoSManager[] viewers)
         {
-            foreach (CrewLoSManager viewer in viewers)
+            foreach (CrewLoSManager viewer in System.Linq.Enumerable.OfType<CrewLoSManager>(viewers))
             {
                 viewer.WitnessComradeDeath(Entity);
             }

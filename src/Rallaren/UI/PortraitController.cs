@@ -291,6 +291,7 @@ namespace RENNOTIA.Nullpoint.UI {
 				if (ai != null)
 				{
 					SetAmmoType(ai.AmmoTypeIcon);
+					_ammoInGun = myCrewEntity.weaponMod.Weapon.Ammo;
 					_totalAmmo = CountAmmoOfType(ai);
 				}
 				else

@@ -1,5 +1,6 @@
-// Stand-in for UnityEngine.AudioClip, AudioSource and AudioListener: clips keep their name and length; a source plays nothing but is playing for its clip's length (scaled time) after Play, or until stopped when it loops.
+// Stand-in for UnityEngine.AudioClip, AudioSource and AudioListener: clips keep their name and length; a source plays nothing but is playing for its clip's length (scaled time) after Play, or until stopped when it loops; one-shots sound for their clip's length beside it.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -24,6 +25,7 @@ namespace UnityEngine
 		float _volume = 1f;
 		[NonSerialized] bool _playing;
 		[NonSerialized] float _endTime;
+		[NonSerialized] List<(AudioClip clip, float end)> _oneShots = new List<(AudioClip, float)>();
 
 		public float volume { get => _volume; set => _volume = Mathf.Clamp01(value); }
 		public bool isPlaying => _playing && clip != null && (loop || Time.time < _endTime);
@@ -40,8 +42,24 @@ namespace UnityEngine
 		public void Stop() => _playing = false;
 
 		// One-shots overlay the source's clip and leave isPlaying alone.
-		public void PlayOneShot(AudioClip clip) { }
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
+		public void PlayOneShot(AudioClip clip) => PlayOneShot(clip, 1f);
+		public void PlayOneShot(AudioClip clip, float volumeScale)
+		{
+			if (clip != null && isActiveAndEnabled)
+				_oneShots.Add((clip, Time.time + clip.length));
+		}
+
+		// Host: the clips sounding now, the source's own clip first, then the one-shots.
+		internal List<AudioClip> Sounding()
+		{
+			_oneShots.RemoveAll(s => Time.time >= s.end);
+			var clips = new List<AudioClip>();
+			if (isPlaying)
+				clips.Add(clip);
+			foreach (var (shot, _) in _oneShots)
+				clips.Add(shot);
+			return clips;
+		}
 
 		void OnEnable()
 		{

@@ -1,4 +1,4 @@
-// Stand-in for the screen of the plain renderer: the lines the start's `screen` command prints (UI elements that show something, the IMGUI controls of the last OnGUI pass, visible world objects).
+// Stand-in for the screen of the plain renderer: the lines the start's `screen` command prints (UI elements that show something, the IMGUI controls of the last OnGUI pass, the cursor, the sounds playing, visible world objects).
 using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine.UI;
@@ -16,6 +16,8 @@ namespace UnityEngine.Host
 					Visit(go.transform, ui, world);
 			foreach (var (kind, text, on) in GUI.lastPass)
 				ui.Add(kind == "Toggle" ? $"gui Toggle {Quote(text)} {(on ? "on" : "off")}" : $"gui {kind} {Quote(text)}");
+			if (Cursor.texture != null)
+				ui.Add($"cursor {Quote(Cursor.texture.name)}");
 			ui.AddRange(world);
 			return ui;
 		}
@@ -53,6 +55,9 @@ namespace UnityEngine.Host
 						ui.Add($"ui Button {Quote(label != null ? label.text : "")} {path}{(button.IsInteractable() ? "" : " off")}");
 						break;
 				}
+				if (c is AudioSource source)
+					foreach (AudioClip clip in source.Sounding())
+						ui.Add($"sound {Quote(clip.name)} {path}");
 				if (c.GetType().Name == "EnergyBar")
 					ui.Add($"ui EnergyBar {Member(c, "valueCurrent")} {path}");
 			}
