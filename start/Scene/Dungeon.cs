@@ -59,6 +59,9 @@ namespace Start
 			GameObject wall = Block("Wall", parent, Layer.Wall, position, size);
 			wall.tag = "Unwalkable";
 			wall.isStatic = true;
+			// Sight and the line of fire stop at walls: the game looks for them on these layers.
+			foreach (int layer in new[] { Layer.LOSBlocker, Layer.WallRendered })
+				Make.Go("Wall Face", wall.transform, layer).AddComponent<BoxCollider>();
 		}
 
 		public static GameObject Block(string name, Transform parent, int layer, Vector3 position, Vector3 size)

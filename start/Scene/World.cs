@@ -140,9 +140,15 @@ namespace Start
 			c.AddParameter("Open", AnimatorControllerParameterType.Bool);
 			RuntimeAnimatorController.Layer layer = c.AddLayer("Base Layer");
 			RuntimeAnimatorController.State closed = layer.AddState("Closed", 1f, true), open = layer.AddState("Open", 1f, true);
+			// The closed door blocks sight and fire; opening swings it out of the way.
+			closed.clip.SetCurve("", typeof(BoxCollider), "enabled", AnimationCurve.Constant(0f, 1f, 1f));
+			open.clip.SetCurve("", typeof(BoxCollider), "enabled", AnimationCurve.Constant(0f, 1f, 0f));
 			closed.AddTransition(open).AddCondition(AnimatorConditionMode.If, 0f, "Open");
 			open.AddTransition(closed).AddCondition(AnimatorConditionMode.IfNot, 0f, "Open");
-			Animator animator = door.transform.Find("Door").gameObject.Add<Animator>(a => a.runtimeAnimatorController = c);
+			GameObject panel = door.transform.Find("Door").gameObject;
+			panel.layer = Layer.Door;
+			panel.AddComponent<BoxCollider>();
+			Animator animator = panel.Add<Animator>(a => a.runtimeAnimatorController = c);
 			door.Set("doorController", door.gameObject.Add<DoorIEOController>(d => d.Set("doorAnimator", animator)));
 		}
 
