@@ -62,25 +62,8 @@ namespace Start
 			go.AddComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Standard"));
 			T pickup = go.Add<T>(p => { p.item = item; p.root = go; p.interactionRange = 1.5f; });
 			go.Add<WorldUIModule>(w => w.Cursor = CursorManager.CursorType.Pickup);
-			go.Add<PickupGUIModule>(g => g.Set("GUIMountRef", Make.Go("Label Mount", go.transform, new Vector3(0f, 1f, 0f)).transform).Set("GUIPrefab", Label()));
+			go.Add<PickupGUIModule>(g => g.Set("GUIMountRef", Make.Go("Label Mount", go.transform, new Vector3(0f, 1f, 0f)).transform).Set("GUIPrefab", UI.PickupLabel()));
 			go.Add<IntRandomizer>(r => r.referencedBehavior = pickup).Set("min", min).Set("max", max);
-			return go;
-		}
-
-		// The floating name over a pickup, shown while the crew sees it.
-		static GameObject Label()
-		{
-			GameObject go = Make.Go("Pickup Label");
-			go.AddComponent<Canvas>();
-			var c = new RuntimeAnimatorController("Pickup Label");
-			c.AddParameter("ResetFadeIn", AnimatorControllerParameterType.Trigger);
-			c.AddParameter("NotVisible", AnimatorControllerParameterType.Trigger);
-			go.Add<PickupGUIController>(p =>
-			{
-				p.DisplayText = UI.Label("Item Label", go.transform, 0f, 0f, "");
-				p.VisibilityToggle = go.Add<Animator>(a => a.runtimeAnimatorController = c);
-				p.MouseOverElements = Make.Go("Mouse Over", go.transform);
-			});
 			return go;
 		}
 

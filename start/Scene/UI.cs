@@ -308,6 +308,23 @@ namespace Start
 			}
 		}
 
+		// The floating name over a pickup, shown while the crew sees it.
+		public static GameObject PickupLabel()
+		{
+			GameObject go = Make.Go("Pickup Label");
+			go.AddComponent<Canvas>();
+			var c = new RuntimeAnimatorController("Pickup Label");
+			c.AddParameter("ResetFadeIn", AnimatorControllerParameterType.Trigger);
+			c.AddParameter("NotVisible", AnimatorControllerParameterType.Trigger);
+			go.Add<PickupGUIController>(p =>
+			{
+				p.DisplayText = UI.Label("Item Label", go.transform, 0f, 0f, "");
+				p.VisibilityToggle = go.Add<Animator>(a => a.runtimeAnimatorController = c);
+				p.MouseOverElements = Make.Go("Mouse Over", go.transform);
+			});
+			return go;
+		}
+
 		static GameObject LoadingManagerPrefab()
 		{
 			using (Engine.AssetScope())

@@ -121,26 +121,9 @@ namespace Start
 				controller.FirePoint = muzzle;
 				controller.source = source;
 				go.Add<WorldUIModule>(w => w.Cursor = CursorManager.CursorType.Pickup);
-				go.Add<PickupGUIModule>(g => g.Set("GUIMountRef", Make.Go("Label Mount", go.transform, new Vector3(0f, 1f, 0f)).transform).Set("GUIPrefab", Label()));
+				go.Add<PickupGUIModule>(g => g.Set("GUIMountRef", Make.Go("Label Mount", go.transform, new Vector3(0f, 1f, 0f)).transform).Set("GUIPrefab", UI.PickupLabel()));
 				return go;
 			}
-		}
-
-		// The floating name over the pickup.
-		static GameObject Label()
-		{
-			GameObject go = Make.Go("Pickup Label");
-			go.AddComponent<Canvas>();
-			var c = new RuntimeAnimatorController("Pickup Label");
-			c.AddParameter("ResetFadeIn", AnimatorControllerParameterType.Trigger);
-			c.AddParameter("NotVisible", AnimatorControllerParameterType.Trigger);
-			go.Add<PickupGUIController>(p =>
-			{
-				p.DisplayText = UI.Label("Item Label", go.transform, 0f, 0f, "");
-				p.VisibilityToggle = go.Add<Animator>(a => a.runtimeAnimatorController = c);
-				p.MouseOverElements = Make.Go("Mouse Over", go.transform);
-			});
-			return go;
 		}
 
 		/// <summary>

@@ -1,4 +1,4 @@
-// Stand-in for the A* package's AIPath: asks its Seeker for a path to the target every repathRate seconds and steers its transform along the path.
+// Stand-in for the A* package's AIPath: asks its Seeker for a path to the target every repathRate seconds; the steering helpers the game's agent builds on.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -94,51 +94,8 @@ namespace Pathfinding
 
 		public virtual Vector3 GetFeetPosition() => tr.position;
 
-		public virtual void Update()
-		{
-			if (!canMove)
-				return;
-			Vector3 velocity = CalculateVelocity(GetFeetPosition());
-			RotateTowards(targetDirection);
-			if (rvoController != null)
-				rvoController.Move(velocity);
-			else if (controller != null)
-				controller.SimpleMove(velocity);
-			else
-				tr.position += velocity * Time.deltaTime;
-		}
-
-		// Along the agent's forward, faster the better it faces the target point, slowing down near the end.
-		protected Vector3 CalculateVelocity(Vector3 position)
-		{
-			if (path == null || path.vectorPath == null || path.vectorPath.Count < 2)
-				return Vector3.zero;
-			List<Vector3> points = path.vectorPath;
-			currentWaypointIndex = Mathf.Clamp(currentWaypointIndex, 1, points.Count - 1);
-			while (currentWaypointIndex < points.Count - 1 && XZSqrMagnitude(points[currentWaypointIndex], position) < pickNextWaypointDist * pickNextWaypointDist)
-			{
-				lastFoundWaypointPosition = position;
-				lastFoundWaypointTime = Time.time;
-				currentWaypointIndex++;
-			}
-			targetPoint = CalculateTargetPoint(position, points[currentWaypointIndex - 1], points[currentWaypointIndex]);
-			targetDirection = targetPoint - position;
-			targetDirection.y = 0f;
-			float distance = targetDirection.magnitude;
-			if (currentWaypointIndex == points.Count - 1 && distance <= endReachedDistance)
-			{
-				if (!targetReached)
-				{
-					targetReached = true;
-					OnTargetReached();
-				}
-				return Vector3.zero;
-			}
-			float speed = Speed * Mathf.Max(Vector3.Dot(targetDirection.normalized, tr.forward), minMoveScale) * Mathf.Clamp01(distance / slowdownDistance);
-			if (Time.deltaTime > 0f)
-				speed = Mathf.Min(speed, distance / (Time.deltaTime * 2f));
-			return tr.forward * speed;
-		}
+		// The game's agent does its own steering.
+		public virtual void Update() { }
 
 		// The point forwardLook ahead of p's nearest point on segment a-b (less the farther p is from it), at p's height.
 		protected Vector3 CalculateTargetPoint(Vector3 p, Vector3 a, Vector3 b)
