@@ -7,6 +7,7 @@ using LanleVan.Vignette.VignettitorCore;
 using RENNOTIA.Behavior;
 using RENNOTIA.Behavior.NodeViews;
 using RENNOTIA.Nullpoint;
+using RENNOTIA.Nullpoint.Behavior;
 using RENNOTIA.Nullpoint.Behavior.Nodes;
 using RENNOTIA.Nullpoint.Combat;
 using RENNOTIA.Nullpoint.Core;
@@ -66,6 +67,20 @@ namespace Tests
 			Play.Run("key BackQuote");
 			Assert.True(Panel("'Current Action: CowerAction'"));
 			Assert.Empty(Engine.Exceptions);
+		}
+
+		[Fact]
+		public void TheEnemysPanelShowsItsGraphActionAndSwitchesItsRenderer()
+		{
+			Play.Boot("wait 100");
+			AIBehaviors enemy = null;
+			Assert.True(Play.Until(() => (enemy = Play.Find<AIBehaviors>()) != null && enemy.CurrentAction != null));
+			Play.Run("key BackQuote");
+			Assert.True(Panel("'Current Action: " + enemy.CurrentAction + " [" + enemy.CurrentAction.Node.NodeID + "]'"));
+			Assert.True(Panel("'Exit Conditions: '") && Panel("'Always Show'"));
+			Play.Run("click Always Show", "wait 1");
+			Assert.False(enemy.Entity.losDependentRenderer.IsEnabled);
+			Assert.True(Panel("'LOS Renderer'"));
 		}
 
 		[Fact]

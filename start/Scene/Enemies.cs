@@ -63,6 +63,7 @@ namespace Start
 				go.Add<LOSDependentWorldUIModule>(w => { w.Cursor = CursorManager.CursorType.Attack; w.visibilityMask = Visibility.Crew; });
 				go.Add<MovableAgent>(m => m.Set("defaultSpeed", 2.5f));
 				go.Add<AIBehaviors>(b => b.Set("graph", Graph()));
+				go.Add<RENNOTIA.Nullpoint.Actions.ActionDebugger>(d => d.entity = go.GetComponent<CompoundEntity>());
 
 				GameObject los = Make.Go("Line Of Sight", go.transform, Layer.InternalSystems);
 				los.Add<SphereCollider>(c => { c.radius = SightRadius; c.isTrigger = true; });
