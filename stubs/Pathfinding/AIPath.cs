@@ -1,7 +1,6 @@
 // Stand-in for the A* package's AIPath: asks its Seeker for a path to the target every repathRate seconds; the steering helpers the game's agent builds on.
 using System;
 using System.Collections;
-using System.Collections.Generic;
 using Pathfinding.RVO;
 using Pathfinding.Util;
 using UnityEngine;

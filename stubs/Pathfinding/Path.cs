@@ -6,8 +6,8 @@ namespace Pathfinding
 {
 	public delegate void OnPathDelegate(Path p);
 
-	public enum PathState { Created, PathQueue, Processing, ReturnQueue, Returned }
-	public enum PathCompleteState { NotCalculated, Error, Complete, Partial }
+	public enum PathState { Created, PathQueue, Returned }
+	public enum PathCompleteState { NotCalculated, Error, Complete }
 
 	public class Path
 	{

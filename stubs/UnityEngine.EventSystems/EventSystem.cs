@@ -50,8 +50,6 @@ namespace UnityEngine.EventSystems
 			_selecting = false;
 		}
 
-		public bool IsPointerOverGameObject() => currentInputModule is PointerInputModule m && m.overUI;
-
 		// Called by the engine once a frame after LateUpdate.
 		internal static void StepCurrent()
 		{

@@ -56,8 +56,6 @@ namespace UnityEngine.UI
 		[SerializeField] SliderEvent m_OnValueChanged = new SliderEvent();
 
 		public SliderEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-		public float minValue { get => m_MinValue; set { m_MinValue = value; Set(m_Value); } }
-		public float maxValue { get => m_MaxValue; set { m_MaxValue = value; Set(m_Value); } }
 		public float value { get => m_Value; set => Set(value); }
 
 		public float normalizedValue
@@ -111,7 +109,6 @@ namespace UnityEngine.UI
 		[NonSerialized] bool _focused, _replaceAll;
 
 		public OnChangeEvent onValueChanged { get => m_OnValueChanged; set => m_OnValueChanged = value; }
-		public SubmitEvent onEndEdit { get => m_OnEndEdit; set => m_OnEndEdit = value; }
 		public bool isFocused => _focused;
 
 		public string text

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Events (UnityEvent, UnityEvent<T0>, UnityAction): runtime listeners, and persistent listeners as a saved scene holds them (target + method name, optional static argument), copied by Instantiate with remapped targets.
+// Stand-in for UnityEngine.Events (UnityEvent, UnityEvent<T0>): persistent listeners as a saved scene holds them (target + method name, optional static argument), copied by Instantiate with remapped targets.
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -6,9 +6,6 @@ using UnityEngine.Host;
 
 namespace UnityEngine.Events
 {
-	public delegate void UnityAction();
-	public delegate void UnityAction<T0>(T0 arg0);
-
 	public enum PersistentListenerMode { EventDefined, Void, Object, Int, Float, String, Bool }
 
 	[Serializable]
@@ -38,12 +35,9 @@ namespace UnityEngine.Events
 	public abstract class UnityEventBase
 	{
 		[SerializeField] List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
-		[NonSerialized] readonly List<Delegate> _listeners = new List<Delegate>();
 
 		// The parameter types of Invoke.
 		internal abstract Type[] ParameterTypes { get; }
-
-		public void RemoveAllListeners() => _listeners.Clear();
 
 		// As the editor wires a listener: without an argument the method takes the event's parameters (or none);
 		// with one (int, float, string, bool or an Object) it is called with that fixed value.
@@ -67,11 +61,7 @@ namespace UnityEngine.Events
 			m_PersistentCalls.Add(call);
 		}
 
-		internal void AddDelegate(Delegate d) => _listeners.Add(d);
-		internal void RemoveDelegate(Delegate d) => _listeners.Remove(d);
-
-		// Persistent listeners first, then (by the caller) the ones added at run time.
-		internal Delegate[] InvokePersistent(object arg0)
+		internal void InvokePersistent(object arg0)
 		{
 			foreach (PersistentCall call in m_PersistentCalls.ToArray())
 			{
@@ -89,7 +79,6 @@ namespace UnityEngine.Events
 				}
 				Engine.Invoke(call.target, method, call.mode == PersistentListenerMode.EventDefined ? arg0 : argument);
 			}
-			return _listeners.ToArray();
 		}
 
 		static MethodInfo Find(Type type, string name, Type[] types)
@@ -116,25 +105,13 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		internal override Type[] ParameterTypes => Type.EmptyTypes;
-		public void AddListener(UnityAction call) => AddDelegate(call);
-		public void RemoveListener(UnityAction call) => RemoveDelegate(call);
-		public void Invoke()
-		{
-			foreach (Delegate d in InvokePersistent(null))
-				((UnityAction)d)();
-		}
+		public void Invoke() => InvokePersistent(null);
 	}
 
 	[Serializable]
 	public abstract class UnityEvent<T0> : UnityEventBase
 	{
 		internal override Type[] ParameterTypes => new[] { typeof(T0) };
-		public void AddListener(UnityAction<T0> call) => AddDelegate(call);
-		public void RemoveListener(UnityAction<T0> call) => RemoveDelegate(call);
-		public void Invoke(T0 arg0)
-		{
-			foreach (Delegate d in InvokePersistent(arg0))
-				((UnityAction<T0>)d)(arg0);
-		}
+		public void Invoke(T0 arg0) => InvokePersistent(arg0);
 	}
 }

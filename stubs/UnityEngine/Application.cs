@@ -11,13 +11,11 @@ namespace UnityEngine
 
 		public static event LogCallback logMessageReceived;
 		public static bool isPlaying => true;
-		public static bool isEditor => false;
 		public static int targetFrameRate { get; set; } = -1;
 		public static string loadedLevelName => Engine.LoadedScene;
 
 		public static AsyncOperation LoadLevelAsync(string name) => Engine.LoadSceneAsync(name);
 		public static void OpenURL(string url) => Console.WriteLine("Application.OpenURL: " + url);
-		public static void Quit() => Console.WriteLine("Application.Quit");
 
 		internal static void RaiseLog(string text, LogType type) => logMessageReceived?.Invoke(text, "", type);
 	}

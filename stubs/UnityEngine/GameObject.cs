@@ -18,12 +18,6 @@ namespace UnityEngine
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
 
-		public GameObject(string name, params Type[] components) : this(name, false)
-		{
-			foreach (Type t in components)
-				AddComponent(t);
-		}
-
 		internal GameObject(string name, bool forClone)
 		{
 			this.name = name;
@@ -33,7 +27,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform => _transform;
-		public GameObject gameObject => this;
 		public string tag { get; set; } = "Untagged";
 		public int layer { get; set; }
 		public bool isStatic { get; set; }
@@ -83,7 +76,7 @@ namespace UnityEngine
 				return _transform;
 			}
 			foreach (RequireComponent rc in type.GetCustomAttributes<RequireComponent>(true))
-				foreach (Type required in new[] { rc.m_Type0, rc.m_Type1, rc.m_Type2 })
+				foreach (Type required in new[] { rc.m_Type0, rc.m_Type1 })
 					if (required != null && GetComponent(required) == null)
 						AddComponent(required);
 			var c = (Component)Activator.CreateInstance(type, true);
@@ -104,16 +97,10 @@ namespace UnityEngine
 		}
 
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-		public Component GetComponent(string type) => components.Find(c => !c.destroyed && c.GetType().Name == type);
-		public bool TryGetComponent<T>(out T component) => (component = GetComponent<T>()) != null;
 		public T[] GetComponents<T>() => Collect<T>(false, false, true).ToArray();
-		public Component[] GetComponents(Type type) => Collect(type, false, false, true).ConvertAll(o => (Component)o).ToArray();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => FirstOf(Collect<T>(true, false, includeInactive));
-		public Component GetComponentInChildren(Type type, bool includeInactive = false) => FirstOf(Collect(type, true, false, includeInactive)) as Component;
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Collect<T>(true, false, includeInactive).ToArray();
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results) => results.AddRange(Collect<T>(true, false, includeInactive));
 		public T GetComponentInParent<T>() => FirstOf(Collect<T>(false, true, false));
-		public T[] GetComponentsInParent<T>(bool includeInactive = false) => Collect<T>(false, true, includeInactive).ToArray();
 
 		static T FirstOf<T>(List<T> list) => list.Count > 0 ? list[0] : default;
 
@@ -134,30 +121,8 @@ namespace UnityEngine
 			return found;
 		}
 
-		// Messages.
-
-		public void SendMessage(string methodName, object value = null) => Engine.SendToAll(this, methodName, value);
-		public void SendMessage(string methodName, object value, SendMessageOptions options) => Engine.SendToAll(this, methodName, value);
-
 		// Finding.
-
-		public static GameObject Find(string name)
-		{
-			foreach (GameObject go in Engine.SceneObjects)
-				if (go.activeInHierarchy && go.name == name)
-					return go;
-			return null;
-		}
-
-		public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			GameObject[] all = FindGameObjectsWithTag(tag);
-			return all.Length > 0 ? all[0] : null;
-		}
 
 		public static GameObject[] FindGameObjectsWithTag(string tag) => Engine.SceneObjects.FindAll(go => go.activeInHierarchy && go.tag == tag).ToArray();
 	}
-
-	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 }

@@ -13,7 +13,7 @@ namespace UnityEngine
 		Mouse0, Mouse1, Mouse2
 	}
 
-	public enum CursorMode { Auto, ForceSoftware }
+	public enum CursorMode { Auto }
 
 	public static class Input
 	{
@@ -28,7 +28,6 @@ namespace UnityEngine
 		public static bool GetKey(KeyCode key) => _held.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => _pressedNow.Contains(key);
 		public static bool GetKeyUp(KeyCode key) => _releasedNow.Contains(key);
-		public static bool GetMouseButton(int button) => GetKey(KeyCode.Mouse0 + button);
 		public static bool GetMouseButtonDown(int button) => GetKeyDown(KeyCode.Mouse0 + button);
 		public static bool GetMouseButtonUp(int button) => GetKeyUp(KeyCode.Mouse0 + button);
 

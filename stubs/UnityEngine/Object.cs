@@ -6,9 +6,6 @@ using UnityEngine.Host;
 
 namespace UnityEngine
 {
-	[Flags]
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8, DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61 }
-
 	public class Object
 	{
 		static int _nextId;
@@ -17,7 +14,6 @@ namespace UnityEngine
 		[NonSerialized] string _name = "";
 
 		public virtual string name { get => _name; set => _name = value ?? ""; }
-		public HideFlags hideFlags { get; set; }
 
 		public int GetInstanceID() => _id;
 		public override int GetHashCode() => _id;
@@ -60,14 +56,9 @@ namespace UnityEngine
 		// Instantiation.
 
 		public static Object Instantiate(Object original) => Clone(original, null, null, false);
-		public static Object Instantiate(Object original, Transform parent) => Clone(original, parent, null, false);
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Clone(original, parent, null, instantiateInWorldSpace);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Clone(original, null, (position, rotation), true);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Clone(original, parent, (position, rotation), true);
 		public static T Instantiate<T>(T original) where T : Object => (T)Clone(original, null, null, false);
 		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Clone(original, parent, null, false);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Clone(original, null, (position, rotation), true);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Clone(original, parent, (position, rotation), true);
 
 		static Object Clone(Object original, Transform parent, (Vector3, Quaternion)? pose, bool worldSpace)
 		{

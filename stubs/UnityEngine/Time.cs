@@ -11,8 +11,6 @@ namespace UnityEngine
 		public static float unscaledDeltaTime { get; private set; }
 		public static float unscaledTime { get; private set; }
 		public static float realtimeSinceStartup { get; private set; }
-		public static float fixedDeltaTime { get; set; } = FrameLength;
-		public static float timeSinceLevelLoad => time;
 		public static int frameCount { get; private set; }
 
 		internal static void Advance()

@@ -9,7 +9,7 @@ using Transition = UnityEngine.RuntimeAnimatorController.Transition;
 
 namespace UnityEngine
 {
-	public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
+	public enum AnimatorUpdateMode { Normal = 0, UnscaledTime = 2 }
 
 	public class Animator : Behaviour
 	{

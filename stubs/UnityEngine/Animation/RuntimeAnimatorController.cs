@@ -6,7 +6,7 @@ namespace UnityEngine
 	public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
 
 	// The editor's condition modes, as the controller's transitions use them.
-	public enum AnimatorConditionMode { If = 1, IfNot = 2, Greater = 3, Less = 4, Equals = 6, NotEqual = 7 }
+	public enum AnimatorConditionMode { If = 1, IfNot = 2, Greater = 3, Less = 4, Equals = 6 }
 
 	public class AnimatorControllerParameter
 	{
@@ -60,13 +60,6 @@ namespace UnityEngine
 				states.Add(state);
 				defaultState = defaultState ?? state;
 				return state;
-			}
-
-			public Transition AddAnyStateTransition(State destination)
-			{
-				var t = new Transition { destination = destination };
-				anyStateTransitions.Add(t);
-				return t;
 			}
 		}
 

@@ -1,4 +1,4 @@
-// Stand-in for the engine's coroutine and Invoke scheduler: resumes each routine according to what it yielded.
+// Stand-in for the engine's coroutine scheduler: resumes each routine according to what it yielded.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -7,15 +7,7 @@ namespace UnityEngine.Host
 {
 	internal static class Coroutines
 	{
-		class Invocation
-		{
-			public MonoBehaviour owner;
-			public string method;
-			public float time, repeat;
-		}
-
 		static readonly List<Coroutine> _running = new List<Coroutine>();
-		static readonly List<Invocation> _invokes = new List<Invocation>();
 
 		public static Coroutine Start(MonoBehaviour owner, IEnumerator routine, Coroutine parent = null)
 		{
@@ -48,7 +40,7 @@ namespace UnityEngine.Host
 			c.yieldFrame = Time.frameCount;
 			c.resumeAt = yielded is WaitForSeconds w ? Time.time + w.seconds : 0f;
 			c.waitingFor = yielded;
-			if (yielded is IEnumerator nested && !(yielded is CustomYieldInstruction))
+			if (yielded is IEnumerator nested)
 			{
 				var child = new Coroutine { owner = c.owner, routine = nested, parent = c };
 				c.waitingFor = child;
@@ -75,8 +67,6 @@ namespace UnityEngine.Host
 					return phase == Phase.Fixed;
 				case Coroutine other:
 					return phase == Phase.Update && other.done;
-				case CustomYieldInstruction custom:
-					return phase == Phase.Update && !custom.keepWaiting;
 				case AsyncOperation op:
 					return phase == Phase.Update && op.isDone;
 				case WaitForSeconds _:
@@ -102,23 +92,6 @@ namespace UnityEngine.Host
 				if (Ready(c, phase))
 					Step(c);
 			}
-			if (phase != Phase.Update)
-				return;
-			foreach (Invocation inv in _invokes.ToArray())
-			{
-				if (!inv.owner)
-				{
-					_invokes.Remove(inv);
-					continue;
-				}
-				if (Time.time < inv.time)
-					continue;
-				if (inv.repeat < 0f)
-					_invokes.Remove(inv);
-				else
-					inv.time += Mathf.Max(inv.repeat, 0.0001f);
-				Engine.Send(inv.owner, inv.method);
-			}
 		}
 
 		static void Kill(Coroutine c)
@@ -133,17 +106,5 @@ namespace UnityEngine.Host
 				if (c.owner == (object)owner && which(c))
 					Kill(c);
 		}
-
-		public static void Invoke(MonoBehaviour owner, string method, float delay, float repeat)
-		{
-			_invokes.Add(new Invocation { owner = owner, method = method, time = Time.time + delay, repeat = repeat });
-		}
-
-		public static void CancelInvoke(MonoBehaviour owner, string method)
-		{
-			_invokes.RemoveAll(i => i.owner == (object)owner && (method == null || i.method == method));
-		}
-
-		public static bool IsInvoking(MonoBehaviour owner, string method) => _invokes.Exists(i => i.owner == (object)owner && i.method == method);
 	}
 }

@@ -287,10 +287,7 @@ namespace UnityEngine.Host
 					Send(b, "OnDestroy");
 			}
 			if (c is MonoBehaviour mb)
-			{
 				Coroutines.Stop(mb, _ => true);
-				Coroutines.CancelInvoke(mb, null);
-			}
 			c.destroyed = true;
 		}
 
@@ -339,13 +336,6 @@ namespace UnityEngine.Host
 				Debug.LogException(e.InnerException);
 				return null;
 			}
-		}
-
-		internal static void SendToAll(GameObject go, string name, object arg)
-		{
-			foreach (Component c in go.components.ToArray())
-				if (c is MonoBehaviour)
-					Send(c, name, arg);
 		}
 
 		sealed class Scope : IDisposable

@@ -34,37 +34,6 @@ namespace UnityEngine
 		// The point of the box nearest to p (p itself when inside).
 		public Vector3 ClosestPoint(Vector3 p) => Vector3.Max(min, Vector3.Min(max, p));
 
-		public bool IntersectRay(Ray ray) => IntersectRay(ray, out _);
-
-		// Slab test; distance is where the ray enters the box, negative when it starts inside.
-		public bool IntersectRay(Ray ray, out float distance)
-		{
-			float near = float.NegativeInfinity, far = float.PositiveInfinity;
-			Vector3 lo = min, hi = max, o = ray.origin, d = ray.direction;
-			for (int i = 0; i < 3; i++)
-			{
-				float oi = i == 0 ? o.x : i == 1 ? o.y : o.z;
-				float di = i == 0 ? d.x : i == 1 ? d.y : d.z;
-				float loi = i == 0 ? lo.x : i == 1 ? lo.y : lo.z;
-				float hii = i == 0 ? hi.x : i == 1 ? hi.y : hi.z;
-				if (MathF.Abs(di) < 1e-12f)
-				{
-					if (oi < loi || oi > hii)
-					{
-						distance = 0f;
-						return false;
-					}
-					continue;
-				}
-				float t1 = (loi - oi) / di, t2 = (hii - oi) / di;
-				near = MathF.Max(near, MathF.Min(t1, t2));
-				far = MathF.Min(far, MathF.Max(t1, t2));
-			}
-			bool hit = near <= far && far >= 0f;
-			distance = hit ? near : 0f;
-			return hit;
-		}
-
 		public static bool operator ==(Bounds a, Bounds b) => a.center == b.center && a.extents == b.extents;
 		public static bool operator !=(Bounds a, Bounds b) => !(a == b);
 

@@ -12,8 +12,6 @@ namespace UnityEngine
 		public float m02, m12, m22, m32;
 		public float m03, m13, m23, m33;
 
-		public static Matrix4x4 identity => new Matrix4x4 { m00 = 1f, m11 = 1f, m22 = 1f, m33 = 1f };
-
 		// Column-major: index r + 4c.
 		float[] ToArray() => new[] { m00, m10, m20, m30, m01, m11, m21, m31, m02, m12, m22, m32, m03, m13, m23, m33 };
 
@@ -56,18 +54,6 @@ namespace UnityEngine
 			m22 = -2f / (zFar - zNear), m23 = -(zFar + zNear) / (zFar - zNear),
 			m33 = 1f,
 		};
-
-		public Matrix4x4 transpose
-		{
-			get
-			{
-				float[] a = ToArray(), t = new float[16];
-				for (int r = 0; r < 4; r++)
-					for (int c = 0; c < 4; c++)
-						t[c + r * 4] = a[r + c * 4];
-				return FromArray(t);
-			}
-		}
 
 		// Gauss-Jordan with partial pivoting; a singular matrix gives all zeros.
 		public Matrix4x4 inverse
@@ -120,14 +106,6 @@ namespace UnityEngine
 					for (int k = 0; k < 4; k++)
 						p[r + c * 4] += x[r + k * 4] * y[k + c * 4];
 			return FromArray(p);
-		}
-
-		// Full transform with the divide by w (for projections).
-		public Vector3 MultiplyPoint(Vector3 p)
-		{
-			Vector3 v = MultiplyPoint3x4(p);
-			float w = m30 * p.x + m31 * p.y + m32 * p.z + m33;
-			return v / w;
 		}
 
 		// Affine transform: rotation/scale then translation, no divide.

@@ -97,7 +97,7 @@ namespace UnityEngine
 		}
 	}
 
-	public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
+	public enum CollisionFlags { None = 0, Below = 4 }
 
 	// An upright capsule that moves by Move/SimpleMove: it walks freely and lands on solid colliders below it.
 	public class CharacterController : Collider

@@ -17,15 +17,5 @@ namespace UnityEngine
 		public static implicit operator LayerMask(int mask) => new LayerMask { m_Mask = mask };
 
 		public static int NameToLayer(string layerName) => string.IsNullOrEmpty(layerName) ? -1 : Array.IndexOf(Names, layerName);
-		public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? Names[layer] : "";
-
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			foreach (string name in layerNames)
-				if (NameToLayer(name) is int layer && layer >= 0)
-					mask |= 1 << layer;
-			return mask;
-		}
 	}
 }

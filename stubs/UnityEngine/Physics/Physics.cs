@@ -6,7 +6,7 @@ using UnityEngine.Host;
 
 namespace UnityEngine
 {
-	public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
+	public enum QueryTriggerInteraction { UseGlobal = 0, Collide = 2 }
 
 	public struct RaycastHit
 	{
@@ -17,7 +17,6 @@ namespace UnityEngine
 		public float distance { get; set; }
 		public Collider collider => m_Collider;
 		public Transform transform => m_Collider != null ? m_Collider.transform : null;
-		public Rigidbody rigidbody => m_Collider != null ? m_Collider.attachedRigidbody : null;
 	}
 
 	public static class Physics

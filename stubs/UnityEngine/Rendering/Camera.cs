@@ -7,10 +7,10 @@ using UnityEngine.Host;
 
 namespace UnityEngine
 {
-	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3 }
 
 	[Flags]
-	public enum DepthTextureMode { None = 0, Depth = 1, DepthNormals = 2, MotionVectors = 4 }
+	public enum DepthTextureMode { None = 0, Depth = 1 }
 
 	public class Camera : Behaviour
 	{
@@ -50,8 +50,6 @@ namespace UnityEngine
 			get => _aspect > 0f ? _aspect : (float)pixelWidth / pixelHeight;
 			set => _aspect = value;
 		}
-
-		public void ResetAspect() => _aspect = 0f;
 
 		public Matrix4x4 projectionMatrix => orthographic
 			? Matrix4x4.Ortho(-orthographicSize * aspect, orthographicSize * aspect, -orthographicSize, orthographicSize, nearClipPlane, farClipPlane)

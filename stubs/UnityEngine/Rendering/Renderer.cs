@@ -9,9 +9,6 @@ namespace UnityEngine
 		public bool enabled = true;
 		Material[] _materials = new Material[0];
 
-		// Drawn while enabled on an active GameObject.
-		public bool isVisible => enabled && gameObject.activeInHierarchy;
-
 		// The world box around a unit cube under the transform.
 		public Bounds bounds
 		{
@@ -48,17 +45,6 @@ namespace UnityEngine
 		{
 			get => _materials.Length > 0 ? Own(0) : null;
 			set => sharedMaterial = value;
-		}
-
-		public Material[] materials
-		{
-			get
-			{
-				for (int i = 0; i < _materials.Length; i++)
-					Own(i);
-				return sharedMaterials;
-			}
-			set => sharedMaterials = value;
 		}
 
 		Material Own(int i)
@@ -100,7 +86,6 @@ namespace UnityEngine
 
 		public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
 
-		public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
 		public void SetFloat(int id, float value) => _values[id] = value;
 		public void SetColor(string name, Color value) => SetColor(Shader.PropertyToID(name), value);
 		public void SetColor(int id, Color value) => _values[id] = value;
@@ -117,7 +102,6 @@ namespace UnityEngine
 		T Get<T>(string name) => _values.TryGetValue(Shader.PropertyToID(name), out object v) && v is T t ? t : default;
 
 		public void SetOverrideTag(string tag, string value) => _tags[tag] = value;
-		public string GetTag(string tag, bool searchFallbacks) => _tags.TryGetValue(tag, out string v) ? v : "";
 	}
 
 	public sealed class Shader : Object

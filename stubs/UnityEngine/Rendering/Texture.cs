@@ -4,8 +4,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum FilterMode { Point, Bilinear, Trilinear }
-	public enum TextureWrapMode { Repeat, Clamp, Mirror, MirrorOnce }
+	public enum FilterMode { Point, Bilinear }
+	public enum TextureWrapMode { Repeat, Clamp }
 
 	public class Texture : Object
 	{
@@ -27,7 +27,6 @@ namespace UnityEngine
 		}
 
 		public void SetPixel(int x, int y, Color color) => _pixels[Index(x, y)] = color;
-		public Color GetPixel(int x, int y) => _pixels[Index(x, y)];
 		public void Apply() { }
 
 		int Index(int x, int y) => Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1);
