@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Texture, Texture2D, RenderTexture, Sprite, Graphics and GL: textures keep their size, settings and pixels; blits and GL calls draw nothing.
+// Stand-in for UnityEngine.Texture, Texture2D, RenderTexture, Sprite, Graphics and GL: textures keep their size and settings; blits and GL calls draw nothing.
 using System;
 using System.Collections.Generic;
 
@@ -17,21 +17,17 @@ namespace UnityEngine
 
 	public class Texture2D : Texture
 	{
-		Color[] _pixels;
-
 		public Texture2D(int width, int height)
 		{
 			this.width = width;
 			this.height = height;
-			_pixels = new Color[width * height];
 		}
 
-		public void SetPixel(int x, int y, Color color) => _pixels[Index(x, y)] = color;
+		// Nothing reads pixels back and nothing is drawn, so setting them keeps nothing.
+		public void SetPixel(int x, int y, Color color) { }
 		public void Apply() { }
 
-		int Index(int x, int y) => Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1);
-
-		// Takes the size from a PNG's header (no decoding: the pixels read blank).
+		// Takes the size from a PNG's header (no decoding).
 		public bool LoadImage(byte[] data)
 		{
 			byte[] png = { 0x89, (byte)'P', (byte)'N', (byte)'G', 0x0D, 0x0A, 0x1A, 0x0A };
@@ -39,7 +35,6 @@ namespace UnityEngine
 				return false;
 			width = BigEndian(data, 16);
 			height = BigEndian(data, 20);
-			_pixels = new Color[width * height];
 			return true;
 		}
 
