@@ -89,6 +89,7 @@ namespace Tests
 			// Ada gets away: out of sight, the enemy walks back to its spawner and idles there.
 			Place(ada, 0f, 0f, 0f);
 			Assert.True(Play.Until(() => enemy.CurrentAction is BehaviorActions.MoveToPositionAction, 30));
+			Assert.Same(enemy.Entity.agent.spawnLocation, enemy.Target);
 			Assert.True(Play.Until(() => enemy.CurrentAction is BehaviorActions.IdleAction, 600));
 			Assert.True(Vector3.Distance(enemy.transform.position, EnemySpawn) < 1f);
 			Assert.Empty(Engine.Exceptions);
@@ -265,7 +266,7 @@ namespace Tests
 			Assert.Equal(0.1f, ada.healthMod.CurrentHealth(), 3);
 		}
 
-		// However it is hit after death, an entity dies once: one DeathAction, one count off the active enemies.
+		// However it is hit after death, an entity dies once: one DeathAction, one count off the active enemies, one casualty.
 		[Fact]
 		public void DeathHappensOnce()
 		{
@@ -280,6 +281,11 @@ namespace Tests
 			Assert.Same(death, enemy.CurrentAction);
 			Assert.Equal(active - 1, LevelDirector.Instance.CurrentActiveEnemies);
 			Assert.DoesNotContain(Play.Log, l => l.Contains("double death"));
+
+			// A killing blow that also starts a bleed-out is one death.
+			ada.healthMod.RemoveHealth(1000f);
+			Assert.Equal(new[] { ada.stats.Name }, LevelDirector.Instance.Casualties);
+			Assert.DoesNotContain(Play.Log, l => l.Contains("Double ragdoll"));
 		}
 	}
 }

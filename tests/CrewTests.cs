@@ -207,11 +207,24 @@ namespace Tests
 		}
 
 		[Fact]
-		public void ARightClickMovesTheSelectionAlongAPathAroundTheWalls()
+		public void ARightClickMovesTheSelectionInFormationAlongAPathAroundTheWalls()
 		{
 			CompoundEntity[] crew = Recruits();
-			Play.Run(BoxAround(crew), "rclick 14 1");
+			Play.Run(BoxAround(crew));
+			Selectable[] order = Selected();
+			Vector3 from = order.Aggregate(Vector3.zero, (s, u) => s + u.transform.position) / order.Length;
+			Play.Run("rclick 14 1");
 			Assert.Equal(3, Play.Screen().Count(l => l.StartsWith("world 'Reticle'")));
+			// The formation's nodes, turned to face the order.
+			Vector3 to = new Vector3(14f, 0f, 1f);
+			Quaternion facing = Quaternion.LookRotation(new Vector3(to.x - from.x, 0f, to.z - from.z));
+			Vector3[] nodes = { Vector3.zero, new Vector3(-1.5f, 0f, -1.5f), new Vector3(1.5f, 0f, -1.5f) };
+			for (int i = 0; i < order.Length; i++)
+			{
+				Vector3 expected = to + facing * nodes[i];
+				Vector3 staged = order[i].Entity.agent.target.position;
+				Assert.True(Flat(staged - expected).magnitude < 0.3f, $"unit {i} staged at {staged}, expected {expected}");
+			}
 			Vector3[] targets = crew.Select(c => c.agent.target.position).ToArray();
 			bool throughTheOpening = true;
 			Assert.True(Play.Until(() =>
@@ -227,25 +240,6 @@ namespace Tests
 			for (int i = 0; i < crew.Length; i++)
 				Assert.True(Flat(crew[i].transform.position - targets[i]).magnitude < 0.5f);
 			Assert.Equal(0, Play.Screen().Count(l => l.StartsWith("world 'Reticle'")));
-		}
-
-		[Fact]
-		public void AFormationPlacesSeveralUnitsOnItsNodesFacingTheOrder()
-		{
-			CompoundEntity[] crew = Recruits();
-			Play.Run(BoxAround(crew));
-			Selectable[] order = Selected();
-			Vector3 from = order.Aggregate(Vector3.zero, (s, u) => s + u.transform.position) / order.Length;
-			Play.Run("rclick 14 1");
-			Vector3 to = new Vector3(14f, 0f, 1f);
-			Quaternion facing = Quaternion.LookRotation(new Vector3(to.x - from.x, 0f, to.z - from.z));
-			Vector3[] nodes = { Vector3.zero, new Vector3(-1.5f, 0f, -1.5f), new Vector3(1.5f, 0f, -1.5f) };
-			for (int i = 0; i < order.Length; i++)
-			{
-				Vector3 expected = to + facing * nodes[i];
-				Vector3 staged = order[i].Entity.agent.target.position;
-				Assert.True(Flat(staged - expected).magnitude < 0.3f, $"unit {i} staged at {staged}, expected {expected}");
-			}
 		}
 
 		[Fact]

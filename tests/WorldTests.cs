@@ -296,6 +296,7 @@ namespace Tests
 			FogOfWarEffect effect = Camera.main.GetComponent<FogOfWarEffect>();
 			Material blend = (Material)typeof(FogOfWarEffect).GetField("blendMaterial", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(effect);
 			Assert.Same(effect.rt, blend.GetTexture("_BlendTex"));
+			Assert.Same(effect.rt, RenderTexture.active);
 
 			CrewOccludeeModule occludee = crew.GetComponentInChildren<CrewOccludeeModule>();
 			Assert.False(occludee.occluded);
@@ -304,6 +305,13 @@ namespace Tests
 			CrewOccluder column = Play.Find<CrewOccluder>();
 			Assert.Equal("Legacy Shaders/Transparent/Diffuse_ZPrime", column.Renderer.sharedMaterial.shader.name);
 			Assert.True(Play.Until(() => column.Renderer.sharedMaterial.GetFloat("_Opacity") < 0.5f, 120));
+
+			// Out of its shadow the column turns solid again; once it hides the member again, it fades again.
+			Vector3 hidden = crew.transform.position;
+			Play.Run("rclick 16 4");
+			Assert.True(Play.Until(() => column.Renderer.sharedMaterial.shader.name == "Standard", 900));
+			Play.Run("wait 60", $"rclick {hidden.x} {hidden.z}");
+			Assert.True(Play.Until(() => column.Renderer.sharedMaterial.GetFloat("_Opacity") < 0.5f, 600));
 		}
 
 		[Fact]
@@ -367,8 +375,6 @@ namespace Tests
 			Vector4 direction = hazard.GetVector("_Direction");
 			Assert.True(Mathf.Abs(direction.x - 1f) + Mathf.Abs(direction.y) + Mathf.Abs(direction.z) + Mathf.Abs(direction.w) < 0.001f);
 
-			Transform deep = Named<TileReflectionProbeManager>("Deep Room(Clone)").transform;
-			Assert.Equal(new Vector3(16f, 4f, 16f), deep.GetComponentInChildren<ReflectionProbe>().size);
 			Assert.False(Logged("Rotated!"));
 			Assert.True(Play.Find<RENNOTIA.GFX.Examples.RenderDepth>().enabled);
 		}

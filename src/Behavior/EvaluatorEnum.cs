@@ -1,15 +1,15 @@
 namespace RENNOTIA.Behavior
 {
-    /// <summary>
-    /// The relation an evaluator tests between its operands a and b.
-    /// </summary>
-    public enum Evaluator
-    {
-        EqualTo,
-        NotEqualTo,
-        LessThan,
-        LessThanEqualTo,
-        GreaterThan,
-        GreaterThanEqualTo
-    }
+	/// <summary>
+	/// The relation an evaluator tests between its operands a and b.
+	/// </summary>
+	public enum Evaluator
+	{
+		EqualTo,
+		NotEqualTo,
+		LessThan,
+		LessThanEqualTo,
+		GreaterThan,
+		GreaterThanEqualTo
+	}
 }

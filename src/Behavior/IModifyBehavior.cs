@@ -1,10 +1,10 @@
 namespace RENNOTIA.Behavior
 {
-    /// <summary>
-    /// Owns active BehaviorModifiers; a modifier that completes asks its owner to remove it.
-    /// </summary>
-    public interface IModifyBehavior
-    {
-        void RemoveModifier(BehaviorModifier modifier);
-    }
+	/// <summary>
+	/// Owns active BehaviorModifiers; a modifier that completes asks its owner to remove it.
+	/// </summary>
+	public interface IModifyBehavior
+	{
+		void RemoveModifier(BehaviorModifier modifier);
+	}
 }

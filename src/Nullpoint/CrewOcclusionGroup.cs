@@ -96,7 +96,7 @@ namespace RENNOTIA.Nullpoint{
                 targetAlpha = 1;
             }
 
-            canRemove = active && alpha >= 0.999f;
+            canRemove |= active && alpha >= 0.999f;
 
             if (canRemove) {
                 SetOccluder (false);

@@ -8,19 +8,19 @@ namespace DunGen
 	{
 		public event Action<DungenCharacter, Tile, Tile> OnTileChanged;
 
-		public Tile CurrentTile { get; private set; }
+		Tile currentTile;
 
 		void Update()
 		{
 			Vector3 p = transform.position;
-			if (CurrentTile != null && CurrentTile.isActiveAndEnabled && Over(CurrentTile, p))
+			if (currentTile != null && currentTile.isActiveAndEnabled && Over(currentTile, p))
 				return;
 			foreach (Tile tile in Tile.Live)
 			{
-				if (tile != CurrentTile && Over(tile, p))
+				if (tile != currentTile && Over(tile, p))
 				{
-					Tile previous = CurrentTile;
-					CurrentTile = tile;
+					Tile previous = currentTile;
+					currentTile = tile;
 					OnTileChanged?.Invoke(this, previous, tile);
 					return;
 				}

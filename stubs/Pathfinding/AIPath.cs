@@ -12,7 +12,6 @@ namespace Pathfinding
 	{
 		public Transform target;
 		public float repathRate = 0.5f;
-		public bool canSearch = true;
 		public bool canMove = true;
 		public float Speed = 3f;
 		// Share of the remaining turn taken per second.
@@ -67,7 +66,7 @@ namespace Pathfinding
 		{
 			while (true)
 			{
-				if (canSearch && target != null && Time.time - _lastRepath >= repathRate)
+				if (target != null && Time.time - _lastRepath >= repathRate)
 					SearchPath();
 				yield return null;
 			}

@@ -12,7 +12,7 @@ namespace Pathfinding
 		public RecastGraph recastGraph = new RecastGraph();
 	}
 
-	// Marks its object as an obstacle for the scan, as the tag "Unwalkable" does.
+	// Marks its object as an obstacle for the scan.
 	public class RecastMeshObj : MonoBehaviour { }
 
 	public class GraphNode
@@ -121,13 +121,13 @@ namespace Pathfinding
 			FloodAreas();
 		}
 
-		// The world boxes of the solid colliders and the renderers of active objects tagged Unwalkable or carrying a RecastMeshObj.
+		// The world boxes of the solid colliders and the renderers of active objects carrying a RecastMeshObj.
 		static List<Bounds> Obstacles()
 		{
 			var list = new List<Bounds>();
 			foreach (GameObject go in Engine.SceneObjects)
 			{
-				if (!go.activeInHierarchy || go.tag != "Unwalkable" && go.GetComponent<RecastMeshObj>() == null)
+				if (!go.activeInHierarchy || go.GetComponent<RecastMeshObj>() == null)
 					continue;
 				foreach (Collider c in go.GetComponents<Collider>())
 					if (c.enabled && !c.isTrigger)

@@ -8,14 +8,30 @@ namespace RENNOTIA.GFX.Utils
     public static class ImageEffects
     {
         /// <summary>
-        /// Draws src into dst through the material, with src bound to the material under
-        /// srcTexProp. The quad and projection say where src lands in dst and clear what happens
-        /// to the rest; this plain blit covers the whole target, so neither changes the result.
+        /// Makes dst the active target, clears it as clear says, then draws the quad through the
+        /// projection with the material, src bound to it under srcTexProp. Only the quad's area of
+        /// dst is drawn; the rest keeps what the clear left.
         /// </summary>
         public static void BlitWithMaterial(Material material, RenderTexture src, RenderTexture dst, Matrix4x4 projection, Quad quad, ClearInstructions clear, string srcTexProp)
         {
+            RenderTexture.active = dst;
+            ClearInstructions.Invoke(clear);
             material.SetTexture(srcTexProp, src);
-            Graphics.Blit(src, dst, material);
+
+            GL.PushMatrix();
+            GL.LoadProjectionMatrix(projection);
+            material.SetPass(0);
+            GL.Begin(GL.QUADS);
+            GL.TexCoord2(quad.texcoords.bl.x, quad.texcoords.bl.y);
+            GL.Vertex(quad.position.bl);
+            GL.TexCoord2(quad.texcoords.br.x, quad.texcoords.br.y);
+            GL.Vertex(quad.position.br);
+            GL.TexCoord2(quad.texcoords.tr.x, quad.texcoords.tr.y);
+            GL.Vertex(quad.position.tr);
+            GL.TexCoord2(quad.texcoords.tl.x, quad.texcoords.tl.y);
+            GL.Vertex(quad.position.tl);
+            GL.End();
+            GL.PopMatrix();
         }
     }
 }

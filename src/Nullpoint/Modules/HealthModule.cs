@@ -448,7 +448,7 @@ namespace RENNOTIA.Nullpoint.Modules
 
 			_currentHealth = Mathf.Max(0, _currentHealth);
 
-			if (_currentHealth == 0)
+			if (_currentHealth == 0 && !dead)
 			{
 				Entity.destructable.Die(damageData);
 			}

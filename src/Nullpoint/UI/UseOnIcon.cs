@@ -11,14 +11,6 @@ namespace RENNOTIA.Nullpoint.UI
     {
         public Image image;
 
-        void Awake()
-        {
-            if (image == null)
-            {
-                image = GetComponent<Image>();
-            }
-        }
-
         void OnEnable()
         {
             image.enabled = true;

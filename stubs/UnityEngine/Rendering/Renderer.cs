@@ -102,6 +102,9 @@ namespace UnityEngine
 		T Get<T>(string name) => _values.TryGetValue(Shader.PropertyToID(name), out object v) && v is T t ? t : default;
 
 		public void SetOverrideTag(string tag, string value) => _tags[tag] = value;
+
+		// Nothing is drawn: the pass is only taken as the one to draw with.
+		public bool SetPass(int pass) => true;
 	}
 
 	public sealed class Shader : Object

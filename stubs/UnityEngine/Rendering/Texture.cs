@@ -55,6 +55,8 @@ namespace UnityEngine
 			this.depth = depth;
 		}
 
+		public static RenderTexture active { get; set; }
+
 		public void Release() { }
 
 		public static RenderTexture GetTemporary(int width, int height, int depth = 0)
@@ -90,6 +92,15 @@ namespace UnityEngine
 
 	public static class GL
 	{
+		public const int QUADS = 7;
+
 		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor, float depth = 1f) { }
+		public static void PushMatrix() { }
+		public static void PopMatrix() { }
+		public static void LoadProjectionMatrix(Matrix4x4 mat) { }
+		public static void Begin(int mode) { }
+		public static void TexCoord2(float x, float y) { }
+		public static void Vertex(Vector3 v) { }
+		public static void End() { }
 	}
 }

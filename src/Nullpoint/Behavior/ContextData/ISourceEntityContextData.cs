@@ -5,7 +5,6 @@ namespace RENNOTIA.Nullpoint.Behavior.ContextData
     /// </summary>
     public interface ISourceEntityContextData
     {
-        VisibleEntity GetSource();
         T GetSource<T>() where T : VisibleEntity;
     }
 }

@@ -16,6 +16,7 @@ namespace RENNOTIA.Nullpoint.Behavior.Nodes
 		{
 			AIBehaviors ai = (AIBehaviors)actor;
 			
+			ai.Target = ai.Entity.agent.spawnLocation;
 			ai.Entity.agent.target.position = ai.Entity.agent.spawnLocation.position;
 			
 			return base.Enter(actor, context);
