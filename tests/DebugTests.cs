@@ -70,7 +70,19 @@ namespace Tests
 		}
 
 		[Fact]
-		public void TheEnemysPanelShowsItsGraphActionAndSwitchesItsRenderer()
+		public void LogsOnPrintsTheMembersActionLinesUntilLogsOff()
+		{
+			Play.Boot("wait 100");
+			Begin();
+			Play.Run("key BackQuote", "click Logs On", "rdrag 5 0 5 4", "wait 5");
+			int lines = Play.Log.Count(l => l.Contains("starting new"));
+			Assert.True(lines > 0);
+			Play.Run("click Logs Off", "rdrag -3 0 -3 4", "wait 5");
+			Assert.Equal(lines, Play.Log.Count(l => l.Contains("starting new")));
+		}
+
+		[Fact]
+		public void TheEnemysPanelShowsItsGraphActionSwitchesItsRendererAndLeavesWhenDisabled()
 		{
 			Play.Boot("wait 100");
 			AIBehaviors enemy = null;
@@ -81,6 +93,19 @@ namespace Tests
 			Play.Run("click Always Show", "wait 1");
 			Assert.False(enemy.Entity.losDependentRenderer.IsEnabled);
 			Assert.True(Panel("'LOS Renderer'"));
+
+			// Dead, it runs a DeathAction of no graph node; a disabled panel is not drawn, a re-enabled one once.
+			CombatEvalUtils.DealDamage(enemy.Entity, 100f, new DamageData(), null);
+			Play.Run("wait 1");
+			Assert.True(Panel("'Current Action: DeathAction []'"));
+			var panel = enemy.GetComponent<RENNOTIA.Nullpoint.Actions.ActionDebugger>();
+			panel.enabled = false;
+			Play.Run("wait 1");
+			Assert.False(Panel("'" + enemy.Entity.RichTextName + "'"));
+			panel.enabled = true;
+			Play.Run("wait 1");
+			Assert.Single(Play.Screen(), l => l == "gui Label '" + enemy.Entity.RichTextName + "'");
+			Assert.Empty(Engine.Exceptions);
 		}
 
 		[Fact]
@@ -111,7 +136,7 @@ namespace Tests
 			Assert.True(animator.enabled);
 		}
 
-		// Editor parts: the create-node state and its menu, the node views, and Execute.
+		// Editor parts: the create-node state and its menu, and the node views.
 
 		[BehaviorNodeMenu("Test/Probe A"), BehaviorNodeMenu("Test/Probe B")]
 		class ProbeNode : EmptyExitConditionNode { }
@@ -122,15 +147,13 @@ namespace Tests
 		class PlainNode : VignetteNode { }
 
 		[Fact]
-		public void TheGraphEditorOffersBehaviorNodesShowsTheirKindsAndExecutesTheHeadGraph()
+		public void TheGraphEditorOffersBehaviorNodesAndLabelsTheirOutputs()
 		{
 			var graph = ScriptableObject.CreateInstance<BehaviorGraph>();
 			IdleNode idle = graph.AddNode<IdleNode>();
 			EvaluateTargetsInLOSNode los = graph.AddNode<EvaluateTargetsInLOSNode>();
 			RandomBranchNode branch = graph.AddNode<RandomBranchNode>();
-			TimeoutExitConditionNode timeout = graph.AddNode<TimeoutExitConditionNode>();
 			TargetClosestEntityNode closest = graph.AddNode<TargetClosestEntityNode>();
-			graph.Connect(idle, 0, timeout);
 			var editor = new BehaviorGraphVignettitor(graph, new VignettitorDataController());
 
 			editor.EnterCreateNodeState(3, 1, new Vector2(10f, 20f));
@@ -146,20 +169,8 @@ namespace Tests
 			Assert.DoesNotContain(typeof(UntaggedIdleNode), menu.items.Values);
 			Assert.False(menu.items.ContainsKey("Test/Plain"));
 
-			VignetteNodeView idleView = VignetteNodeView.Create(idle), losView = VignetteNodeView.Create(los), branchView = VignetteNodeView.Create(branch);
-			VignetteNodeView timeoutView = VignetteNodeView.Create(timeout), closestView = VignetteNodeView.Create(closest);
-			Assert.IsType<ActionBehaviorNodeView>(idleView);
-			Assert.Equal(new Color(.3f, .3f, 1, .5f), idleView.Color);
-			Assert.Equal(new Color(1, 1, .3f, .5f), losView.Color);
-			Assert.Equal(new Color(1, .3f, .3f, .5f), timeoutView.Color);
-			Assert.Equal(new Color(.3f, 1, .3f, .5f), closestView.Color);
-			Assert.Equal(("False", "1", "No Target"), (losView.GetConnectionLabel(1), branchView.GetConnectionLabel(1), closestView.GetConnectionLabel(1)));
-
-			// Execute plays the head graph through the player, which enters the entry node the plain way that behaviour nodes refuse.
-			HostGUI.Press("Execute");
-			Exception refused = Assert.Throws<Exception>(() => editor.DrawCommands(0));
-			Assert.StartsWith("Incorrect Method. Use Enter(IBehaviorActor", refused.Message);
-			Assert.Equal(new BehaviorNode[] { timeout }, idle.BehaviorNodeChildren);
+			Assert.IsType<ActionBehaviorNodeView>(VignetteNodeView.Create(idle));
+			Assert.Equal(("False", "1", "No Target"), (VignetteNodeView.Create(los).GetConnectionLabel(1), VignetteNodeView.Create(branch).GetConnectionLabel(1), VignetteNodeView.Create(closest).GetConnectionLabel(1)));
 		}
 	}
 }

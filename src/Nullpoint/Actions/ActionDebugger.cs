@@ -51,6 +51,14 @@ namespace RENNOTIA.Nullpoint.Actions
 
 		private void SetupLogger()
 		{
+			if (addToLogger && enabled)
+			{
+				AddToLogger(Entity.behavior);
+			}
+			else
+			{
+				RemoveFromLogger(Entity.behavior);
+			}
 		}
 
 		//////////////////////////////////////////////////////////////////////////////
@@ -75,6 +83,7 @@ namespace RENNOTIA.Nullpoint.Actions
 		private void OnDisable()
 		{
 			ActionDebugger.agents.Remove(this);
+			ActionDebuggerManager.Instance.Unregister(this);
 
 			SetupLogger();
 		}
@@ -183,7 +192,7 @@ namespace RENNOTIA.Nullpoint.Actions
 			}
 			else if (ai != null)
 			{
-				GUILayout.Label("Current Action: " + ai.CurrentAction.ToString() + " [" + ai.CurrentAction.Node.NodeID + "]");
+				GUILayout.Label("Current Action: " + ai.CurrentAction.ToString() + " [" + ai.CurrentAction.Node?.NodeID + "]");
 				GUILayout.Label("Exit Conditions: ");
 
 				BehaviorExitCondition[] exitConditions = ai.CurrentAction.GetExitConditions();
@@ -246,15 +255,20 @@ namespace RENNOTIA.Nullpoint.Actions
 
 		public static void AddToLogger(BasicBehaviors behavior)
 		{
+			if (behavior != null && !logList.Contains(behavior))
+			{
+				logList.Add(behavior);
+			}
 		}
 
 		public static void RemoveFromLogger(BasicBehaviors behavior)
 		{
+			logList.Remove(behavior);
 		}
 
 		public static bool IsTracked(BasicBehaviors behavior)
 		{
-			return false;
+			return logList.Contains(behavior);
 		}
 
 		public static string GetCommandActionRichTextName(CommandAction action)
@@ -292,7 +306,13 @@ namespace RENNOTIA.Nullpoint.Actions
 
 		public static bool Log(BasicBehaviors behavior, UnityEngine.Object context, string msg, params object[] parameters)
 		{
-			return false;
+			if (!logList.Contains(behavior))
+			{
+				return false;
+			}
+
+			UnityEngine.Debug.Log(string.Format("[" + Time.frameCount + "] " + msg, parameters), context);
+			return true;
 		}
 
 		public static bool LogError(BasicBehaviors behavior, UnityEngine.Object context, string msg, params object[] parameters)
@@ -310,7 +330,13 @@ namespace RENNOTIA.Nullpoint.Actions
 
 		public static bool LogWarning(BasicBehaviors behavior, UnityEngine.Object context, string msg, params object[] parameters)
 		{
-			return false;
+			if (!logList.Contains(behavior))
+			{
+				return false;
+			}
+
+			UnityEngine.Debug.LogWarning(string.Format("[" + Time.frameCount + "] " + msg, parameters), context);
+			return true;
 		}
 	}
 }
