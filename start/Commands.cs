@@ -10,6 +10,7 @@ namespace Start
 	public class Commands
 	{
 		const int DragSteps = 4;
+		const float GlideStep = 40f;
 
 		public void Run(string line)
 		{
@@ -40,7 +41,7 @@ namespace Start
 					Click(words[0] == "click" ? KeyCode.Mouse0 : KeyCode.Mouse1, rest);
 					break;
 				case "point":
-					Glide(ScreenPoint(Number(words[1]), Number(words[2])));
+					Glide(Number(words[1]), Number(words[2]));
 					break;
 				case "drag":
 				case "rdrag":
@@ -60,11 +61,12 @@ namespace Start
 			}
 		}
 
+		// A world point: the mouse glides there first (hovering); a UI object: the mouse presses at its place, and what covers it takes the click.
 		void Click(KeyCode button, string target)
 		{
 			string[] xz = target.Split(' ');
 			if (xz.Length == 2 && IsNumber(xz[0]) && IsNumber(xz[1]))
-				PointAtWorld(Number(xz[0]), Number(xz[1]));
+				Glide(Number(xz[0]), Number(xz[1]));
 			else
 			{
 				GameObject ui = FindUI(target);
@@ -75,7 +77,7 @@ namespace Start
 					Engine.Frame();
 					return;
 				}
-				HostUI.PointAt(ui);
+				HostInput.MoveMouse(ui.transform.position);
 			}
 			HostInput.Press(button);
 			Engine.Frame();
@@ -88,55 +90,39 @@ namespace Start
 		{
 			bool fromWorld = words.Length == 5 && IsNumber(words[1]);
 			Vector3 from, to;
-			GameObject toUI = null;
 			if (fromWorld)
 			{
-				from = PointAtWorld(Number(words[1]), Number(words[2]));
+				from = ScreenPoint(Number(words[1]), Number(words[2]));
 				to = ScreenPoint(Number(words[3]), Number(words[4]));
 			}
 			else
 			{
-				GameObject source = FindUI(words[1]) ?? throw new ArgumentException("no UI object " + words[1]);
-				HostUI.PointAt(source);
-				from = source.transform.position;
+				from = (FindUI(words[1]) ?? throw new ArgumentException("no UI object " + words[1])).transform.position;
 				bool toWorld = words.Length == 4 && IsNumber(words[2]);
-				toUI = toWorld ? null : FindUI(words[2]) ?? throw new ArgumentException("no UI object " + words[2]);
-				to = toWorld ? ScreenPoint(Number(words[2]), Number(words[3])) : toUI.transform.position;
+				to = toWorld ? ScreenPoint(Number(words[2]), Number(words[3])) : (FindUI(words[2]) ?? throw new ArgumentException("no UI object " + words[2])).transform.position;
 			}
+			HostInput.MoveMouse(from);
 			HostInput.Press(button);
 			Engine.Frame();
-			if (!fromWorld)
-				HostUI.PointAtWorld();
 			for (int i = 1; i <= DragSteps; i++)
 			{
 				HostInput.MoveMouse(Vector3.Lerp(from, to, (float)i / DragSteps));
 				Engine.Frame();
 			}
-			if (toUI != null)
-				HostUI.PointAt(toUI);
 			HostInput.Release(button);
 			Engine.Frame();
-			HostUI.PointAtWorld();
 		}
 
-		// The mouse moves over the world to the screen point in a few steps, a frame each, as a hand moves it (hovering, no press).
-		static void Glide(Vector3 to)
+		// The mouse moves onto the world point as a hand moves it, a frame a step of at most GlideStep pixels (hovering what it passes, no press), following the view if it moves.
+		static void Glide(float x, float z)
 		{
-			HostUI.PointAtWorld();
 			Vector3 from = Input.mousePosition;
-			for (int i = 1; i <= DragSteps; i++)
+			int steps = Math.Max(DragSteps, (int)Math.Ceiling(Vector3.Distance(from, ScreenPoint(x, z)) / GlideStep));
+			for (int i = 1; i <= steps; i++)
 			{
-				HostInput.MoveMouse(Vector3.Lerp(from, to, (float)i / DragSteps));
+				HostInput.MoveMouse(Vector3.Lerp(from, ScreenPoint(x, z), (float)i / steps));
 				Engine.Frame();
 			}
-		}
-
-		static Vector3 PointAtWorld(float x, float z)
-		{
-			HostUI.PointAtWorld();
-			Vector3 screen = ScreenPoint(x, z);
-			HostInput.MoveMouse(screen);
-			return screen;
 		}
 
 		static Vector3 ScreenPoint(float x, float z)
@@ -145,7 +131,7 @@ namespace Start
 			return new Vector3(p.x, p.y, 0f);
 		}
 
-		// The active UI object with that name (a Canvas's descendant), else the one on a Canvas whose Text shows that text (a crew member's portrait by its name); the last found wins, as later siblings draw on top.
+		// The active UI object with that name on a canvas the pointer can hit (with a raycaster), else the one whose Text shows that text (a crew member's portrait by its name); the last found wins, as later siblings draw on top.
 		// OWNER/NAME: the one next to what OWNER names (under its parent), e.g. Ada/Item1 in Ada's portrait.
 		static GameObject FindUI(string name)
 		{
@@ -155,10 +141,10 @@ namespace Start
 				return null;
 			name = name.Substring(slash + 1);
 			GameObject found = null, shows = null;
-			foreach (RectTransform rect in UnityEngine.Object.FindObjectsOfType<RectTransform>().Where(r => within == null || r.IsChildOf(within)))
+			foreach (RectTransform rect in UnityEngine.Object.FindObjectsOfType<RectTransform>().Where(r => (within == null || r.IsChildOf(within)) && r.GetComponentInParent<UnityEngine.UI.GraphicRaycaster>() != null))
 				if (rect.gameObject.name == name)
 					found = rect.gameObject;
-				else if (rect.GetComponent<UnityEngine.UI.Text>() is UnityEngine.UI.Text text && text.text == name && rect.GetComponentInParent<Canvas>() != null)
+				else if (rect.GetComponent<UnityEngine.UI.Text>() is UnityEngine.UI.Text text && text.text == name)
 					shows = rect.gameObject;
 			return found ?? shows;
 		}

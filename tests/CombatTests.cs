@@ -261,6 +261,9 @@ namespace Tests
 
 			Assert.True(CombatEvalUtils.DealDamage(ada, 9.4f, From(dummy), dummy.transform));
 			Assert.True(ada.healthMod.IsBleeding());
+			Play.Run("wait 1");
+			Assert.Contains(Play.Screen(), l => l.StartsWith("ui Image 'Bleeding Icon' 'Canvas/Portraits/Portrait(Clone)/Bleeding/"));
+			Assert.Contains(Play.Screen(), l => l.StartsWith("ui Image 'Bleeding Icon' '" + ada.name + "/GUI Mount/Overhead GUI(Clone)/Bleeding/"));
 			Assert.True(Play.Until(() => ada.healthMod.CurrentHealth() < 0.6f, 200));
 			Assert.Equal(0.1f, ada.healthMod.CurrentHealth(), 3);
 		}

@@ -8,7 +8,6 @@ using RENNOTIA.Nullpoint.Managers;
 using RENNOTIA.Nullpoint.Modules;
 using RENNOTIA.Nullpoint.SimpleSelect;
 using RENNOTIA.Nullpoint.UI;
-using Pathfinding;
 using UnityEngine;
 using UnityEngine.Host;
 using Xunit;
@@ -219,7 +218,8 @@ namespace Tests
 				foreach (CompoundEntity c in crew)
 				{
 					Vector3 p = c.transform.position;
-					throughTheOpening &= p.x < 7.6f || p.x > 8.9f || Mathf.Abs(p.z) < 1.75f;
+					// Never inside the Entrance's east wall or the Hall's west wall (x 7.75..8.75, beside the opening |z| < 2).
+					throughTheOpening &= p.x <= 7.75f || p.x >= 8.75f || Mathf.Abs(p.z) <= 2f;
 				}
 				return crew.All(c => c.behavior.CurrentCommandAction is CrewIdleAction);
 			}, 900));
@@ -249,15 +249,13 @@ namespace Tests
 		}
 
 		[Fact]
-		public void AMoveToAnUnreachablePointFailsWithoutStallingTheMember()
+		public void AMoveToAnUnreachablePointEndsAsNearAsTheMemberGets()
 		{
 			CompoundEntity first = Begin();
-			// The way into the Hall made unwalkable, as a closed door makes a way.
-			AstarPath.active.UpdateGraphs(new GraphUpdateObject(new Bounds(new Vector3(8.25f, 0f, 0f), new Vector3(1.5f, 4f, 4.5f))) { modifyWalkability = true, setWalkability = false });
-			Assert.Equal(new List<System.Type> { typeof(MoveAction), typeof(CrewIdleAction) }, Actions(first.behavior as CrewAgentBehaviors, "rclick 14 1", "wait 3"));
-			Assert.True(first.transform.position.x < 1f);
-			Play.Run("rclick " + Floor);
-			Assert.True(Play.Until(() => Flat(first.transform.position - new Vector3(-2.5f, 0f, 2.5f)).magnitude < 0.5f));
+			// The view panned over the Hall; past its closed door (x 24.5) the member walks up to the door and idles there.
+			Play.Run("hold RightArrow", "wait 60", "release RightArrow");
+			Assert.Equal(new List<System.Type> { typeof(MoveAction), typeof(CrewIdleAction) }, Actions(first.behavior as CrewAgentBehaviors, "rclick 30 0"));
+			Assert.True(Flat(first.transform.position - new Vector3(24f, 0f, 0f)).magnitude < 0.5f);
 		}
 
 		[Fact]
@@ -305,7 +303,8 @@ namespace Tests
 			Assert.Equal("Cursor Default", Cursor.texture.name);
 			Play.Run("click " + FirstSurvivor);
 			Assert.IsType<MoveToInteractPositionAction>(first.behavior.CurrentCommandAction);
-			Play.Run("point " + Floor, "click " + Floor);
+			// The mouse glides off the survivor before the press, so the click is on the floor (it clears the selection).
+			Play.Run("click " + Floor);
 			Assert.Equal(CursorManager.CursorType.Default, CursorManager.current.GetCursorType());
 			Assert.Empty(Selected());
 		}

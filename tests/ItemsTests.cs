@@ -118,10 +118,15 @@ namespace Tests
 			Assert.Contains(screen, l => l.StartsWith("ui Button 'Use'"));
 			Assert.Contains(screen, l => l.StartsWith("ui Button 'Drop'"));
 			Assert.DoesNotContain(screen, l => l.StartsWith("ui Button 'Reload'"));
+			// Its click blocker covers the screen behind it: a drag from the slot meets the blocker, which dismisses the menu.
 			Play.Run("drag Ada/Item1 Ada/Slot2");
-			Assert.Same(Items.Medkit, Slot(ada, 2).Item);
+			Assert.Same(Items.Medkit, Slot(ada, 1).Item);
 			Assert.False(ItemMenuOpen());
 			Assert.False(Play.Shows("Portrait Blocker"));
+			Play.Run("click Ada/Item1");
+			Assert.True(ItemMenuOpen());
+			ada.inventory.Swap(1, 2);
+			Assert.False(ItemMenuOpen());
 		}
 
 		[Fact]

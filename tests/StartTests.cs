@@ -1,5 +1,6 @@
 using System.Linq;
 using RENNOTIA.Nullpoint;
+using RENNOTIA.Nullpoint.Actions;
 using RENNOTIA.Nullpoint.Core;
 using RENNOTIA.Nullpoint.Managers;
 using RENNOTIA.Nullpoint.SimpleSelect;
@@ -62,12 +63,30 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TheArrowKeysPanTheViewOnlyOnceTheFirstMemberIsSelected()
+		{
+			Play.Boot("wait 100");
+			Transform cam = Camera.main.transform;
+			Vector3 locked = cam.position;
+			Play.Run("key UpArrow");
+			Assert.Equal(locked, cam.position);
+			Play.Run("click Begin");
+			Assert.True(Play.Until(() => CrewManager.current.initialCrewMember.selectableMod.IsSelected()));
+			Vector3 unlocked = cam.position;
+			Play.Run("key UpArrow");
+			Assert.True(cam.position.z > unlocked.z + 0.1f);
+		}
+
+		[Fact]
 		public void EscapeTogglesThePauseMenu()
 		{
-			Begin();
+			CompoundEntity first = Begin();
 			Play.Run("click Confirm", "key Escape");
 			Assert.True(MenuOpen<PauseMenuController>());
 			Assert.Equal(0f, Time.timeScale);
+			// The menu's click blocker covers the floor behind it: a right click there gives no move order.
+			Play.Run("rclick 4 -4");
+			Assert.IsType<CrewIdleAction>(first.behavior.CurrentCommandAction);
 			Play.Run("click Options", "drag Volume 0 0");
 			Assert.Equal(0.5f, AudioListener.volume, 2);
 			Play.Run("click Back");

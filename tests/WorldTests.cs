@@ -47,16 +47,18 @@ namespace Tests
 			Play.Run("click " + crew.stats.Name, "wait 40");
 		}
 
-		static bool Near(Component c, float x, float z, float within = 1.5f) => Vector2.Distance(new Vector2(c.transform.position.x, c.transform.position.z), new Vector2(x, z)) <= within;
+		static bool Near(Component c, float x, float z, float within = 1.5f) => Near(c.transform.position, x, z, within);
+		static bool Near(Vector3 p, float x, float z, float within) => Vector2.Distance(new Vector2(p.x, p.z), new Vector2(x, z)) <= within;
 
 		static bool Logged(string text) => Play.Log.Any(l => l.Contains(text));
 
+		// Whether a path reaches the point (one that cannot ends as near it as the start reaches).
 		static bool PathExists(Vector3 from, Vector3 to)
 		{
 			ABPath p = ABPath.Construct(from, to);
 			AstarPath.StartPath(p);
 			Assert.True(Play.Until(() => p.GetState() == PathState.Returned, 5));
-			return !p.error;
+			return !p.error && Near(p.vectorPath[p.vectorPath.Count - 1], to.x, to.z, 0.5f);
 		}
 
 		static T Named<T>(string name) where T : Component => Object.FindObjectsOfType<T>().First(c => c.name == name);
@@ -330,6 +332,10 @@ namespace Tests
 			Assert.True(Play.Until(() => Play.Find<LevelGenerator>().IsLoaded));
 			Assert.True(TutorialManager.current.TutorialObjects.activeSelf);
 			Assert.True(Play.Shows("ui Text 'Right-click to move."));
+			// UI is drawn only under a canvas: without the tutorial's, its label is not.
+			Object.Destroy(TutorialManager.current.TutorialObjects.GetComponent<Canvas>());
+			Play.Run("wait 1");
+			Assert.False(Play.Shows("ui Text 'Right-click to move."));
 		}
 
 		[Fact]

@@ -22,32 +22,33 @@ namespace Start
 			return go;
 		}
 
-		public static Text Label(string name, Transform parent, float x, float y, string text)
+		public static Text Label(string name, Transform parent, float x, float y, string text, float w = 160f, float h = 40f)
 		{
-			Text label = Rect(name, parent, x, y).AddComponent<Text>();
+			Text label = Rect(name, parent, x, y, w, h).AddComponent<Text>();
 			label.text = text;
 			return label;
 		}
 
-		public static Image Picture(string name, Transform parent, float x, float y, Sprite sprite = null)
+		public static Image Picture(string name, Transform parent, float x, float y, Sprite sprite = null, float size = 64f)
 		{
-			Image image = Rect(name, parent, x, y, 64f, 64f).AddComponent<Image>();
+			Image image = Rect(name, parent, x, y, size, size).AddComponent<Image>();
 			image.sprite = sprite;
 			return image;
 		}
 
-		public static T Button<T>(string name, Transform parent, float x, float y, Object target, string method, object argument = null) where T : Button
+		// A button: its image takes the pointer, its label (the name) spans it.
+		public static T Button<T>(string name, Transform parent, float x, float y, Object target, string method, object argument = null, float w = 160f, float h = 40f) where T : Button
 		{
-			GameObject go = Rect(name, parent, x, y);
+			GameObject go = Rect(name, parent, x, y, w, h);
 			go.AddComponent<Image>();
 			T button = go.AddComponent<T>();
 			if (target != null)
 				button.onClick.AddPersistentListener(target, method, argument);
-			Label("Text", go.transform, x, y, name);
+			Label("Text", go.transform, x, y, name, w, h);
 			return button;
 		}
 
-		public static Button Button(string name, Transform parent, float x, float y, Object target, string method, object argument = null) => Button<Button>(name, parent, x, y, target, method, argument);
+		public static Button Button(string name, Transform parent, float x, float y, Object target, string method, object argument = null, float w = 160f, float h = 40f) => Button<Button>(name, parent, x, y, target, method, argument, w, h);
 
 		public static EnergyBar Bar(string name, Transform parent, float x, float y)
 		{
@@ -84,8 +85,11 @@ namespace Start
 
 			GameObject canvas = Rect("Canvas", null, 0f, 0f, 1280f, 720f);
 			canvas.AddComponent<Canvas>();
+			canvas.AddComponent<GraphicRaycaster>();
 
-			GameObject portraitBar = Rect("Portraits", canvas.transform, 100f, 80f, 1000f, 120f);
+			// The portraits side by side along the bottom of the screen.
+			GameObject portraitBar = Rect("Portraits", canvas.transform, 640f, 80f, 1280f, 120f);
+			portraitBar.AddComponent<HorizontalLayoutGroup>().spacing = 10f;
 			portraits = canvas.AddComponent<GUIPortraitManager>();
 			portraits.PortraitContainer = portraitBar;
 			portraits.PortraitPrefab = PortraitPrefab();
@@ -102,8 +106,9 @@ namespace Start
 
 			GameObject menuRoot = Rect("Menus", canvas.transform, 0f, 0f, 1280f, 720f);
 			menus = menuRoot.AddComponent<MenuGUIManager>();
-			GameObject pauseBlocker = Button("Pause Blocker", canvas.transform, 640f, 360f, menus, "TryExitPauseBlockerMenu").gameObject;
-			GameObject portraitBlocker = Button("Portrait Blocker", canvas.transform, 640f, 360f, menus, "TryExitPortraitBlockerMenu").gameObject;
+			GameObject pauseBlocker = Blocker("Pause Blocker", canvas.transform, menus, "TryExitPauseBlockerMenu");
+			GameObject portraitBlocker = Blocker("Portrait Blocker", canvas.transform, menus, "TryExitPortraitBlockerMenu");
+			menuRoot.transform.SetSiblingIndex(canvas.transform.childCount - 1);
 			menus.Set("ClickBlockers", new[]
 			{
 				new ClickBlockerData { layer = ClickBlockerLayer.Pause, blocker = pauseBlocker },
@@ -122,10 +127,27 @@ namespace Start
 			}
 		}
 
+		// A see-through button over the whole screen, drawn behind the menus: a click that misses its menu dismisses it.
+		static GameObject Blocker(string name, Transform canvas, MenuGUIManager menus, string method)
+		{
+			GameObject go = Rect(name, canvas, 640f, 360f, 1280f, 720f);
+			go.AddComponent<Image>().color = Color.clear;
+			go.AddComponent<Button>().onClick.AddPersistentListener(menus, method);
+			return go;
+		}
+
 		static GameObject StartMenu()
 		{
 			GameObject go = Menu("Start Menu", out StartMenuController start);
-			go.Add<Animator>(a => a.runtimeAnimatorController = MenuAnimator("CloseTrigger"));
+			go.AddComponent<CanvasGroup>();
+			go.Add<Animator>(a =>
+			{
+				// Closing fades the menu out (it is turned off a few seconds later): it no longer shows or takes the pointer.
+				RuntimeAnimatorController controller = MenuAnimator("CloseTrigger");
+				foreach (string property in new[] { "alpha", "blocksRaycasts" })
+					controller.layers[0].states[1].clip.SetCurve("", typeof(CanvasGroup), property, AnimationCurve.Constant(0f, 0.5f, 0f));
+				a.runtimeAnimatorController = controller;
+			});
 			Label("Title", go.transform, 640f, 420f, "Nullpoint");
 			Button("Begin", go.transform, 640f, 300f, start, "BeginExperience");
 			start.ButtonSFX = Make.Clip("Button Click");
@@ -144,7 +166,9 @@ namespace Start
 		{
 			GameObject go = Rect("Survivor Detail", parent, 640f, 360f, 500f, 300f);
 			SurvivorDetailUI detail = go.AddComponent<SurvivorDetailUI>();
-			InputField input = Rect("Name Field", go.transform, 640f, 480f, 300f, 40f).AddComponent<InputField>();
+			GameObject field = Rect("Name Field", go.transform, 640f, 480f, 300f, 40f);
+			field.AddComponent<Image>();
+			InputField input = field.AddComponent<InputField>();
 			input.interactable = editableName;
 			input.onValueChanged.AddPersistentListener(detail, "SetName");
 			GameObject nameValid = Label("Name Required", go.transform, 640f, 450f, "A name is required.").gameObject;
@@ -202,7 +226,9 @@ namespace Start
 			Button("Quit", main.transform, 640f, 280f, pause, "Quit");
 			GameObject options = Rect("Options Panel", go.transform, 640f, 360f, 300f, 300f);
 			Label("Volume Label", options.transform, 560f, 420f, "Volume");
-			Slider volume = Rect("Volume", options.transform, 640f, 420f, 200f, 20f).AddComponent<Slider>();
+			GameObject track = Rect("Volume", options.transform, 640f, 420f, 200f, 20f);
+			track.AddComponent<Image>();
+			Slider volume = track.AddComponent<Slider>();
 			volume.onValueChanged.AddPersistentListener(pause, "SetVolume");
 			Button("Back", options.transform, 640f, 340f, pause, "ShowOptions", false);
 			pause.Set("_animator", animator).Set("_canvasGroup", group).Set("_mainPanel", main).Set("_optionsPanel", options).Set("_volumeSlider", volume);
@@ -214,26 +240,28 @@ namespace Start
 			GameObject go = Menu("Item Menu", out ItemMenuGUIController menu);
 			menu.IsFocusMenu = true;
 			menu.focusLayer = ClickBlockerLayer.Portrait;
-			GameObject layout = Rect("Layout", go.transform, 640f, 360f, 200f, 200f);
-			menu.ItemGraphic = Picture("Item Graphic", layout.transform, 640f, 440f);
-			menu.ItemName = Label("Item Name", layout.transform, 640f, 400f, "");
-			menu.ItemFlavor = Label("Item Flavor", layout.transform, 640f, 380f, "");
-			menu.UseButton = Button("Use", layout.transform, 640f, 340f, menu, "UseAction");
-			menu.ReloadButton = Button("Reload", layout.transform, 640f, 300f, menu, "ReloadAction");
-			menu.DropButton = Button("Drop", layout.transform, 640f, 260f, menu, "DropAction");
+			// The menu opens at the slot (the menu's place): its column stands above the slot.
+			GameObject layout = Rect("Layout", go.transform, 640f, 480f, 300f, 200f);
+			menu.ItemGraphic = Picture("Item Graphic", layout.transform, 640f, 540f);
+			menu.ItemName = Label("Item Name", layout.transform, 640f, 500f, "", 160f, 20f);
+			menu.ItemFlavor = Label("Item Flavor", layout.transform, 640f, 475f, "", 300f, 20f);
+			menu.UseButton = Button("Use", layout.transform, 640f, 450f, menu, "UseAction", null, 120f, 20f);
+			menu.ReloadButton = Button("Reload", layout.transform, 640f, 425f, menu, "ReloadAction", null, 120f, 20f);
+			menu.DropButton = Button("Drop", layout.transform, 640f, 400f, menu, "DropAction", null, 120f, 20f);
 			menu.LayoutGroup = layout.GetComponent<RectTransform>();
-			menu.ItemSlotHighlight = Rect("Item Slot Highlight", go.transform, 640f, 200f).GetComponent<RectTransform>();
-			menu.WeaponSlotHighlight = Rect("Weapon Slot Highlight", go.transform, 640f, 200f).GetComponent<RectTransform>();
+			menu.ItemSlotHighlight = Rect("Item Slot Highlight", go.transform, 640f, 360f, 40f, 40f).GetComponent<RectTransform>();
+			menu.WeaponSlotHighlight = Rect("Weapon Slot Highlight", go.transform, 640f, 360f, 40f, 40f).GetComponent<RectTransform>();
 			return go;
 		}
 
 		// Prefabs.
 
+		// A portrait (240x120): face, name, health and bleeding, ammo and durability, the fire toggle, and the inventory row below.
 		static GameObject PortraitPrefab()
 		{
 			using (Engine.AssetScope())
 			{
-				GameObject go = Rect("Portrait", null, 100f, 80f, 200f, 120f);
+				GameObject go = Rect("Portrait", null, 120f, 80f, 240f, 120f);
 				PortraitController portrait = go.AddComponent<PortraitController>();
 				RightClickButton button = go.AddComponent<RightClickButton>();
 				button.onClick.AddPersistentListener(portrait, "ContextClickPortrait");
@@ -241,44 +269,45 @@ namespace Start
 				((UnityEvent)button.GetType().GetField("m_OnRightClick", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).GetValue(button)).AddPersistentListener(portrait, "OpenCrewMenu");
 				go.AddComponent<PortraitDropHandler>();
 				portrait.AllowOpenCrewMenu = true;
-				portrait.Name = Label("Name", go.transform, 100f, 120f, "");
-				portrait.Portrait = Picture("Face", go.transform, 40f, 80f);
-				portrait.Health = Bar("Health", go.transform, 100f, 100f);
-				portrait.SelectedHighlight = Picture("Selected", go.transform, 100f, 80f, Make.Sprite("Selected Highlight")).gameObject;
+				portrait.Name = Label("Name", go.transform, 130f, 130f, "", 120f, 20f);
+				portrait.Portrait = Picture("Face", go.transform, 40f, 100f);
+				portrait.Health = Bar("Health", go.transform, 130f, 110f);
+				portrait.SelectedHighlight = Picture("Selected", go.transform, 40f, 100f, Make.Sprite("Selected Highlight")).gameObject;
 				portrait.SelectedHighlight.SetActive(false);
-				portrait.BleedingIconGroup = Rect("Bleeding", go.transform, 160f, 120f);
-				portrait.BleedingIcon = Picture("Bleeding Icon", portrait.BleedingIconGroup.transform, 160f, 120f);
-				portrait.MoveBleedingIcon = Picture("Move Bleeding Icon", portrait.BleedingIconGroup.transform, 170f, 120f);
-				portrait.AmmoGroup = Rect("Ammo", go.transform, 160f, 60f);
-				portrait.AmmoType = Picture("Ammo Type", portrait.AmmoGroup.transform, 150f, 60f);
-				portrait.Ammo = Label("Ammo Count", portrait.AmmoGroup.transform, 170f, 60f, "");
-				portrait.DurabilityGroup = Rect("Durability", go.transform, 160f, 50f);
-				portrait.DurabilityBar = Bar("Durability Bar", portrait.DurabilityGroup.transform, 160f, 50f);
-				portrait.FireToggle_Standing = Button("Fire At Will", go.transform, 60f, 30f, portrait, "ToggleWeaponsFree").gameObject;
-				portrait.FireToggle_Deployed = Button("Fire At Will Deployed", go.transform, 60f, 30f, portrait, "ToggleWeaponsFreeDeployed").gameObject;
+				portrait.BleedingIconGroup = Rect("Bleeding", go.transform, 225f, 130f, 20f, 20f);
+				portrait.BleedingIcon = Picture("Bleeding Icon", portrait.BleedingIconGroup.transform, 225f, 130f, Make.Sprite("Bleeding Icon"), 20f);
+				portrait.MoveBleedingIcon = Picture("Move Bleeding Icon", portrait.BleedingIconGroup.transform, 225f, 130f, Make.Sprite("Move Bleeding Icon"), 20f);
+				portrait.AmmoGroup = Rect("Ammo", go.transform, 115f, 90f, 70f, 20f);
+				portrait.AmmoType = Picture("Ammo Type", portrait.AmmoGroup.transform, 95f, 90f, null, 20f);
+				portrait.Ammo = Label("Ammo Count", portrait.AmmoGroup.transform, 130f, 90f, "", 40f, 20f);
+				portrait.DurabilityGroup = Rect("Durability", go.transform, 130f, 75f, 100f, 10f);
+				portrait.DurabilityBar = Bar("Durability Bar", portrait.DurabilityGroup.transform, 130f, 75f);
+				portrait.FireToggle_Standing = Button("Fire At Will", go.transform, 205f, 90f, portrait, "ToggleWeaponsFree", null, 60f, 20f).gameObject;
+				portrait.FireToggle_Deployed = Button("Fire At Will Deployed", go.transform, 205f, 90f, portrait, "ToggleWeaponsFreeDeployed", null, 60f, 20f).gameObject;
 				portrait.FireToggle_Deployed.SetActive(false);
-				portrait.SplatGraphic = Picture("Splat", go.transform, 40f, 80f);
+				portrait.SplatGraphic = Picture("Splat", go.transform, 40f, 100f);
 				portrait.inventoryGUI = Inventory(go.transform);
 				return go;
 			}
 		}
 
+		// Four 40x40 slots in a row along the portrait's bottom.
 		static InventoryGUI Inventory(Transform parent)
 		{
-			GameObject go = Rect("Inventory", parent, 140f, 20f, 200f, 40f);
+			GameObject go = Rect("Inventory", parent, 105f, 40f, 190f, 40f);
 			InventoryGUI inventory = go.AddComponent<InventoryGUI>();
 			inventory.ItemSlots = new InventorySlotGUI[4];
 			for (int i = 0; i < inventory.ItemSlots.Length; i++)
 			{
-				float x = 80f + 45f * i;
+				float x = 30f + 50f * i;
 				// One-word names, so commands can drag them: WeaponSlot/Weapon, Slot1/Item1, ...
-				GameObject slotGo = Rect(i == 0 ? "WeaponSlot" : "Slot" + i, go.transform, x, 20f, 40f, 40f);
+				GameObject slotGo = Rect(i == 0 ? "WeaponSlot" : "Slot" + i, go.transform, x, 40f, 40f, 40f);
 				slotGo.AddComponent<Image>();
 				InventorySlotGUI slot = slotGo.AddComponent<InventorySlotGUI>();
-				slot.IconRoot = Rect("Icon Root", slotGo.transform, x, 20f, 40f, 40f);
-				slot.ItemIcon = Picture("Icon", slot.IconRoot.transform, x, 20f);
-				slot.ItemCount = Label("Count", slot.IconRoot.transform, x + 10f, 10f, "");
-				Button item = Button(i == 0 ? "Weapon" : "Item" + i, slot.IconRoot.transform, x, 20f, slot, "RequestItemMenuOpen");
+				slot.IconRoot = Rect("Icon Root", slotGo.transform, x, 40f, 40f, 40f);
+				slot.ItemIcon = Picture("Icon", slot.IconRoot.transform, x, 40f, null, 36f);
+				slot.ItemCount = Label("Count", slot.IconRoot.transform, x + 12f, 28f, "", 16f, 16f);
+				Button item = Button(i == 0 ? "Weapon" : "Item" + i, slot.IconRoot.transform, x, 40f, slot, "RequestItemMenuOpen", null, 40f, 40f);
 				slot.itemGUI = item.gameObject.AddComponent<InventoryItemGUI>();
 				slot.itemGUI.Slot = slot;
 				item.gameObject.AddComponent<Draggable>();
@@ -292,15 +321,17 @@ namespace Start
 		{
 			using (Engine.AssetScope())
 			{
+				// A world-space canvas that follows the member.
 				GameObject go = Make.Go("Overhead GUI");
+				go.AddComponent<Canvas>();
 				GUIController gui = go.AddComponent<GUIController>();
 				gui.Name = Label("Name", go.transform, 0f, 0f, "");
 				gui.HealthContainer = Make.Go("Health", go.transform);
 				gui.HealthBar = Bar("Health Bar", gui.HealthContainer.transform, 0f, 0f);
 				gui.DamageText = Label("Damage", gui.HealthContainer.transform, 0f, 0f, "");
 				gui.BleedingIconGroup = Make.Go("Bleeding", go.transform);
-				gui.BleedingIcon = Picture("Bleeding Icon", gui.BleedingIconGroup.transform, 0f, 0f);
-				gui.MoveBleedingIcon = Picture("Move Bleeding Icon", gui.BleedingIconGroup.transform, 0f, 0f);
+				gui.BleedingIcon = Picture("Bleeding Icon", gui.BleedingIconGroup.transform, 0f, 0f, Make.Sprite("Bleeding Icon"));
+				gui.MoveBleedingIcon = Picture("Move Bleeding Icon", gui.BleedingIconGroup.transform, 0f, 0f, Make.Sprite("Move Bleeding Icon"));
 				gui.ProgressContainer = Make.Go("Progress", go.transform);
 				gui.ProgressBar = Bar("Progress Bar", gui.ProgressContainer.transform, 0f, 0f);
 				gui.ProgressAction = Label("Progress Action", gui.ProgressContainer.transform, 0f, 0f, "");
@@ -330,6 +361,7 @@ namespace Start
 			using (Engine.AssetScope())
 			{
 				GameObject go = Make.Go("Loading Manager");
+				go.AddComponent<Canvas>();
 				LoadingManager loading = go.AddComponent<LoadingManager>();
 				GameObject visual = Rect("Loading Visual", go.transform, 640f, 360f, 1280f, 720f);
 				Label("Loading", visual.transform, 640f, 380f, "Loading");

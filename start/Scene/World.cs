@@ -80,6 +80,7 @@ namespace Start
 			camera.layer = Layer.IgnoreRaycast;
 			camera.Add<SphereCollider>(s => { s.radius = 0.5f; s.isTrigger = true; });
 			camera.Add<Rigidbody>(r => { r.isKinematic = true; r.useGravity = false; });
+			tutorials.gameObject.AddComponent<Canvas>();
 			UI.Label("Tutorial", tutorials, 640f, 680f, "Right-click to move. Click a door, a note or the ship to use it.");
 		}
 
@@ -119,7 +120,9 @@ namespace Start
 
 		static NoteGUIController NoteGUI(string name, bool screenSpace, float leash)
 		{
+			// Its own canvas: world-space where the note carries it, on the screen otherwise.
 			GameObject go = UI.Rect(name, null, 640f, 600f, 500f, 120f);
+			go.AddComponent<Canvas>();
 			NoteGUIController gui = go.AddComponent<NoteGUIController>();
 			gui.ScreenSpace = screenSpace;
 			gui.LeashRange = leash;

@@ -1,4 +1,4 @@
-// Stand-in for the RTS camera rig package (RtsCamera, RtsCameraMouse, RtsCameraKeys): a camera that keeps its offset to the ground point it looks at.
+// Stand-in for the RTS camera rig package (RtsCamera, RtsCameraMouse, RtsCameraKeys): a camera that keeps its offset to the ground point it looks at, panned by keys.
 using UnityEngine;
 
 public class RtsCamera : MonoBehaviour
@@ -15,12 +15,20 @@ public class RtsCamera : MonoBehaviour
 	// Looks at the target: at once when snap, else glides there over the next frames.
 	public void JumpTo(Transform target, bool snap)
 	{
-		Vector3 p = target.position;
-		_goal = new Vector3(Mathf.Clamp(p.x, MinBounds.x, MaxBounds.x), p.y, Mathf.Clamp(p.z, MinBounds.z, MaxBounds.z));
+		_goal = Clamp(target.position);
 		_gliding = !snap;
 		if (snap)
 			transform.position += _goal - LookAtPoint(transform, _goal.y);
 	}
+
+	// Moves the look-at point by the offset, kept within the bounds.
+	internal void Pan(Vector3 offset)
+	{
+		Vector3 from = LookAtPoint(transform, 0f);
+		transform.position += Clamp(from + offset) - from;
+	}
+
+	Vector3 Clamp(Vector3 p) => new Vector3(Mathf.Clamp(p.x, MinBounds.x, MaxBounds.x), p.y, Mathf.Clamp(p.z, MinBounds.z, MaxBounds.z));
 
 	void LateUpdate()
 	{
@@ -42,6 +50,24 @@ public class RtsCamera : MonoBehaviour
 	}
 }
 
-// Mouse and key controls of the rig: the game only switches them on and off.
+// Mouse controls of the rig: the game only switches them on and off, and nothing in the game moves the view by mouse.
 public class RtsCameraMouse : MonoBehaviour { }
-public class RtsCameraKeys : MonoBehaviour { }
+
+// Key controls of the rig: while enabled, the keys held pan the view along the ground (forward as the camera faces), within the rig's bounds.
+public class RtsCameraKeys : MonoBehaviour
+{
+	public KeyCode PanForwardKey = KeyCode.UpArrow, PanBackKey = KeyCode.DownArrow, PanLeftKey = KeyCode.LeftArrow, PanRightKey = KeyCode.RightArrow;
+	// World units per second (real time, so the view pans while the game is paused).
+	public float PanSpeed = 20f;
+
+	void Update()
+	{
+		Vector3 f = transform.forward;
+		Vector3 forward = new Vector3(f.x, 0f, f.z).normalized, right = new Vector3(forward.z, 0f, -forward.x);
+		Vector3 move = forward * (Axis(PanForwardKey) - Axis(PanBackKey)) + right * (Axis(PanRightKey) - Axis(PanLeftKey));
+		if (move != Vector3.zero)
+			GetComponent<RtsCamera>().Pan(move * PanSpeed * Time.unscaledDeltaTime);
+	}
+
+	static float Axis(KeyCode key) => Input.GetKey(key) ? 1f : 0f;
+}

@@ -248,32 +248,31 @@ namespace Pathfinding
 			return info;
 		}
 
+		// The end is the node nearest the end point in the start's area (the package's default end constraint); where that is cut off
+		// (a closed door), the path ends at the node nearest the end point that the start reaches.
 		internal void Calculate(ABPath p)
 		{
-			var walkable = new NNConstraint();
-			NNInfo start = GetNearest(p.originalStartPoint, walkable), end = GetNearest(p.originalEndPoint, walkable);
-			List<GraphNode> route = null;
-			if (start.node == null || end.node == null)
-				p.errorLog = "Couldn't find a walkable node near the start or end point";
-			else if (start.node.Area != end.node.Area)
-				p.errorLog = "The start and end points are in different areas";
-			else if ((route = Search(start.node.index, end.node.index)) == null)
-				p.errorLog = "Searched the whole area but could not reach the end point";
-			if (route == null)
+			NNInfo start = GetNearest(p.originalStartPoint, new NNConstraint());
+			NNInfo end = start.node == null ? start : GetNearest(p.originalEndPoint, new NNConstraint { constrainArea = true, area = (int)start.node.Area });
+			if (end.node == null)
 			{
+				p.errorLog = "Couldn't find a walkable node near the start or end point";
 				p.CompleteState = PathCompleteState.Error;
 				return;
 			}
+			List<GraphNode> route = Search(start.node.index, end.node.index, p.originalEndPoint);
+			GraphNode last = route[route.Count - 1];
 			var points = new List<Vector3> { start.clampedPosition };
 			for (int i = 1; i < route.Count - 1; i++)
 				points.Add(route[i].position);
-			points.Add(end.clampedPosition);
+			points.Add(last == end.node ? end.clampedPosition : Clamp(last, p.originalEndPoint));
 			p.vectorPath = Smooth(points);
 			p.CompleteState = PathCompleteState.Complete;
 		}
 
-		// A* over walkable nodes, eight neighbours, octile distance as the estimate.
-		List<GraphNode> Search(int start, int goal)
+		// A* over walkable nodes, eight neighbours, octile distance as the estimate; when the goal is out of reach, the route to the
+		// reached node nearest to the end point.
+		List<GraphNode> Search(int start, int goal, Vector3 end)
 		{
 			var cost = new float[nodes.Length];
 			var from = new int[nodes.Length];
@@ -283,19 +282,19 @@ namespace Pathfinding
 			cost[start] = 0f;
 			from[start] = -1;
 			open.Enqueue(start, 0f);
+			int nearest = start;
 			while (open.TryDequeue(out int i, out _))
 			{
 				if (i == goal)
 				{
-					var route = new List<GraphNode>();
-					for (int j = goal; j != -1; j = from[j])
-						route.Add(nodes[j]);
-					route.Reverse();
-					return route;
+					nearest = goal;
+					break;
 				}
 				if (closed[i])
 					continue;
 				closed[i] = true;
+				if (XZ.SqrDistance(nodes[i].position, end) < XZ.SqrDistance(nodes[nearest].position, end))
+					nearest = i;
 				for (int d = 0; d < 8; d++)
 				{
 					if (!Step(i, d, true))
@@ -311,7 +310,11 @@ namespace Pathfinding
 					}
 				}
 			}
-			return null;
+			var route = new List<GraphNode>();
+			for (int j = nearest; j != -1; j = from[j])
+				route.Add(nodes[j]);
+			route.Reverse();
+			return route;
 		}
 
 		// Drops the points that a straight walk over walkable cells can skip.

@@ -1,7 +1,8 @@
-// Stand-in for UnityEngine.EventSystems.BaseInputModule, PointerInputModule and StandaloneInputModule: the mouse (Input) over a UI element the host names or over what a physics ray from the main camera hits, turned into pointer enter/exit, down/up/click, drag and drop events.
+// Stand-in for UnityEngine.EventSystems.BaseInputModule, PointerInputModule and StandaloneInputModule: the mouse (Input) over the topmost UI graphic under it or else over what a physics ray from the main camera hits, turned into pointer enter/exit, down/up/click, drag and drop events.
 using System;
 using System.Collections.Generic;
 using UnityEngine.Host;
+using UnityEngine.UI;
 
 namespace UnityEngine.EventSystems
 {
@@ -18,15 +19,13 @@ namespace UnityEngine.EventSystems
 	public abstract class PointerInputModule : BaseInputModule
 	{
 		[NonSerialized] readonly PointerEventData[] _buttons = new PointerEventData[3];
-		[NonSerialized] internal bool overUI;
 
-		// What the pointer is over: the UI element the host points at while it takes raycasts, else the first physics hit.
+		// What the pointer is over: the topmost UI graphic under it that a canvas's raycaster hits, else the first physics hit.
 		RaycastResult Raycast(Vector2 position)
 		{
-			GameObject ui = HostUI.target;
-			overUI = ui != null && ui.activeInHierarchy && Canvas.Enabled(ui) && CanvasGroup.Allows(ui, g => g.blocksRaycasts);
-			if (overUI)
-				return new RaycastResult { gameObject = ui, worldPosition = ui.transform.position };
+			foreach (GraphicRaycaster raycaster in FindObjectsOfType<GraphicRaycaster>())
+				if (raycaster.isActiveAndEnabled && raycaster.Raycast(position) is Graphic ui)
+					return new RaycastResult { gameObject = ui.gameObject, worldPosition = ui.transform.position };
 			Camera cam = Camera.main;
 			if (cam != null && Physics.Raycast(cam.ScreenPointToRay(position), out RaycastHit hit, cam.farClipPlane, cam.cullingMask & HostUI.worldEventMask))
 				return new RaycastResult { gameObject = hit.collider.gameObject, distance = hit.distance, worldPosition = hit.point };

@@ -1,4 +1,4 @@
-// Stand-in for the screen of the plain renderer: the lines the start's `screen` command prints (UI elements that show something, the IMGUI controls of the last OnGUI pass, the cursor, the sounds playing, visible world objects).
+// Stand-in for the screen of the plain renderer: the lines the start's `screen` command prints (UI elements that show something, the IMGUI controls of the last OnGUI pass, the cursor, the main camera's place, the sounds playing, visible world objects).
 using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine.UI;
@@ -18,6 +18,8 @@ namespace UnityEngine.Host
 				ui.Add(kind == "Toggle" ? $"gui Toggle {Quote(text)} {(on ? "on" : "off")}" : $"gui {kind} {Quote(text)}");
 			if (Cursor.texture != null)
 				ui.Add($"cursor {Quote(Cursor.texture.name)}");
+			if (Camera.main != null)
+				ui.Add($"camera {Quote(Camera.main.name)} {Point(Camera.main.transform.position)}");
 			ui.AddRange(world);
 			return ui;
 		}
@@ -34,9 +36,10 @@ namespace UnityEngine.Host
 			{
 				if (c is Renderer r && r.enabled)
 					rendered = true;
-				if (!shown || !(c is Behaviour b) || !b.enabled)
+				if (!(c is Behaviour b) || !b.enabled)
 					continue;
-				switch (c)
+				// UI only where it is drawn: under an enabled canvas, not faded out.
+				switch (shown ? c : null)
 				{
 					case Text text when !string.IsNullOrEmpty(text.text):
 						ui.Add($"ui Text {Quote(text.text)} {path}");
@@ -58,20 +61,18 @@ namespace UnityEngine.Host
 				if (c is AudioSource source)
 					foreach (AudioClip clip in source.Sounding())
 						ui.Add($"sound {Quote(clip.name)} {path}");
-				if (c.GetType().Name == "EnergyBar")
+				if (shown && c.GetType().Name == "EnergyBar")
 					ui.Add($"ui EnergyBar {Member(c, "valueCurrent")} {path}");
 			}
 			if (rendered)
-			{
-				Vector3 p = t.position;
-				world.Add($"world {Quote(go.name)} ({Number(p.x)}, {Number(p.y)}, {Number(p.z)})");
-			}
+				world.Add($"world {Quote(go.name)} {Point(t.position)}");
 			foreach (Transform child in t.children.ToArray())
 				Visit(child, ui, world);
 		}
 
 		static string Path(Transform t) => t.parent == null ? t.gameObject.name : Path(t.parent) + "/" + t.gameObject.name;
 		static string Quote(string s) => "'" + s.Replace("\n", "\\n") + "'";
+		static string Point(Vector3 p) => $"({Number(p.x)}, {Number(p.y)}, {Number(p.z)})";
 		static string Number(float f) => f.ToString("0.0#", CultureInfo.InvariantCulture);
 
 		static object Member(object o, string name) =>
