@@ -31,6 +31,13 @@ namespace Tests
 			Play.Run("wait 2");
 			Assert.True(MenuOpen<StartMenuController>());
 			Assert.DoesNotContain(Play.Screen(), l => l.Contains("Loading Bar"));
+			// The Website button opens its address (the OpenURL stand-in prints it).
+			var printed = new System.IO.StringWriter();
+			System.IO.TextWriter console = System.Console.Out;
+			System.Console.SetOut(printed);
+			Play.Run("click Website");
+			System.Console.SetOut(console);
+			Assert.Contains("Application.OpenURL: https://example.com/", printed.ToString());
 			Assert.NotNull(CrewManager.current.initialCrewMember);
 			Assert.Equal(0, CrewManager.current.CrewSize);
 			Assert.Empty(Engine.Exceptions);

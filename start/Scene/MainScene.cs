@@ -33,7 +33,8 @@ namespace Start
 			camGo.AddComponent<RtsCameraMouse>();
 			camGo.AddComponent<RtsCameraKeys>();
 			camGo.AddComponent<AudioListener>();
-			camGo.Add<CrewOcclusionManager>(o => o.raycastMask = Layer.GetMask(Layer.Wall, Layer.WallRendered));
+			// Its debug log tells each time a faded wall group turns solid again.
+			camGo.Add<CrewOcclusionManager>(o => { o.raycastMask = Layer.GetMask(Layer.Wall, Layer.WallRendered); o.debug = true; });
 			camGo.Add<FogOfWarEffect>(f =>
 			{
 				f.maskShader = Shader.Find("Hidden/RENNOTIA/ImageFX/BlitLerpMask");

@@ -150,6 +150,7 @@ namespace Start
 			});
 			Label("Title", go.transform, 640f, 420f, "Nullpoint");
 			Button("Begin", go.transform, 640f, 300f, start, "BeginExperience");
+			Button("Website", go.transform, 640f, 240f, go.Add<LaunchUrl>(l => l.Url = "https://example.com/"), "Launch");
 			start.ButtonSFX = Make.Clip("Button Click");
 			return go;
 		}
