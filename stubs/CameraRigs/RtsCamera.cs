@@ -53,18 +53,17 @@ public class RtsCamera : MonoBehaviour
 // Mouse controls of the rig: the game only switches them on and off, and nothing in the game moves the view by mouse.
 public class RtsCameraMouse : MonoBehaviour { }
 
-// Key controls of the rig: while enabled, the keys held pan the view along the ground (forward as the camera faces), within the rig's bounds.
+// Key controls of the rig: while enabled, the arrow keys held pan the view along the ground (forward as the camera faces), within the rig's bounds.
 public class RtsCameraKeys : MonoBehaviour
 {
-	public KeyCode PanForwardKey = KeyCode.UpArrow, PanBackKey = KeyCode.DownArrow, PanLeftKey = KeyCode.LeftArrow, PanRightKey = KeyCode.RightArrow;
 	// World units per second (real time, so the view pans while the game is paused).
-	public float PanSpeed = 20f;
+	const float PanSpeed = 20f;
 
 	void Update()
 	{
 		Vector3 f = transform.forward;
 		Vector3 forward = new Vector3(f.x, 0f, f.z).normalized, right = new Vector3(forward.z, 0f, -forward.x);
-		Vector3 move = forward * (Axis(PanForwardKey) - Axis(PanBackKey)) + right * (Axis(PanRightKey) - Axis(PanLeftKey));
+		Vector3 move = forward * (Axis(KeyCode.UpArrow) - Axis(KeyCode.DownArrow)) + right * (Axis(KeyCode.RightArrow) - Axis(KeyCode.LeftArrow));
 		if (move != Vector3.zero)
 			GetComponent<RtsCamera>().Pan(move * PanSpeed * Time.unscaledDeltaTime);
 	}
