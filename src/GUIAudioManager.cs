@@ -28,6 +28,7 @@ public class GUIAudioManager : MonoBehaviour
         {
             if (fadeTime <= 0.0f)
             {
+                ActiveSourceLoop = 0;
                 guiSources[0].volume = 1.0f;
                 guiSources[0].loop = true;
                 guiSources[0].clip = sound;
@@ -38,7 +39,7 @@ public class GUIAudioManager : MonoBehaviour
                 FadeToSource(sound, fadeTime, 0);
             }
         }
-        else if(guiSources[0].isPlaying)
+        else if(guiSources[0].isPlaying && ActiveSourceLoop == 0)
         {
             FadeToSource(sound, fadeTime, 1);
         }

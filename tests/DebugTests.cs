@@ -70,6 +70,16 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TheDebuggerKeyBeforeAnyDebuggerIsRegisteredDoesNothing()
+		{
+			Play.Boot("wait 100");
+			// As in a scene loaded before any debugger registered (the key's table is static).
+			typeof(GameManager).GetField("_debuggers", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
+			Play.Run("key BackQuote", "wait 1");
+			Assert.Empty(Engine.Exceptions);
+		}
+
+		[Fact]
 		public void LogsOnPrintsTheMembersActionLinesUntilLogsOff()
 		{
 			Play.Boot("wait 100");

@@ -269,6 +269,28 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ProximityTriggersMakeTheirColliderATriggerAndWaitForCrew()
+		{
+			CompoundEntity crew = Begin();
+			// A sound zone whose collider is not set as a trigger, on the way to the sparks.
+			GameObject hum = Make.Go("Hum Zone", null, Layer.IgnoreRaycast);
+			hum.transform.position = new Vector3(5.5f, 1f, 0f);
+			hum.AddComponent<BoxCollider>().size = new Vector3(2f, 2f, 3f);
+			hum.Add<AudioSource>(a => { a.clip = Make.Clip("Hum", 2f); a.playOnAwake = false; });
+			hum.AddComponent<SoundProximityTrigger>();
+			// A one-shot sparks zone that a crate enters before any crew member.
+			FXProximityTrigger sparks = Named<FXProximityTrigger>("Sparks Zone").Set("oneShot", true);
+			GameObject crate = Make.Go("Crate", null, Layer.IgnoreRaycast);
+			crate.AddComponent<Rigidbody>().isKinematic = true;
+			crate.AddComponent<BoxCollider>();
+			crate.transform.position = sparks.transform.position;
+			Play.Run("wait 2", "rclick 12.5 4");
+			Assert.True(Play.Until(() => hum.GetComponent<AudioSource>().isPlaying, 300));
+			Assert.True(Play.Until(() => Play.Find<AutoDestruct>() != null, 300));
+			Assert.False(sparks.gameObject.activeSelf);
+		}
+
+		[Fact]
 		public void WalkingIntoDeeperRoomsLogsMapProgress()
 		{
 			CompoundEntity crew = Begin();
@@ -314,6 +336,17 @@ namespace Tests
 			Assert.True(Play.Until(() => column.Renderer.sharedMaterial.shader.name == "Standard", 900));
 			Play.Run("wait 60", $"rclick {hidden.x} {hidden.z}");
 			Assert.True(Play.Until(() => column.Renderer.sharedMaterial.GetFloat("_Opacity") < 0.5f, 600));
+		}
+
+		[Fact]
+		public void AWallBehindTheCrewDoesNotHideThem()
+		{
+			CompoundEntity crew = Begin();
+			Play.Run("wait 2");
+			// Just past the member as the camera sees it (its base below the floor, where the camera's line through the feet goes on).
+			Dungeon.Block("Wall Behind", null, Layer.Wall, crew.transform.position + new Vector3(0f, 0f, 1.5f), new Vector3(4f, 6f, 1f));
+			Play.Run("wait 2");
+			Assert.False(crew.GetComponentInChildren<CrewOccludeeModule>().occluded);
 		}
 
 		[Fact]
@@ -364,6 +397,20 @@ namespace Tests
 		}
 
 		[Fact]
+		public void AGuiLoopStartedAfterACrossfadeKeepsPlaying()
+		{
+			Play.Boot("wait 100");
+			GUIAudioManager gui = GUIAudioManager.current;
+			gui.LoopSound(Make.Clip("Theme A"), 0f);
+			gui.LoopSound(Make.Clip("Theme B"), 0.5f);
+			Play.Run("wait 60");
+			gui.StopLoops();
+			gui.LoopSound(Make.Clip("Theme C"), 0f);
+			Play.Run("wait 60");
+			Assert.True(Play.Shows("sound 'Theme C' 'Managers'"));
+		}
+
+		[Fact]
 		public void VisualHelpersKeepTheirValues()
 		{
 			CompoundEntity crew = Begin();
@@ -383,6 +430,24 @@ namespace Tests
 
 			Assert.False(Logged("Rotated!"));
 			Assert.True(Play.Find<RENNOTIA.GFX.Examples.RenderDepth>().enabled);
+		}
+
+		[Fact]
+		public void ARotatedTilesBoxFitsItsStaticCollidersWhereTheyAre()
+		{
+			Play.Boot("wait 1");
+			// A tile turned a quarter away from the origin, its floor off its pivot; its box no longer matches its placement.
+			GameObject tile = new GameObject("Turned Tile");
+			tile.AddComponent<DunGen.Tile>();
+			BoxCollider box = tile.AddComponent<BoxCollider>();
+			tile.transform.position = new Vector3(20f, 0f, 10f);
+			tile.transform.rotation = Quaternion.Euler(0f, 90f, 0f);
+			Dungeon.Block("Floor", tile.transform, Layer.Floor, new Vector3(2f, 0.5f, 0f), new Vector3(8f, 1f, 4f)).isStatic = true;
+			tile.AddComponent<TileReflectionProbeManager>();
+			LevelGenerator.Initialized();
+			Assert.True(Logged("Rotated!"));
+			Assert.True(Vector3.Distance(new Vector3(20f, 0.5f, 8f), box.bounds.center) < 0.01f);
+			Assert.True(Vector3.Distance(new Vector3(4f, 1f, 8f), box.bounds.size) < 0.01f);
 		}
 	}
 }

@@ -90,9 +90,9 @@ namespace RENNOTIA.Nullpoint
                 else
                 {
                     trackedCrew[i].onScreen = true;
-                    // The ray starts at this object's position and points at the crew member; any
+                    // The ray starts at this object's position and ends at the crew member; any
                     // hit on raycastMask counts, and the hits are not sorted by distance.
-                    RaycastHit[] hits = Physics.RaycastAll(transform.position, trackedCrew[i].transform.position - transform.position, maxOccludeeDistance, raycastMask);
+                    RaycastHit[] hits = Physics.RaycastAll(transform.position, trackedCrew[i].transform.position - transform.position, Vector3.Distance(transform.position, trackedCrew[i].transform.position), raycastMask);
                     if (hits != null && hits.Length > 0)
                     {
                         // Mark the crew as occluded.

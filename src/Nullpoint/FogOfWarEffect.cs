@@ -48,10 +48,11 @@ namespace RENNOTIA.Nullpoint
             RenderTexture buffer = FogOfWarManager.Instance.Buffer;
             RenderTexture liveBuffer = FogOfWarManager.Instance.LiveBuffer;
             // A resolution or window change alters the source size; the old texture is released
-            // before a matching one replaces it.
+            // and destroyed before a matching one replaces it.
             if(rt.width != source.width || rt.height != source.height)
             {
                 rt.Release();
+                Destroy(rt);
                 rt = new RenderTexture(source.width, source.height, 0);
             }
             maskMaterial.SetColor("_Tint", blendColor);

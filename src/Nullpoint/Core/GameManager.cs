@@ -108,7 +108,7 @@ namespace RENNOTIA.Nullpoint.Core
 		{
 			for (int i = 0; i < debuggerKeys.Length; ++i)
 			{
-				if (_debuggers.ContainsKey(debuggerKeys[i]) && Input.GetKeyDown(debuggerKeys[i]))
+				if (_debuggers != null && _debuggers.ContainsKey(debuggerKeys[i]) && Input.GetKeyDown(debuggerKeys[i]))
 				{
 					for (int j = 0; j < _debuggers[debuggerKeys[i]].Count; ++j)
 					{

@@ -34,10 +34,9 @@ namespace RENNOTIA.Nullpoint.Environment
                 {
                     genGO.transform.position = transform.position;
                 }
+                // A one-shot trigger turns off once a crew member has set it off.
+                if (oneShot) gameObject.SetActive(false);
             }
-            // Runs after any trigger entry, whether or not a crew member matched, so a one-shot
-            // trigger turns off on the first collider that enters.
-            if (oneShot) gameObject.SetActive(false);
         }
     }
 }

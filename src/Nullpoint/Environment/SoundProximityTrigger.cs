@@ -7,6 +7,7 @@ namespace RENNOTIA.Nullpoint.Environment {
 		private bool Triggered;
 		
 		protected override void Awake () {
+			base.Awake();
 			source = GetComponent<AudioSource>();
 		}
 		

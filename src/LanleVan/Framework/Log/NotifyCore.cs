@@ -230,7 +230,7 @@ namespace LanleVan.Framework.Log
                   {
                      string parsedMsg;
                      // format the log
-                     if (generateTrace)
+                     if (tempGenerateTrace)
                      {
                         if (trace == null)
                         {

@@ -53,7 +53,7 @@ namespace RENNOTIA.Nullpoint.Environment.FX {
                 t_collider.center = Vector3.zero;
                 t_collider.size = Vector3.zero;
 
-                Bounds t_max = new Bounds();
+                Bounds t_max = new Bounds(transform.position, Vector3.zero);
                 foreach (Collider c in GetComponentsInChildren<Collider>()) {
                     // omit the cached bounds bc it doesn't have an MF or MR
                     if (c.gameObject.isStatic) {
@@ -61,8 +61,10 @@ namespace RENNOTIA.Nullpoint.Environment.FX {
                     }
                 }
 
-                // Only size is applied; center stays zero from the reset above.
-                t_collider.size = t_max.size;
+                // The world-space box is put back into the tile's own space, where the collider lies.
+                t_collider.center = transform.InverseTransformPoint(t_max.center);
+                Vector3 t_size = transform.worldToLocalMatrix.MultiplyVector(t_max.size);
+                t_collider.size = new Vector3(Mathf.Abs(t_size.x), Mathf.Abs(t_size.y), Mathf.Abs(t_size.z));
             }
 
             // set the bound generation to the size of the box collider and render the bounds
