@@ -157,6 +157,18 @@ namespace Tests
 		}
 
 		[Fact]
+		public void TheOverheadHealthBarShowsTheHealthOnceTheMemberIsSelectedAgain()
+		{
+			CompoundEntity ada = Begin();
+			GUIController overhead = ada.GetComponentInChildren<GUIController>();
+			overhead.DisplayHealthOnDamageTaken = false;
+			RENNOTIA.Nullpoint.SimpleSelect.Selections.ClearSelection();
+			ada.healthMod.RemoveHealth(3f, false);
+			RENNOTIA.Nullpoint.SimpleSelect.Selections.AddSelection(ada.selectableMod, true);
+			Assert.Equal(70, overhead.HealthBar.valueCurrent);
+		}
+
+		[Fact]
 		public void TheLastMemberDyingShowsTheResetScreenWhoseButtonRestarts()
 		{
 			CompoundEntity ada = Begin();

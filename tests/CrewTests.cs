@@ -161,6 +161,16 @@ namespace Tests
 		}
 
 		[Fact]
+		public void ANewScenesSelectablesJoinTheRegistry()
+		{
+			Play.Boot("wait 1");
+			Selectable unit = null;
+			Engine.RegisterScene("Units", () => unit = new GameObject("Unit").AddComponent<Selectable>());
+			Engine.LoadScene("Units");
+			Assert.Contains(unit, Selections.GetAllSceneSelectables());
+		}
+
+		[Fact]
 		public void ShiftTogglesAndADragReplacesOrAddsToTheSelection()
 		{
 			CompoundEntity[] crew = Recruits();

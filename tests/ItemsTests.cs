@@ -127,6 +127,14 @@ namespace Tests
 			Assert.True(ItemMenuOpen());
 			ada.inventory.Swap(1, 2);
 			Assert.False(ItemMenuOpen());
+			// A menu without a layout group opens as well.
+			GameObject prefab = MenuGUIManager.current.ItemMenuPrefab;
+			prefab.SetActive(false);
+			ItemMenuGUIController bare = Object.Instantiate(prefab).GetComponent<ItemMenuGUIController>();
+			prefab.SetActive(true);
+			bare.LayoutGroup = null;
+			bare.Activate(Vector3.zero, ada, Slot(ada, 2));
+			Assert.True(bare.isActiveAndEnabled);
 		}
 
 		[Fact]
@@ -294,6 +302,19 @@ namespace Tests
 			Play.Run("drag Ada/Item1 " + At(dana.transform.position));
 			Assert.True(Play.Until(() => Slot(ada, 1).Item == null));
 			Assert.Equal(11, Slot(dana, 1).Amount);
+		}
+
+		[Fact]
+		public void APortraitsSlotsShowOnlyTheMemberTheyAreLinkedTo()
+		{
+			CompoundEntity ada = Begin();
+			CompoundEntity dana = Recruit();
+			PortraitController portrait = Object.FindObjectsOfType<PortraitController>().Single(p => p.myCrewEntity == ada);
+			portrait.gameObject.SetActive(false);
+			portrait.gameObject.SetActive(true);
+			portrait.inventoryGUI.SetEntity(dana);
+			Give(ada, new ConsumableItemState(Items.Medkit, 2));
+			Assert.Equal("", portrait.inventoryGUI.ItemSlots[1].ItemCount.text);
 		}
 
 		[Fact]

@@ -62,7 +62,10 @@ namespace Tests
 			CompoundEntity first = Begin();
 			Play.Run("type \\b");
 			Assert.Contains(Play.Screen(), l => l.Contains("'Confirm'") && l.EndsWith(" off"));
-			Play.Run("click Confirm", "click Name Field", "type Zed", "key Return", "wait 2");
+			// Neither the button nor Return confirms an empty name.
+			Play.Run("click Confirm", "key Return", "wait 2");
+			Assert.True(MenuOpen<NewSurvivorGUIController>());
+			Play.Run("click Name Field", "type Zed", "key Return", "wait 2");
 			Assert.Equal("Zed", first.stats.Name);
 			Assert.False(MenuOpen<NewSurvivorGUIController>());
 			Assert.Equal(1f, Time.timeScale);

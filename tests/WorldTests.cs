@@ -210,7 +210,7 @@ namespace Tests
 		}
 
 		[Fact]
-		public void AMarkerSpawnsTheMostProbableEntryThatTheRollReaches()
+		public void AMarkerSpawnsTheLeastProbableEntryThatTheRollReaches()
 		{
 			Play.Boot("wait 1");
 			Assert.True(Play.Until(() => Play.Find<LevelGenerator>().IsLoaded));
@@ -220,7 +220,7 @@ namespace Tests
 				go.Add<FloatRandomizer>(r => { r.referencedBehavior = amount; r.Set("min", 0.5f).Set("max", 1.5f); });
 			}));
 			var rolls = new List<float>();
-			for (int seed = 1; rolls.Count(r => r > 0.9f) == 0 || rolls.Count(r => r <= 0.9f) == 0; seed++)
+			for (int seed = 1; rolls.Count(r => r > 0.9f) == 0 || rolls.Count(r => r > 0.2f && r <= 0.9f) == 0 || rolls.Count(r => r <= 0.2f) == 0; seed++)
 			{
 				Random.InitState(seed);
 				rolls.Add(Random.value);
@@ -229,11 +229,12 @@ namespace Tests
 				LevelGenerator.Initialized();
 				Play.Run("wait 1");
 			}
-			Assert.Equal(0, rare.timesGenerated);
-			Assert.Equal(rolls.Count(r => r <= 0.9f), likely.timesGenerated);
+			Assert.Equal(rolls.Count(r => r <= 0.2f), rare.timesGenerated);
+			Assert.Equal(rolls.Count(r => r > 0.2f && r <= 0.9f), likely.timesGenerated);
 			Assert.Equal(0, sure.timesGenerated);
 			Assert.Empty(Object.FindObjectsOfType<PickupSpawnMarker>());
 
+			Random.InitState(rolls.FindIndex(r => r > 0.9f) + 1);
 			Marker<PickupSpawnMarker>("Sure Marker", (sure, 1f), (rare, 0.2f));
 			LevelGenerator.Initialized();
 			Assert.InRange(Named<Amount>("Sure(Clone)").value, 0.5f, 1.5f);
@@ -383,6 +384,14 @@ namespace Tests
 
 			Assert.False(Logged("Rotated!"));
 			Assert.True(Play.Find<RENNOTIA.GFX.Examples.RenderDepth>().enabled);
+
+			// A parallax background keeps its height and follows its target over the ground.
+			ParalaxBackground backdrop = new GameObject("Backdrop").AddComponent<ParalaxBackground>();
+			backdrop.transform.position = new Vector3(0f, -5f, 0f);
+			backdrop.FollowTarget = new GameObject("Target").transform;
+			backdrop.FollowTarget.position = new Vector3(3f, 1f, 4f);
+			Play.Run("wait 1");
+			Assert.Equal(new Vector3(3f, -5f, 4f), backdrop.transform.position);
 		}
 	}
 }

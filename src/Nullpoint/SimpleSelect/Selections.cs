@@ -106,11 +106,11 @@ namespace RENNOTIA.Nullpoint.SimpleSelect
 		// used to clear the static values on a new scene load
 		public static void Clear()
 		{
-			// Replaces every list without calling SetSelected, so selectables of the old scene are
-			// dropped without being notified.
+			// Replaces the registry and the selection without calling SetSelected, so selectables of
+			// the old scene are dropped without being notified. The pending lists stay: the new
+			// scene's selectables queued in Awake still arrive, and the old scene's queued removals
+			// cancel its queued additions.
 			Instance().selectable = new Selectable[0];
-		    Instance().tmpSelectable = new ArrayList();
-		    Instance().tmpDelete = new ArrayList();
 			Instance().selections = new ArrayList();
 		}
 
@@ -338,9 +338,9 @@ namespace RENNOTIA.Nullpoint.SimpleSelect
 				if ( !Instance().handlerObject.ownRaySettings && Physics.Raycast(ray,out hit)  ||
 				     Instance().handlerObject.ownRaySettings && Physics.Raycast(ray,out hit,Instance().handlerObject.rayDistance,Instance().handlerObject.layerMask))
 				{
-					Debug.DrawLine(ray.origin,ray.direction * Instance().handlerObject.rayDistance, Color.green, 0.25f );
+					Debug.DrawLine(ray.origin,ray.origin + ray.direction * Instance().handlerObject.rayDistance, Color.green, 0.25f );
 					result = hit.transform.GetComponent<Selectable>();
-				} else Debug.DrawLine(ray.origin,ray.direction * Instance().handlerObject.rayDistance, Color.grey, 0.25f );
+				} else Debug.DrawLine(ray.origin,ray.origin + ray.direction * Instance().handlerObject.rayDistance, Color.grey, 0.25f );
 
 			}
 			return result;

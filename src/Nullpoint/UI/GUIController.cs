@@ -224,6 +224,7 @@ namespace RENNOTIA.Nullpoint.UI
 			if (DisplayHealth == GUIElementDisplayType.WhenSelected)
 			{
 				SetVisibleHealthBar(true);
+				SetHealthPercent(myCrewEntity.healthMod.CurrentHealthPercent());
 			}
 			if (DisplayName == GUIElementDisplayType.WhenSelected)
 			{
@@ -289,7 +290,7 @@ namespace RENNOTIA.Nullpoint.UI
 			}
 
 			//Update the damage text element.
-			if (DisplayDamageNumbers || DisplayHealthOnDamageTaken)
+			if ((DisplayDamageNumbers || DisplayHealthOnDamageTaken) && damageData != null)
 			{
 				AccumulatedDamage += myCrewEntity.healthMod.LastHitAmount;
 				SetDamageNumber(AccumulatedDamage);

@@ -119,6 +119,7 @@ namespace RENNOTIA.Nullpoint.UI
         {
             if (_linkedSlot != null)
             {
+                _linkedSlot.SlotChanged -= OnSlotChanged;
                 _linkedSlot.SlotChanged += OnSlotChanged;
             }
         }

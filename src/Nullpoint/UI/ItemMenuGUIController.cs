@@ -11,7 +11,7 @@ namespace RENNOTIA.Nullpoint.UI
     {
         RectTransform _rectTransform;
         Vector2 _originalPivot;
-        Transform[] _originalChildOrder;
+        Transform[] _originalChildOrder = new Transform[0];
 
         public Image ItemGraphic;
         public Text ItemName;

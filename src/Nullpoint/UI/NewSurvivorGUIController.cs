@@ -27,7 +27,7 @@ namespace RENNOTIA.Nullpoint.UI
 
         private void Update()
         {
-            if (Input.GetKeyDown(KeyCode.Return))
+            if (Input.GetKeyDown(KeyCode.Return) && _confirm.interactable)
             {
                 Confirm();
             }

@@ -55,7 +55,7 @@ namespace RENNOTIA.Nullpoint.UI {
 			SetPortrait();
 			UpdateTotalAmmo();
 			SetAmmoVisuals();
-			UpdateDurability(0);
+			UpdateDurability(myCrewEntity != null && myCrewEntity.weaponMod != null && myCrewEntity.weaponMod.Weapon != null ? myCrewEntity.weaponMod.Weapon.Durability : 0);
 			SetDurabilityVisuals();
 			InitializeInventory();
 			if (myCrewEntity != null)
@@ -176,7 +176,7 @@ namespace RENNOTIA.Nullpoint.UI {
 
 		private void Update()
 		{
-			if (SplatTimeCounter < 1.0f)
+			if (SplatTimeCounter < 1.0f && SplatGraphic != null)
 			{
 				SplatGraphic.color = Color.Lerp(MaxColor, MinColor, SplatTimeCounter);
 				SplatTimeCounter += Time.deltaTime * DecaySpeed;

@@ -60,17 +60,16 @@ namespace RENNOTIA.Nullpoint.Environment.Spawning {
                 }
 
                 // With probabilities 0.2, 0.6 and 0.9 and a roll of 0.5, the selection is 0.6 and
-                // 0.9, and 0.9 spawns; a roll of 0.95 selects nothing. The largest probability
-                // qualifies whenever any entry does. The outcome is therefore always that entry,
-                // the first of equal ones, with a chance equal to its probability.
+                // 0.9, and 0.6 spawns; a roll of 0.95 selects nothing. The least probable entry
+                // that the roll reaches spawns, the first of equal ones.
                 if(t_selection.Count > 0) {
                     if(t_selection.Count == 1) {
                         Spawn(t_selection[0]);
                     } else {
                         SpawnerData t_bestCandidate = t_selection[0];
                         for (int i = 1; i < t_selection.Count; i++) {
-                            // Strict greater-than keeps the earlier entry on ties.
-                            t_bestCandidate = t_selection[i].probability > t_bestCandidate.probability ? t_selection[i] : t_bestCandidate;
+                            // Strict less-than keeps the earlier entry on ties.
+                            t_bestCandidate = t_selection[i].probability < t_bestCandidate.probability ? t_selection[i] : t_bestCandidate;
                         }
                         Spawn(t_bestCandidate);
                     }
