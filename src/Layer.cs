@@ -158,7 +158,7 @@ public static class Layer
 	
 	public static bool IsColliderOnLayer(Collider collider, int[] layers, bool ignoreTriggers)
 	{
-		if (collider.isTrigger)
+		if (ignoreTriggers && collider.isTrigger)
 		{
 			return false;
 		}

@@ -10,6 +10,7 @@ using RENNOTIA.Nullpoint.Combat;
 using RENNOTIA.Nullpoint.Core;
 using RENNOTIA.Nullpoint.Data;
 using RENNOTIA.Nullpoint.Environment;
+using RENNOTIA.Nullpoint.Items;
 using RENNOTIA.Nullpoint.Managers;
 using RENNOTIA.Nullpoint.Modules;
 using RENNOTIA.Nullpoint.UI;
@@ -93,6 +94,18 @@ namespace Tests
 			Assert.True(Play.Until(() => enemy.CurrentAction is BehaviorActions.IdleAction, 600));
 			Assert.True(Vector3.Distance(enemy.transform.position, EnemySpawn) < 1f);
 			Assert.Empty(Engine.Exceptions);
+		}
+
+		// A noise made on the silent layer (a hearable module's default) draws no one.
+		[Fact]
+		public void TheEnemyDoesNotHearASilentNoise()
+		{
+			Begin();
+			AIBehaviors enemy = Enemy();
+			var quiet = new GameObject("Quiet").AddComponent<HearableModule>();
+			quiet.MakeNoise(new Vector3(30f, 0f, 6.5f), quiet.HearableLayer, 12f);
+			Play.Run("wait 120");
+			Assert.IsType<BehaviorActions.IdleAction>(enemy.CurrentAction);
 		}
 
 		[Fact]
@@ -267,6 +280,59 @@ namespace Tests
 			Assert.Contains(Play.Screen(), l => l.StartsWith("ui Image 'Bleeding Icon' '" + ada.name + "/GUI Mount/Overhead GUI(Clone)/Bleeding/"));
 			Assert.True(Play.Until(() => ada.healthMod.CurrentHealth() < 0.6f, 200));
 			Assert.Equal(0.1f, ada.healthMod.CurrentHealth(), 3);
+		}
+
+		// A round of the given make, fired by the member from a metre before her towards the point.
+		static Projectile Fire(CompoundEntity from, Vector3 at, System.Action<WeaponItem> make)
+		{
+			var item = ScriptableObject.CreateInstance<WeaponItem>();
+			item.ProjectileSpeed = 24f;
+			item.DirectDamage = 1f;
+			item.Lifespan = 1f;
+			make(item);
+			Vector3 muzzle = from.transform.position + from.transform.forward + Vector3.up;
+			var round = Object.Instantiate(Start.Weapons.Rifle.ProjectileVisual, muzzle, Quaternion.identity).GetComponent<Projectile>();
+			round.Launch(item, new Vector3(at.x, muzzle.y, at.z), from.transform, from.weaponMod);
+			return round;
+		}
+
+		// A piercing round hurts an entity once however many of its hitboxes it passes; a round of no lifespan lives to the cap.
+		[Fact]
+		public void RoundsHitEachEntityOnceAndLiveTheirTime()
+		{
+			CompoundEntity ada = Begin();
+			ClearEnemy();
+			Place(ada, 28f, -5f, 90f);
+			CompoundEntity dummy = Dummy(34f, -5f);
+			GameObject second = Object.Instantiate(dummy.GetComponentInChildren<HitBoxModule>().gameObject, dummy.transform);
+			second.transform.position = dummy.transform.position + new Vector3(1f, 0f, 0f);
+			Fire(ada, dummy.transform.position, i => i.Piercing = true);
+			Play.Run("wait 30");
+			Assert.Equal(99f, dummy.healthMod.CurrentHealth());
+
+			Projectile slow = Fire(ada, dummy.transform.position, i => { i.Lifespan = 0f; i.ProjectileSpeed = 1f; });
+			Play.Run("wait 10");
+			Assert.True(slow != null);
+			Assert.Empty(Engine.Exceptions);
+		}
+
+		// Knockback on a character controller moves as far whatever the frame rate, and lifts as well as pushes.
+		[Fact]
+		public void ControllerKnockbackKeepsToTimeAndLifts()
+		{
+			CompoundEntity ada = Begin();
+			ClearEnemy();
+			CompoundEntity a = Dummy(28f, -5f), b = Dummy(28f, -2f);
+			a.knockbackMod.Knockback(Vector3.right, 2f);
+			Play.Run("wait 60");
+			Time.timeScale = 0.5f;
+			b.knockbackMod.Knockback(Vector3.right, 2f);
+			Play.Run("wait 120");
+			Time.timeScale = 1f;
+			Assert.Equal(a.transform.position.x, b.transform.position.x, 2);
+			a.knockbackMod.Knockback(new Vector3(1f, 1f, 0f), 2f);
+			Play.Run("wait 5");
+			Assert.True(a.transform.position.y > 0.01f);
 		}
 
 		// However it is hit after death, an entity dies once: one DeathAction, one count off the active enemies, one casualty.

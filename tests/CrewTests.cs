@@ -160,6 +160,35 @@ namespace Tests
 			Assert.Equal(2, Play.Screen().Count(l => l.StartsWith("ui Image 'Selected Highlight'")));
 		}
 
+		// A deploy view (shown while its member is selected) follows the selection after it was disabled and enabled again.
+		[Fact]
+		public void AReenabledDeployViewStillFollowsTheSelection()
+		{
+			CompoundEntity ada = Begin();
+			var view = new GameObject("Deploy View").AddComponent<DeployGUIController>();
+			view.enabled = false;
+			view.myCrewEntity = ada;
+			view.RequireDeployment = false;
+			view.LoSAngleGroup = new GameObject("Angles").transform;
+			view.enabled = true;
+			view.enabled = false;
+			view.enabled = true;
+			Play.Run("click " + At(ada));
+			Assert.True(view.IsVisible());
+			Play.Run("click " + Floor);
+			Assert.False(view.IsVisible());
+		}
+
+		// A member has the modules on her, fetched before or not, and not those she lacks.
+		[Fact]
+		public void AMemberHasTheModulesOnHer()
+		{
+			CompoundEntity ada = Begin();
+			Assert.True(ada.Has<HealthModule>());
+			Assert.Null(ada.GetModule<PatrolModule>());
+			Assert.False(ada.Has<PatrolModule>());
+		}
+
 		[Fact]
 		public void ShiftTogglesAndADragReplacesOrAddsToTheSelection()
 		{
@@ -250,6 +279,22 @@ namespace Tests
 			Play.Run("hold RightArrow", "wait 60", "release RightArrow");
 			Assert.Equal(new List<System.Type> { typeof(MoveAction), typeof(CrewIdleAction) }, Actions(first.behavior as CrewAgentBehaviors, "rclick 30 0"));
 			Assert.True(Flat(first.transform.position - new Vector3(24f, 0f, 0f)).magnitude < 0.5f);
+		}
+
+		// An avoidance agent stands until it is given a target, then walks there and tells its listeners once it arrives.
+		[Fact]
+		public void AnAvoidanceAgentWaitsForItsTargetAndTellsWhenItGetsThere()
+		{
+			Begin();
+			var agent = new GameObject("Agent").AddComponent<MovableRVOAgent>();
+			agent.transform.position = new Vector3(-2.5f, 0f, 2.5f);
+			int reached = 0;
+			agent.TargetReached += () => reached++;
+			Play.Run("wait 60");
+			Assert.Equal(new Vector3(-2.5f, 0f, 2.5f), agent.transform.position);
+			Assert.Equal(0, reached);
+			agent.SetTarget(new Vector3(-2.5f, 0f, 0f));
+			Assert.True(Play.Until(() => reached == 1, 300));
 		}
 
 		[Fact]

@@ -239,6 +239,17 @@ namespace Tests
 			Assert.InRange(Named<Amount>("Sure(Clone)").value, 0.5f, 1.5f);
 		}
 
+		// A trigger on a listed layer counts unless triggers are ignored.
+		[Fact]
+		public void ATriggerCountsAsOnItsLayerUnlessTriggersAreIgnored()
+		{
+			Begin();
+			var zone = new GameObject("Zone") { layer = Layer.Damageable }.AddComponent<BoxCollider>();
+			zone.isTrigger = true;
+			Assert.True(Layer.IsColliderOnLayer(zone, new[] { Layer.Damageable }, false));
+			Assert.False(Layer.IsColliderOnLayer(zone, new[] { Layer.Damageable }, true));
+		}
+
 		[Fact]
 		public void ADamageZoneHurtsOncePerEntryAndTriggersFireForCrew()
 		{

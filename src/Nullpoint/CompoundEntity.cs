@@ -126,7 +126,7 @@ namespace RENNOTIA.Nullpoint
 		}
 
 		public bool Has<T>()
-		{ return componentDict.ContainsKey(typeof(T)); }
+		{ return GetComponent(typeof(T)) != null; }
 		#endregion
 	}
 }

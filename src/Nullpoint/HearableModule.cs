@@ -18,7 +18,7 @@ namespace RENNOTIA.Nullpoint
 
 		public static Hearable Silent
 		{
-			get { return ~default(Hearable); }
+			get { return default(Hearable); }
 		}
 		#endregion
 

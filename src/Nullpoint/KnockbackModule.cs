@@ -42,7 +42,8 @@ namespace RENNOTIA.Nullpoint
             {
                 if (impact.magnitude > 0.2f)
                 {
-                    Entity.controller.SimpleMove(impact * Time.deltaTime);
+                    // impact is tuned at 60 frames a second: a sixtieth of it is the speed in metres a second.
+                    Entity.controller.Move(impact * Time.deltaTime / 60.0f);
                 }
                 impact = Vector3.Lerp(impact, Vector3.zero, 5 * Time.deltaTime);
             }

@@ -21,7 +21,7 @@ namespace RENNOTIA.Nullpoint.Combat {
     public class Projectile : MonoBehaviour {
 
         /// <summary>
-        /// Lifetime cap in seconds, used when no weapon item has been set.
+        /// Lifetime cap in seconds, used when no weapon item has been set or its Lifespan is zero.
         /// </summary>
         private const float MAX_LIFE = 5.0f;
 
@@ -90,7 +90,7 @@ namespace RENNOTIA.Nullpoint.Combat {
                 if (timeAlive >= _weaponItem.ArmTime && !_armed) {
                     _armed = true;
                 }
-                if (timeAlive >= _weaponItem.Lifespan) {
+                if (_weaponItem.Lifespan != 0.0f && timeAlive >= _weaponItem.Lifespan) {
                     CleanUp();
                 }
                 if (_weaponItem.Lifespan == 0.0f && timeAlive > MAX_LIFE) {
@@ -199,7 +199,7 @@ namespace RENNOTIA.Nullpoint.Combat {
                     if(OneShotAudioPrefab != null)
                         GenerateOneShotSound(_weaponItem.OnHitSFX);
                 }
-                else if (_weaponItem.OnHitFizzleSFX != null && OneShotAudioPrefab != null)
+                else if (!successfulHit && _weaponItem.OnHitFizzleSFX != null && OneShotAudioPrefab != null)
                 {
                     GenerateOneShotSound(_weaponItem.OnHitFizzleSFX);
                 }
@@ -258,12 +258,13 @@ namespace RENNOTIA.Nullpoint.Combat {
         private bool ShouldHit(DestructableEntity hitEntity)
         {
             // A null entity passes. An entity already listed in _entitiesHit is refused. Otherwise
-            // the owner's DamageMask decides.
+            // the owner's DamageMask decides, and an entity it accepts is listed.
             if (hitEntity == null) return true;
 
             if (_entitiesHit.Contains(hitEntity)) return false;
 
             bool mask = hitEntity.EvaluateMask(_myWeaponOwner.DamageMask);
+            if (mask) _entitiesHit.Add(hitEntity);
             return mask;
         }
 
@@ -290,10 +291,10 @@ namespace RENNOTIA.Nullpoint.Combat {
                     Vector3 directionVec = col.transform.position - transform.position;
                     float distance = Vector3.Distance(col.transform.position, transform.position);
                     // Dividing by the distance normalizes the direction. Knockback then falls off
-                    // linearly with distance: with radius 4, distance 1 and KnockbackForce 10,
-                    // falloff is 0.75 and the push is 7.5.
+                    // linearly with distance, to none at the radius and beyond: with radius 4,
+                    // distance 1 and KnockbackForce 10, falloff is 0.75 and the push is 7.5.
                     directionVec /= distance; // Normalize
-                    float falloff = 1.0f - (distance / _weaponItem.SplashRadius);
+                    float falloff = Mathf.Max(0.0f, 1.0f - (distance / _weaponItem.SplashRadius));
                     float splashKnockback = _weaponItem.KnockbackForce * falloff;
                     // Only targets killed by the splash use this boost: their ragdoll gets the
                     // full, undiminished force plus 2 units upward.

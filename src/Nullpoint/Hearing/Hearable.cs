@@ -1,6 +1,6 @@
 /*
  * The layers a noise can be made and heard on. A mask may combine several; HearableModule.Silent
- * sets every bit.
+ * sets none.
  */
 using System;
 

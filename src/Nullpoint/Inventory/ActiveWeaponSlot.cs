@@ -163,7 +163,7 @@ namespace RENNOTIA.Nullpoint.Inventory
 
 			_weaponModule.UnequipWeapon(playSound);
 
-			_weaponController.gameObject.SetActive(false);
+			MonoBehaviour.Destroy(_weaponController.gameObject);
 			_weaponController = null;
 			_weaponItemState = null;
 		}

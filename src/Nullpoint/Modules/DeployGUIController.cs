@@ -85,6 +85,7 @@ namespace RENNOTIA.Nullpoint.Modules
 				if (myCrewEntity.weaponMod != null) {
 					myCrewEntity.weaponMod.EquipmentChanged -= EquipmentEvent;
 				}
+				initialized = false;
 			}
 		}
 		

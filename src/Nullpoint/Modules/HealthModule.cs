@@ -540,6 +540,7 @@ namespace RENNOTIA.Nullpoint.Modules
 			{
 				if (dead)
 				{
+					ApplyingMedKit = false;
 					yield break;
 				}
 

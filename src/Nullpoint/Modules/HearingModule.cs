@@ -94,11 +94,11 @@ namespace RENNOTIA.Nullpoint.Modules
 			
 			if (p.CompleteState != PathCompleteState.Complete)
 			{
-				OnCalculationComplete(hEvent, false);
+				callback(hEvent, false);
 			}
 			else
 			{
-				OnCalculationComplete(hEvent, p.GetTotalLength() < (HearingAbility + hEvent.intensity));
+				callback(hEvent, p.GetTotalLength() < (HearingAbility + hEvent.intensity));
 			}
 		}
 	}

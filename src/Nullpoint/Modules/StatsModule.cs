@@ -302,6 +302,8 @@ namespace RENNOTIA.Nullpoint.Modules
 
 		private float ClampAccuracy(float accuracy)
 		{
+			if (CrewManager.current == null)
+				return accuracy;
 			return Mathf.Clamp(accuracy, CrewManager.current.MinAccuracySpreadPenalty, CrewManager.current.MaxAccuracySpreadPenalty);
 		}
 

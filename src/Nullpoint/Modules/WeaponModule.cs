@@ -356,7 +356,7 @@ namespace RENNOTIA.Nullpoint.Modules
             }
             else
             {
-                return true;
+                return false;
             }
         }
 

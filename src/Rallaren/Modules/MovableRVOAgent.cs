@@ -14,14 +14,14 @@ namespace RENNOTIA.Nullpoint.Modules
 		public float repathRate = 1;
 		public float endReachedDistance = 0.2f;
 
-		private bool canSearchAgain = true;
+		private bool canSearchAgain = false;
 		public Action PathFailed;
 		
 		public Action TargetReached;
 		
 		protected float nextRepath;
 
-		private Boolean targetReached;
+		private Boolean targetReached = true;
 		public float moveNextDist = 1;
 		
 		private Vector3 target;
@@ -51,6 +51,8 @@ namespace RENNOTIA.Nullpoint.Modules
 		protected virtual void OnTargetReached()
 		{
 			targetReached = true;
+			if (TargetReached != null)
+				TargetReached();
 		}
 		
 		
@@ -100,7 +102,7 @@ namespace RENNOTIA.Nullpoint.Modules
 			for (float i=0;i<=d;) {
 				wp--;
 				
-				Vector3 pos = start + (transform.position-start)*i;
+				Vector3 pos = start + (transform.position-start).normalized*i;
 				Vector3 diff;
 				
 				do {

@@ -23,12 +23,12 @@ namespace RENNOTIA.Nullpoint.Modules
         {
             _ragdollparts = GetComponentsInChildren<Rigidbody>();
             _animMod = Entity.animationMod;
+            if (_animMod.AgentAnimator == null)
+                Debug.LogError("Ragdoll Module requipres a valid Animator on the AnimationModule component to use.");
+
             ResetToAnimated();
 
             _controller = GetComponent<CharacterController>();
-
-            if (_animMod.AgentAnimator == null)
-                Debug.LogError("Ragdoll Module requipres a valid Animator on the AnimationModule component to use.");
         }
 
 
