@@ -445,7 +445,7 @@ namespace RENNOTIA.Nullpoint.Combat
 
             //Generate Hit or Hit fizzle effect.
             if(hit && item.OnHitEffect != null) { CombatEvalUtils.GenerateHitEffect(item.OnHitEffect, impactPoint, Quaternion.identity); }
-            else if(item.OnHitFizzleEffect != null) { CombatEvalUtils.GenerateHitEffect(item.OnHitFizzleEffect, impactPoint, Quaternion.identity); }
+            else if(!hit && item.OnHitFizzleEffect != null) { CombatEvalUtils.GenerateHitEffect(item.OnHitFizzleEffect, impactPoint, Quaternion.identity); }
 
             //Expand Hearable Event
             ExecuteHearableEvent();
@@ -472,7 +472,7 @@ namespace RENNOTIA.Nullpoint.Combat
             {
                 if(OneShotAudioPrefab != null) { GenerateOneShotSound(_damageData.weaponItem.OnHitSFX, impactPoint); }
             }
-            else if(_damageData.weaponItem.OnHitFizzleSFX != null)
+            else if(!hit && _damageData.weaponItem.OnHitFizzleSFX != null)
             {
                 if (OneShotAudioPrefab != null) { GenerateOneShotSound(_damageData.weaponItem.OnHitFizzleSFX, impactPoint); }
             }
