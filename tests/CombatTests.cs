@@ -117,6 +117,40 @@ namespace Tests
 			Assert.Empty(Engine.Exceptions);
 		}
 
+		// An order on what no destructable entity holds (a dummy's body) targets it and ends at once, standing or deployed.
+		[Fact]
+		public void AnAttackOrderOnWhatCannotBeHurtTargetsItAndEndsAtOnce()
+		{
+			CompoundEntity ada = Begin();
+			Place(ada, 28f, -5f, 90f);
+			Transform body = Dummy(34f, -5f).transform.Find("Body");
+			ada.behavior.CommandAttack(body.parent);
+			ada.behavior.CommandAttack(body);
+			Assert.Same(body, ada.behavior.Target);
+			Assert.IsType<CrewIdleAction>(ada.behavior.CurrentCommandAction);
+			((CrewAgentBehaviors)ada.behavior).CommandDeployInPlace(Vector3.right);
+			Assert.True(Play.Until(() => ada.behavior.CurrentCommandAction is DeployAction, 200));
+			ada.behavior.CommandAttack(body);
+			Assert.IsType<DeployAction>(ada.behavior.CurrentCommandAction);
+		}
+
+		// Ordered on a target in range behind cover, a member moves on (not stopped and sent again each frame) until the line of
+		// fire is clear, then stops and shoots.
+		[Fact]
+		public void AnAttackOrderOnATargetBehindCoverMovesUntilItCanShoot()
+		{
+			CompoundEntity ada = Begin();
+			ClearEnemy();
+			Place(ada, 28f, -5f, 90f);
+			CompoundEntity dummy = Dummy(33f, -5f);
+			Start.Dungeon.Block("Cover", null, Layer.WallRendered, new Vector3(30f, 1.5f, -5f), new Vector3(0.5f, 3f, 2f));
+			int stops = 0;
+			ada.agent.MoveStopped += () => stops++;
+			ada.behavior.CommandAttack(dummy.transform);
+			Assert.True(Play.Until(() => Shots() == 1, 300));
+			Assert.Equal(1, stops);
+		}
+
 		[Fact]
 		public void FireAtWillShootsEnemiesInRangeWithoutAnOrder()
 		{
@@ -242,6 +276,11 @@ namespace Tests
 			Play.Run("wait 90");
 			Assert.Equal(1, Shots());
 			Assert.Contains(target, ada.los_Manager.VisibleEntities);
+			// Out of sight and back in the open, the same target is shot again.
+			target.transform.position = new Vector3(26f, 0f, -20f);
+			Play.Run("wait 30");
+			target.transform.position = new Vector3(30f, 0f, -3f);
+			Assert.True(Play.Until(() => Shots() == 2, 120));
 		}
 
 		// A hit takes health and poise, and knocks back only once the poise is used up; a large wound starts a bleed-out that

@@ -146,7 +146,11 @@ namespace Tests
 			Assert.True(Play.Shows("ui Text '1 / 10'"));
 			Play.Run("wait " + (frames - 10));
 			Assert.Equal(1, rifle.Ammo);
+			int reloads = 0;
+			ada.weaponMod.ReloadComplete += () => reloads++;
 			Assert.True(Play.Until(() => rifle.Ammo == clip, 20));
+			Play.Run("wait 2");
+			Assert.Equal(1, reloads);
 			Assert.Equal(11 - clip, Slot(ada, 1).Amount);
 			Assert.True(Play.Shows("ui Text '" + clip + " / " + (11 - clip) + "'"));
 		}
@@ -246,6 +250,20 @@ namespace Tests
 			Play.Run("wait 150");
 			Assert.True(dana.healthMod.CurrentHealth() <= 6f);
 			Assert.Equal(1, Slot(ada, 1).Amount);
+		}
+
+		// Within the medkit's reach (2 m) the heal on another member starts at once and goes on.
+		[Fact]
+		public void AHealGoesOnWithinTheMedkitsReach()
+		{
+			CompoundEntity ada = Begin();
+			CompoundEntity dana = Recruit();
+			Give(ada, new ConsumableItemState(Items.Medkit, 1));
+			dana.healthMod.RemoveHealth(4f);
+			dana.transform.position = ada.transform.position + Vector3.right * 1.7f;
+			Play.Run("click Ada/Item1", "click Use", "click Dana");
+			Assert.IsType<ApplyMedkitAction>(Behavior(ada).CurrentCommandAction);
+			Assert.True(Play.Until(() => dana.healthMod.CurrentHealthPercent() == 1f, 400));
 		}
 
 		[Fact]

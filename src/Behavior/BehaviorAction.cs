@@ -36,7 +36,7 @@ namespace RENNOTIA.Behavior
 				if (allExitConditions[i] == null)
 					Debug.LogError (string.Format ("Actor '{0}' received null ExitCondition.", Actor.Name), (Object)Actor.Implementor);
 
-				if (allExitConditions[i].EvaluationType == EvaluationType.Event)
+				else if (allExitConditions[i].EvaluationType == EvaluationType.Event)
 					eventList.Add (allExitConditions[i]);
 				else if (allExitConditions[i].EvaluationType == EvaluationType.Update)
 					perFrameList.Add (allExitConditions[i]);

@@ -178,7 +178,7 @@ namespace RENNOTIA.Nullpoint.Actions
 			GUILayout.Label("Orientation Mode: " + entity.agent.OrientMode);
 			GUILayout.Label("Current Node: " + entity.agent.CurrentNode.position.ToString() + " | Area: " + entity.agent.CurrentNode.Area);
 
-			if (crew != null)
+			if (crew != null && crew.CurrentCommandAction != null)
 			{
 				GUILayout.Label("Current Action: " + crew.CurrentCommandAction.ToString());
 				GUILayout.Label("Child Actions: ");

@@ -136,15 +136,17 @@ namespace RENNOTIA.Nullpoint.Actions
             if (target.IsDead())
             {
                 Cancel();
+                return;
             }
 
 
             // If the person being used on is not the crew, test if the owner is within range of the target
             if (targetEntity != owner.Entity)
             {
-                if ((owner.Entity.agent.GetFeetPosition() - targetEntity.agent.GetFeetPosition()).sqrMagnitude > medkit.useOnRadius)
+                if ((owner.Entity.agent.GetFeetPosition() - targetEntity.agent.GetFeetPosition()).sqrMagnitude > medkit.useOnRadius * medkit.useOnRadius)
                 {
                     Cancel();
+                    return;
                 }
             }
 

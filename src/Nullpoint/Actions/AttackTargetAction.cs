@@ -2,9 +2,9 @@
  * Each Update first checks the weapon and the target. With no weapon, the action cancels back to
  * the owner's default action. With no target, or a dead one, it completes so the chain moves on.
  * Otherwise the unit attacks when in ideal range, or asks for a move toward the target. Attack
- * stops any path move, switches the motor to focus mode, and fires only once the unit faces within
- * the weapon's attack angle. Ranged weapons also need a clear line of sight and fall back to
- * moving when it is blocked.
+ * stops any path move (a ranged unit's only once its line of sight is clear), switches the motor to
+ * focus mode, and fires only once the unit faces within the weapon's attack angle. Ranged weapons
+ * also need a clear line of sight and fall back to moving when it is blocked.
  */
 using UnityEngine;
 using RENNOTIA.Nullpoint.Modules;
@@ -34,8 +34,8 @@ namespace RENNOTIA.Nullpoint.Actions
 		protected MovableAgent _agentMotor;
 
 		/// <summary>
-		/// Read only by ToString for the range readout; Attack uses a local variable of the same
-		/// name instead.
+		/// Not read: ToString's range readout takes the owner's Target, and Attack uses a local
+		/// variable of the same name.
 		/// </summary>
 		protected Transform target;
 		protected DestructableEntity myTargetEntity;
@@ -59,7 +59,7 @@ namespace RENNOTIA.Nullpoint.Actions
 
 		public override string ToString()
 		{
-			return base.ToString() + ": OrientMode=" + _agentMotor.OrientMode + "\nInMaxRange=" + _weaponModule.IsInMaxRange(target);
+			return base.ToString() + ": OrientMode=" + _agentMotor.OrientMode + "\nInMaxRange=" + _weaponModule.IsInMaxRange(Owner.Target);
 		}
 
 		//////////////////////////////////////////////////////////////////////////////
@@ -68,8 +68,8 @@ namespace RENNOTIA.Nullpoint.Actions
 		{
 			base.Start();
 
-	        // A target without a health module is treated as alive.
-	        if (Owner.TargetEntity.healthMod != null && Owner.TargetEntity.healthMod.IsDead())
+	        // No target ends the action as Update would; a target without a health module is treated as alive.
+	        if (Owner.TargetEntity == null || (Owner.TargetEntity.healthMod != null && Owner.TargetEntity.healthMod.IsDead()))
 	        {
 	            Complete();
 	            // Complete has already started the next action, so nothing more may run here.
@@ -132,8 +132,9 @@ namespace RENNOTIA.Nullpoint.Actions
 				return;
 			}
 
-			// A pending path move is stopped so the unit holds position while it attacks.
-			if (_agentMotor.MoveState == MovableAgent.MoveStateType.Moving)
+			// A pending path move is stopped so the unit holds position while it attacks; a ranged
+			// unit whose line of sight is blocked keeps moving until it is clear.
+			if (_agentMotor.MoveState == MovableAgent.MoveStateType.Moving && (_weaponModule.Weapon.IsMelee || _weaponModule.DoLineOfSightRaycast(_weaponModule.GetIdealTargetTransform(Owner.TargetEntity).position)))
 			{
 				_agentMotor.CancelAStarMove();
 			}

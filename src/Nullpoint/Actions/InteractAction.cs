@@ -3,8 +3,8 @@
  * to the IEO's completion and failure events and to the owner's damage event, stops movement,
  * turns the agent toward the object and asks the IEO to begin. While the action runs, Update
  * mirrors IEO.Progress into the bar, and the IEO ends the action by raising InteractionComplete or
- * InteractionFail. Every exit path unsubscribes the three handlers, releases the IEO through the
- * owner and restores the saved orientation mode and the Interacting animator flag.
+ * InteractionFail. Every exit path after the range check unsubscribes the three handlers, releases
+ * the IEO through the owner and restores the saved orientation mode and the Interacting animator flag.
  */
 using RENNOTIA.Nullpoint.Environment;
 using RENNOTIA.Nullpoint.Modules;
@@ -48,7 +48,7 @@ namespace RENNOTIA.Nullpoint.Actions
 			// touching the agent.
 			if (Vector3.Distance(owner.Entity.Position.position, IEO.InteractPosition) > IEO.interactionRange)
 			{
-				Cancel();
+				base.Cancel();
 				return;
 			}
 

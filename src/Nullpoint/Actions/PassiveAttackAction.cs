@@ -149,6 +149,7 @@ namespace RENNOTIA.Nullpoint.Actions
 			Owner.Target = null;
 			Owner.TargetEntity = null;
 			prevTarget = null;
+			closestEntity = null;
 		}
 
 		protected void GetClosest()

@@ -67,7 +67,7 @@ namespace RENNOTIA.Nullpoint.Actions
 			//if no ammo available, cancel
             if (slot == null && !weaponModule.Reload(null))
                 Cancel();
-            else if (!weaponModule.Reload(slot))
+            else if (slot != null && !weaponModule.Reload(slot))
                 Cancel();
             else
                 Owner.Entity.agent.CancelAStarMove();

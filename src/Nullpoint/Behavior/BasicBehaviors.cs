@@ -79,6 +79,7 @@ namespace RENNOTIA.Nullpoint.Behavior
 		public virtual void CommandAttack(Transform newTarget)
 		{
 			TargetEntity = newTarget.GetComponent<DestructableEntity>();
+			Target = null;
 
 			if(TargetEntity != null && TargetEntity.attackCenterMod != null)
 			{ Target = TargetEntity.attackCenterMod.center; }

@@ -56,6 +56,7 @@ namespace RENNOTIA.Nullpoint.Behavior {
 		public override void CommandAttack(Transform newTarget)
 		{
             TargetEntity = newTarget.GetComponent<DestructableEntity>();
+            Target = null;
 			if (TargetEntity != null && TargetEntity.attackCenterMod != null)
 			{
 				Target = TargetEntity.attackCenterMod.center;
@@ -66,7 +67,7 @@ namespace RENNOTIA.Nullpoint.Behavior {
             }
 
 			WeaponModule wepMod = Entity.weaponMod;
-			if(wepMod.Weapon != null && wepMod.Weapon.IsMelee)
+			if(TargetEntity != null && wepMod.Weapon != null && wepMod.Weapon.IsMelee)
 			{
 				Target = TargetEntity.Position;
 			}
@@ -75,7 +76,7 @@ namespace RENNOTIA.Nullpoint.Behavior {
             {
                 if(wepMod.Weapon != null)
                 {
-                    if (!wepMod.IsTargetWithinMaxRange(TargetEntity.Position))
+                    if (TargetEntity != null && !wepMod.IsTargetWithinMaxRange(TargetEntity.Position))
                     {
                         Entity.agent.target.position = Entity.agent.GetPositionFromTargetAtRange(TargetEntity.Position, wepMod.Weapon.Item.MaxRange);
                         CurrentCommandAction.Override(CommandAction.CreateChain(
@@ -174,7 +175,7 @@ namespace RENNOTIA.Nullpoint.Behavior {
 
 				Entity.agent.ActivateTargetVisuals(false,true);
 				// Feet to feet distance
-				if ((crewAgentPos - recipientPos).sqrMagnitude <= consumableItem.useOnRadius)
+				if ((crewAgentPos - recipientPos).sqrMagnitude <= consumableItem.useOnRadius * consumableItem.useOnRadius)
 				{
 					// Give it right away
 					CurrentCommandAction.Override(consumableAction);

@@ -79,7 +79,7 @@ namespace RENNOTIA.Nullpoint.Behavior.Actions
 
                 if (Time.time >= nextTime)
                 {
-                    nextTime += interval;
+                    nextTime = Time.time + interval;
                     if (!motor.WithinAngle(aiActor.Target, aiActor.Entity.weaponMod.Weapon.Item.AttackAngle) && !motor.MoveRequestPending
                      && targetLastKnownPosition != prevTargetPosition)
                     {

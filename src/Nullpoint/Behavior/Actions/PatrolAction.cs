@@ -58,7 +58,7 @@ namespace RENNOTIA.Nullpoint.Behavior.Actions
                     bool found = true;
                     foreach (var missionLocation in chain)
                     {
-                        if(missionLocation == adjTile.Placement.Bounds.center)
+                        if(missionLocation == new Vector3(adjTile.Placement.Bounds.center.x, 0, adjTile.Placement.Bounds.center.z))
                         {
                             found = false;
                         }

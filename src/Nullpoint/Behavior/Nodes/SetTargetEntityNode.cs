@@ -23,7 +23,7 @@ namespace RENNOTIA.Nullpoint.Behavior.Nodes
 			if (entityData != null)
 				ai.TargetEntity = entityData.GetSource<DestructableEntity>();
 			else
-				Debug.LogError(string.Format("[Node {0}] received context of type '{1}' but it does not implement the expected interface of type '{1}'", NodeID, context.GetType().ToString(), typeof(ISourceEntityContextData).ToString()));
+				Debug.LogError(string.Format("[Node {0}] received context of type '{1}' but it does not implement the expected interface of type '{2}'", NodeID, context.GetType().ToString(), typeof(ISourceEntityContextData).ToString()));
 		
 			return base.Enter(actor, context);
 		}

@@ -22,7 +22,7 @@ namespace RENNOTIA.Nullpoint.Behavior.Nodes
 			if (positionData != null)
 				ai.Entity.agent.target.position = positionData.GetPosition();
 			else
-				Debug.LogError(string.Format("[Node {0}] received context of type '{1}' but it does not implement the expected interface of type '{1}'", NodeID, context.GetType().ToString(), typeof(IPositionalContextData).ToString()));
+				Debug.LogError(string.Format("[Node {0}] received context of type '{1}' but it does not implement the expected interface of type '{2}'", NodeID, context.GetType().ToString(), typeof(IPositionalContextData).ToString()));
 			
 			return base.Enter(actor, context);
 		}
