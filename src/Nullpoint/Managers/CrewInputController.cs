@@ -59,7 +59,7 @@ namespace RENNOTIA.Nullpoint.Managers
 			if (DefaultFormation == null || DefaultFormation.FormationNodes.Count == 0) {
                 Debug.LogError("Invalid Default Formation has been hooked up to the Crew Input Controller.");
 			} else {
-				_currentFormation = (Instantiate(DefaultFormation) as FormationMold).GetComponent<FormationMold>();
+				_currentFormation = Instantiate(DefaultFormation).GetComponent<FormationMold>();
 			}
 		}
 

@@ -36,7 +36,7 @@ namespace RENNOTIA.Nullpoint.Managers
 				activeCrew = new List<CompoundEntity>(new CompoundEntity[MAX_SIZE]);
 			}
 			
-			GameObject temp = (GameObject)Instantiate(Crew_Template_Prefab);
+			GameObject temp = Instantiate(Crew_Template_Prefab);
 			
 			// Place the newly spawned object.
 			if (InitialCrewSpawnLocation != null)
