@@ -36,7 +36,7 @@ namespace RENNOTIA.Nullpoint.Environment.Spawning {
         /// so a crew member never appears while the marker is seen.
         /// </summary>
         private void EvaluateCrew() {
-            if (CrewManager.current.CrewSize == 5) {
+            if (CrewManager.current.CrewSize == CrewManager.MAX_SIZE) {
                 Debug.Log("Crew at max size.", this);
                 // find crew NOT holding info in memory.
                 if (handleComponent != null && handleComponent.Entity.crewAcquisition != null && handleComponent.Entity.crewAcquisition.acquired == false) {
