@@ -18,30 +18,30 @@ public class CommandActionPropertyMonitor<T> where T : new()
     /// Instead, SerializedProperty itself must create and set fields appropriately within that method.  This 
     /// action can then copy that value into this object for validation checks.
     /// </summary>
-    private T val = default(T);
+    private T currentValue = default(T);
 
     public CommandActionPropertyMonitor() { }
     public CommandActionPropertyMonitor(T value) 
     {
-        this.val = value;
+        this.currentValue = value;
     }
 
     public void SetValue(T value)
     {
         // object.Equals copes with null on either side. Value types are boxed and compared with
         // their own Equals, so equal structs count as unchanged.
-        if (object.Equals(val, value))
+        if (object.Equals(currentValue, value))
         {
             return;
         }
         
         // The value is stored before Updated runs, so a handler that calls GetValue already sees
         // the new value.
-        val = value;
+        currentValue = value;
 
         if (Updated != null)
         {
-            Updated(val);
+            Updated(currentValue);
         }
     }
 
@@ -53,6 +53,6 @@ public class CommandActionPropertyMonitor<T> where T : new()
     /// </summary>
     public T GetValue()
     {
-        return val;
+        return currentValue;
     }
 }

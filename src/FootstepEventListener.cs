@@ -40,8 +40,8 @@ public class FootstepEventListener : MonoBehaviour {
     {
         // This event gets fired for A LOT of other things so we need to make sure we are being called by the correct animation clip
         // In this case that would be an IDLE/WALK/RUN
-        bool flag = _animMod.IsPrimaryMovementClip(aEvent.animatorClipInfo.clip);
-        if (flag && (FootStepClips.Count > 0) && (source != null))
+        bool isMovementClip = _animMod.IsPrimaryMovementClip(aEvent.animatorClipInfo.clip);
+        if (isMovementClip && (FootStepClips.Count > 0) && (source != null))
         {
             int index = 0;
             if (FootStepClips.Count > 1)

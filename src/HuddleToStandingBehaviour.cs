@@ -6,8 +6,8 @@ public class HuddleToStandingBehaviour : StateMachineBehaviour
 {
     public override void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex)
     {
-        CompoundEntity e = animator.GetComponent<CompoundEntity>();
-        e.agent.EnableTurning();
-        if (CrewManager.current.CrewSize == 0) CrewManager.current.DelayCrewMemberStandup(e);
+        CompoundEntity entity = animator.GetComponent<CompoundEntity>();
+        entity.agent.EnableTurning();
+        if (CrewManager.current.CrewSize == 0) CrewManager.current.DelayCrewMemberStandup(entity);
     }
 }

@@ -29,10 +29,10 @@ public class SoundEventListener : MonoBehaviour {
 
     private void Awake()
     {
-        CompoundEntity com = this.GetComponent<CompoundEntity>();
-        if (com != null)
+        CompoundEntity entity = this.GetComponent<CompoundEntity>();
+        if (entity != null)
         {
-            animMod = com.animationMod;
+            animMod = entity.animationMod;
         }
     }
 
@@ -86,11 +86,11 @@ public class SoundEventListener : MonoBehaviour {
     {
         if (sound != null && source != null && PassesLayerCheck(layerName))
         {
-            AudioClip temp = sound as AudioClip;
+            AudioClip clip = sound as AudioClip;
 
-            if (temp != null)
+            if (clip != null)
             {
-                source.PlayOneShot(temp, volume);
+                source.PlayOneShot(clip, volume);
             }
             else
             {
@@ -113,15 +113,15 @@ public class SoundEventListener : MonoBehaviour {
     {
         if(sound != null & source != null && PassesLayerCheck(layerName))
         {
-            AudioClip temp = sound as AudioClip;
+            AudioClip clip = sound as AudioClip;
 
-            if(temp != null)
+            if(clip != null)
             {
                 if (immediate == 1 || !source.isPlaying)
                 {
                     // Volume goes back to 1 because an earlier fade may have left it lower.
                     source.volume = 1;
-                    source.clip = temp;
+                    source.clip = clip;
                     source.loop = true;
                     source.Play();
                 }
@@ -129,7 +129,7 @@ public class SoundEventListener : MonoBehaviour {
                 {
                     currentFadeRate = fadeRate;
                     FadingOut = true;
-                    nextLoop = temp;
+                    nextLoop = clip;
                 }
             } else
             {
