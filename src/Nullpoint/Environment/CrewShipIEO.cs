@@ -105,20 +105,20 @@ namespace RENNOTIA.Nullpoint.Environment {
 
             // Determine crewmembers we will take with us
             List<CompoundEntity> aliveAndSafe = new List<CompoundEntity>(CrewManager.current.ActiveCrew);
-            CompoundEntity[] tmp = aliveAndSafe.ToArray();
+            CompoundEntity[] crew = aliveAndSafe.ToArray();
             List<VisibleEntity> visible = new List<VisibleEntity>(detectionVolume.VisibleEntities);
-            for(int i = 0; i < tmp.Length; i++)
+            for(int i = 0; i < crew.Length; i++)
             {
-                if(visible.Contains(tmp[i]) == false)
+                if(visible.Contains(crew[i]) == false)
                 {
-                    aliveAndSafe.Remove(tmp[i]);
+                    aliveAndSafe.Remove(crew[i]);
                     
                     // A null crew entry is still removed from the survivors but is neither logged
                     // nor counted as a casualty.
-                    if(tmp[i] != null)
+                    if(crew[i] != null)
                     {
-                        Debug.Log(tmp[i].name + " is not contained within the safe zone and will be left behind.");
-                        LevelDirector.Instance.UpdateCasualties(tmp[i].stats.Name);
+                        Debug.Log(crew[i].name + " is not contained within the safe zone and will be left behind.");
+                        LevelDirector.Instance.UpdateCasualties(crew[i].stats.Name);
                     }
                 }
             }

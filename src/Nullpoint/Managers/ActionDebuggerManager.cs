@@ -21,7 +21,7 @@ namespace RENNOTIA.Nullpoint.Managers
 		private KeyCode debuggerKey = KeyCode.BackQuote;
 
 		Vector2 scroll;
-		System.Collections.Generic.List<ActionDebugger> list = new System.Collections.Generic.List<ActionDebugger>();
+		System.Collections.Generic.List<ActionDebugger> debuggers = new System.Collections.Generic.List<ActionDebugger>();
 
 		private static ActionDebuggerManager instance = null;
 
@@ -54,9 +54,9 @@ namespace RENNOTIA.Nullpoint.Managers
 		private void OnGUI()
 		{
 			scroll = GUILayout.BeginScrollView(scroll);
-			for (int i = 0; i < list.Count; ++i)
+			for (int i = 0; i < debuggers.Count; ++i)
 			{
-				list[i].DrawGUI();
+				debuggers[i].DrawGUI();
 			}
 			GUILayout.EndScrollView();
 		}
@@ -65,12 +65,12 @@ namespace RENNOTIA.Nullpoint.Managers
 
 		public void Register(ActionDebugger agent)
 		{
-			list.Add(agent);
+			debuggers.Add(agent);
 		}
 
 		public void Unregister(ActionDebugger agent)
 		{
-			list.Remove(agent);
+			debuggers.Remove(agent);
 		}
 	}
 }

@@ -36,16 +36,16 @@ namespace RENNOTIA.Nullpoint.Managers
 				activeCrew = new List<CompoundEntity>(new CompoundEntity[MAX_SIZE]);
 			}
 			
-			GameObject temp = Instantiate(Crew_Template_Prefab);
+			GameObject crewMember = Instantiate(Crew_Template_Prefab);
 			
 			// Place the newly spawned object.
 			if (InitialCrewSpawnLocation != null)
 			{
-				temp.transform.position = InitialCrewSpawnLocation.position;
-				temp.transform.rotation = InitialCrewSpawnLocation.rotation;
+				crewMember.transform.position = InitialCrewSpawnLocation.position;
+				crewMember.transform.rotation = InitialCrewSpawnLocation.rotation;
 			}
 
-			initialCrewMember = temp.GetComponent<CompoundEntity>();
+			initialCrewMember = crewMember.GetComponent<CompoundEntity>();
 		}
 		
 		public void CrewMemberStandup(CompoundEntity entity)
