@@ -18,14 +18,14 @@ namespace RENNOTIA.Nullpoint.UI
                 return;
             }
 
-            var inventoryGUI = Draggable.ObjectBeingDragged.GetComponent<InventoryItemGUI>();
+            var itemGUI = Draggable.ObjectBeingDragged.GetComponent<InventoryItemGUI>();
             Debug.Log("Ground Drop Recieved.");
             //No inventory ..
-            if (inventoryGUI == null)
+            if (itemGUI == null)
             {
                 return;
             }
-            inventoryGUI.Slot.inventoryGUI.Drop(inventoryGUI.Slot.LinkedSlot);
+            itemGUI.Slot.inventoryGUI.Drop(itemGUI.Slot.LinkedSlot);
             Draggable.ObjectBeingDragged.OnEndDrag(eventData);
             
         }

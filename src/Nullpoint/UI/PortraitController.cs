@@ -204,12 +204,12 @@ namespace RENNOTIA.Nullpoint.UI {
 			UpdateHealth(null);
 		}
 
-		void UpdateHealth(DamageData dd)
+		void UpdateHealth(DamageData damageData)
 		{
 			SetHealthPercent(myCrewEntity.healthMod.CurrentHealthPercent());
 			ShowBleedingIcons(myCrewEntity.healthMod.IsBleeding());
            
-			if (dd != null && !dd.fromBleedOut)
+			if (damageData != null && !damageData.fromBleedOut)
 			{
 				ApplyDamageSplat();
 			}
@@ -286,13 +286,13 @@ namespace RENNOTIA.Nullpoint.UI {
 		{
 			if (myCrewEntity != null && myCrewEntity.weaponMod != null && myCrewEntity.weaponMod.Weapon != null)
 			{
-				AmmoItem ai = myCrewEntity.weaponMod.Weapon.Item.Ammo;
+				AmmoItem ammoItem = myCrewEntity.weaponMod.Weapon.Item.Ammo;
 				
-				if (ai != null)
+				if (ammoItem != null)
 				{
-					SetAmmoType(ai.AmmoTypeIcon);
+					SetAmmoType(ammoItem.AmmoTypeIcon);
 					_ammoInGun = myCrewEntity.weaponMod.Weapon.Ammo;
-					_totalAmmo = CountAmmoOfType(ai);
+					_totalAmmo = CountAmmoOfType(ammoItem);
 				}
 				else
 				{
@@ -528,15 +528,15 @@ namespace RENNOTIA.Nullpoint.UI {
 
 		bool ClaimedUseOnEvent()
 		{
-			var uer = CrewInputController.current.UseOnEventOwner;
-			if (uer != null)
+			var owner = CrewInputController.current.UseOnEventOwner;
+			if (owner != null)
 			{
 				// claim it
 				CrewInputController.current.ClearUseOnMode();
 
 				if (myCrewEntity.selectableMod.IsSelectable)
 				{
-					uer.CommandUseItemOnAgent(myCrewEntity);
+					owner.CommandUseItemOnAgent(myCrewEntity);
 					return true;
 				}
 			}

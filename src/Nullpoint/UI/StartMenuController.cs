@@ -7,7 +7,7 @@ namespace RENNOTIA.Nullpoint.UI {
 
 	public class StartMenuController : MenuGUIController {
 
-		private Animator controller;
+		private Animator animator;
 
 		public AudioClip ButtonSFX;
 		public float CloseTime = 5.0f;
@@ -15,7 +15,7 @@ namespace RENNOTIA.Nullpoint.UI {
 		public new void Start()
 		{
 			CrewManager.current.initialCrewMember.crewAcquisition.AcquireInProgress();
-			controller = GetComponent<Animator>();
+			animator = GetComponent<Animator>();
 		}
 
 		public void BeginExperience()
@@ -23,7 +23,7 @@ namespace RENNOTIA.Nullpoint.UI {
 			CrewManager.current.initialCrewMember.crewAcquisition.ForceAcquire();
 
 			//close menu after some time
-			controller.SetTrigger("CloseTrigger");
+			animator.SetTrigger("CloseTrigger");
 			Dismiss();
 			
 			if (ButtonSFX != null)
@@ -34,7 +34,7 @@ namespace RENNOTIA.Nullpoint.UI {
 
 		public override void Dismiss()
 		{
-			if (controller != null)
+			if (animator != null)
 			{
 				StartCoroutine(DismissCoroutine());
 			}
