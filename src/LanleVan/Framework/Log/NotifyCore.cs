@@ -208,7 +208,7 @@ namespace LanleVan.Framework.Log
                   // Fresh copies for each process keep one process's filters from changing what
                   // the next process receives.
                   string tmpClassName = className;
-                  string tmsMsg = msg;
+                  string tmpMsg = msg;
                   MessageTypes tmpSeverity = severity;
                   bool tempGenerateTrace = generateTrace;
 
@@ -219,7 +219,7 @@ namespace LanleVan.Framework.Log
                      // A filter may rewrite the message, class name and severity by ref; returning
                      // true drops the message for this process only and skips the remaining
                      // filters.
-                     if (filter.FilterMessage(ref tmsMsg, ref tmpClassName, ref tmpSeverity, ref tempGenerateTrace))
+                     if (filter.FilterMessage(ref tmpMsg, ref tmpClassName, ref tmpSeverity, ref tempGenerateTrace))
                      {
                         skip = true;
                         break;
@@ -237,11 +237,11 @@ namespace LanleVan.Framework.Log
                            // Taken here, so the trace also includes the logging frames themselves.
                            trace = Environment.StackTrace;
                         }
-                        parsedMsg = notifyProcess._logFormatter.Parse(tmsMsg, tmpClassName, tmpSeverity, trace);
+                        parsedMsg = notifyProcess._logFormatter.Parse(tmpMsg, tmpClassName, tmpSeverity, trace);
                      }
                      else
                      {
-                        parsedMsg = notifyProcess._logFormatter.Parse(tmsMsg, tmpClassName, tmpSeverity, null);
+                        parsedMsg = notifyProcess._logFormatter.Parse(tmpMsg, tmpClassName, tmpSeverity, null);
                      }
                      // output the log to each destination
                      foreach (ILogHandler output in notifyProcess._logHandlers)
