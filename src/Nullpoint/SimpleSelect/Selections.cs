@@ -241,7 +241,7 @@ namespace RENNOTIA.Nullpoint.SimpleSelect
 			// Returns null when no prefab is set.
 			if ( Instance().handlerObject.selectionPrefab != null )
 			{
-				go = GameObject.Instantiate(Instance().handlerObject.selectionPrefab) as GameObject;
+				go = GameObject.Instantiate(Instance().handlerObject.selectionPrefab);
 				
 				if ( go != null )
 				{
