@@ -160,7 +160,7 @@ namespace RENNOTIA.Nullpoint.Inventory
 
             // The pickup is spawned at the given position with no rotation and receives this
             // state, so it carries the current amount.
-            var consumablePickup = (GameObject)Object.Instantiate(_consumableItem.pickupPrefabAsset, position, Quaternion.identity);
+            var consumablePickup = Object.Instantiate(_consumableItem.pickupPrefabAsset, position, Quaternion.identity);
             var pickup = consumablePickup.GetComponentInChildren<ConsumablePickupIEO>();
             pickup.SetFromItemState(this);
         }
@@ -221,7 +221,7 @@ namespace RENNOTIA.Nullpoint.Inventory
 
             // The spawned weapon's controller is given this state, so its ammo and durability
             // carry over.
-            var weapon = (GameObject)Object.Instantiate(_weaponItem.pickupPrefabAsset, position, Quaternion.identity);
+            var weapon = Object.Instantiate(_weaponItem.pickupPrefabAsset, position, Quaternion.identity);
             var weaponController = weapon.GetComponentInChildren<WeaponController>();
             weaponController.SetFromItemState(this);
         }

@@ -71,7 +71,7 @@ namespace RENNOTIA.Nullpoint.Modules
             Entity.hitbox.Collider.enabled = false;
             Entity.gui.enabled = false;
 
-			GameObject go = (GameObject)Instantiate(CrewMemberIEOPrefab, transform.position, transform.rotation);
+			GameObject go = Instantiate(CrewMemberIEOPrefab, transform.position, transform.rotation);
 			IEO = go.GetComponent<CrewMemberIEO>();
 			if(IEO == null)
             {

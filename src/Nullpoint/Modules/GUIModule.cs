@@ -76,7 +76,7 @@ namespace RENNOTIA.Nullpoint.Modules
 
         void GenerateGUIInstance()
         {
-            GameObject go = (GameObject)Instantiate(GUIPrefab);
+            GameObject go = Instantiate(GUIPrefab);
             go.transform.SetParent(GUIMountPosition, true);
             go.transform.position = GUIMountPosition.position;
             myGUI = go.GetComponent<GUIController>();
