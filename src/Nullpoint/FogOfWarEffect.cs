@@ -83,16 +83,16 @@ namespace RENNOTIA.Nullpoint
             Ray bottomRightRay = cam.ViewportPointToRay(new Vector3(1, 1, 0));
             Ray bottomLeftRay = cam.ViewportPointToRay(new Vector3(0, 1, 0));
 
-            float enter;
-            fogPlane.Raycast(topLeftRay, out enter);
-            float enter2;
-            fogPlane.Raycast(topRightRay, out enter2);
-            float enter3;
-            fogPlane.Raycast(bottomRightRay, out enter3);
-            float enter4;
-            fogPlane.Raycast(bottomLeftRay, out enter4);
+            float topLeftEnter;
+            fogPlane.Raycast(topLeftRay, out topLeftEnter);
+            float topRightEnter;
+            fogPlane.Raycast(topRightRay, out topRightEnter);
+            float bottomRightEnter;
+            fogPlane.Raycast(bottomRightRay, out bottomRightEnter);
+            float bottomLeftEnter;
+            fogPlane.Raycast(bottomLeftRay, out bottomLeftEnter);
 
-            return new Vector3[] { topLeftRay.GetPoint(enter), topRightRay.GetPoint(enter2), bottomRightRay.GetPoint(enter3), bottomLeftRay.GetPoint(enter4) };
+            return new Vector3[] { topLeftRay.GetPoint(topLeftEnter), topRightRay.GetPoint(topRightEnter), bottomRightRay.GetPoint(bottomRightEnter), bottomLeftRay.GetPoint(bottomLeftEnter) };
         }
 
         QuadTexcoords GetCameraFrustumTexcoords()
