@@ -55,7 +55,7 @@ namespace RENNOTIA.Nullpoint{
             return group;
         }
 
-        float a = 1;
+        float currentAlpha = 1;
 
         public void SetOccluder(bool on)
         {
@@ -82,7 +82,7 @@ namespace RENNOTIA.Nullpoint{
 
         public void UpdateVisuals(float alpha){
 
-            a = alpha;
+            currentAlpha = alpha;
 
             if (Renderer == null) {
                 Debug.LogWarning (string.Format("'{0}' has no Renderer attached.", name), gameObject);
