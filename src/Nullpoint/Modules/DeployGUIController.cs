@@ -157,9 +157,9 @@ namespace RENNOTIA.Nullpoint.Modules
 		private void SetAngles(Transform LoSAngle, float angle)
 		{
 			if (LoSAngle != null) {
-				Vector3 scale = LoSAngle.transform.localEulerAngles;
-				scale.y = angle;
-				LoSAngle.transform.localEulerAngles = scale;
+				Vector3 eulerAngles = LoSAngle.transform.localEulerAngles;
+				eulerAngles.y = angle;
+				LoSAngle.transform.localEulerAngles = eulerAngles;
 			}
 		}
 		

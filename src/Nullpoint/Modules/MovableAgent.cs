@@ -194,8 +194,8 @@ namespace RENNOTIA.Nullpoint.Modules
 		
 		public Vector3 GetPositionFromTargetAtRange(Transform target, float range)
 		{
-			Vector3 rangedTargetPosition = Vector3.Normalize(GetFeetPosition() - target.position);
-			return target.position + rangedTargetPosition * range;
+			Vector3 directionFromTarget = Vector3.Normalize(GetFeetPosition() - target.position);
+			return target.position + directionFromTarget * range;
 		}
 
 
