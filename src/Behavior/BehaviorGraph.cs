@@ -65,8 +65,8 @@ namespace RENNOTIA.Behavior
                 List<BehaviorNode> children = new System.Collections.Generic.List<BehaviorNode>(); 
                 for (int j = 0; j < allNodes[i].Children.Length; j++)
                 {
-                    BehaviorNode tmp = allNodes[i].Children[j] as BehaviorNode;
-                    children.Add(tmp);
+                    BehaviorNode child = allNodes[i].Children[j] as BehaviorNode;
+                    children.Add(child);
                 } 
 
                 BehaviorNode node = allNodes[i] as BehaviorNode;

@@ -42,9 +42,9 @@ namespace RENNOTIA.Behavior
 		{
 			get
 			{
-				BehaviorGraph traphe = graph as BehaviorGraph;
-				if (traphe == null) throw new Exception("Behavior node does not belong to a Behavior graph.");
-				return traphe;
+				BehaviorGraph behaviorGraph = graph as BehaviorGraph;
+				if (behaviorGraph == null) throw new Exception("Behavior node does not belong to a Behavior graph.");
+				return behaviorGraph;
 			}
 		}
 		#endregion

@@ -9,11 +9,11 @@ namespace RENNOTIA.Nullpoint.Behavior.ExitConditions
 	public class WeaponCoolDownExitCondition : NpExitCondition 
 	{
 		private WeaponModule weapon;
-		private bool cooldown;
+		private bool isReadyToFire;
 		
-		public WeaponCoolDownExitCondition(bool cooldown, ExitConditionBehaviorNode owner) : base( owner )
+		public WeaponCoolDownExitCondition(bool isReadyToFire, ExitConditionBehaviorNode owner) : base( owner )
 		{
-			this.cooldown = cooldown;
+			this.isReadyToFire = isReadyToFire;
 		}
 
 
@@ -25,7 +25,7 @@ namespace RENNOTIA.Nullpoint.Behavior.ExitConditions
 
 		public override bool Evaluate(BehaviorAction action)
 		{
-			return this.weapon.Weapon.IsReadyToFire() == cooldown;
+			return this.weapon.Weapon.IsReadyToFire() == isReadyToFire;
 		}
 
 

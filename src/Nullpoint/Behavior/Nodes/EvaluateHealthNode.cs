@@ -25,11 +25,11 @@ namespace RENNOTIA.Nullpoint.Behavior.Nodes
 		public override int Evaluate(IBehaviorActor actor)
 		{
 			var ai = actor as AIBehaviors;
-			var ffe = new FloatEvaluator();
-			ffe.a = ai.Entity.healthMod.CurrentHealth();
-			ffe.b = this.health;
+			var healthEval = new FloatEvaluator();
+			healthEval.a = ai.Entity.healthMod.CurrentHealth();
+			healthEval.b = this.health;
 
-			return (ffe.Evaluate( this.eval ))
+			return (healthEval.Evaluate( this.eval ))
 				? 0
 				: 1;
 		}
