@@ -34,7 +34,7 @@ namespace RENNOTIA.Behavior
 			List<BehaviorExitCondition> eventList = new List<BehaviorExitCondition> ();
 			for (int i = 0; i < allExitConditions.Length; i++) {
 				if (allExitConditions[i] == null)
-					Debug.LogError (string.Format ("Actor '{0}' received null ExitCondition.", Actor.Name), (Object)Actor.Implementor);
+					Debug.LogError (string.Format ("Actor '{0}' received null ExitCondition.", Actor.Name), Actor.Implementor);
 
 				else if (allExitConditions[i].EvaluationType == EvaluationType.Event)
 					eventList.Add (allExitConditions[i]);
