@@ -18,8 +18,7 @@ namespace RENNOTIA.Nullpoint.Behavior.Nodes {
 				Debug.LogWarning( string.Format( "aggroMask of '{0} [{1}]' is set to 'Nothing'. This ExitCondition will never execute.", this.name, this.NodeID ) );
 			}
 
-			var exitCondition = new HearNoiseExitCondition( this.aggroMask, this );
-			return exitCondition;
+			return new HearNoiseExitCondition( this.aggroMask, this );
 		}
 	}
 }
