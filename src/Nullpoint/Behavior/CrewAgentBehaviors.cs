@@ -225,7 +225,7 @@ namespace RENNOTIA.Nullpoint.Behavior {
 			Entity.agent.target.position = recipientPos;
 
 			// Feet to feet distance
-			if ((crewAgentPos - recipientPos).sqrMagnitude <= 2f)
+			if ((crewAgentPos - recipientPos).sqrMagnitude <= TradeAction.TRADE_RANGE_SQR)
 			{
 				// Give it right away
 				CurrentCommandAction.Override(new TradeAction(this, slotId, recipient, recipientInventory, slotPreference));
