@@ -21,7 +21,7 @@ namespace RENNOTIA.Nullpoint.Actions
 		/// The owning behavior as the base type. The Owner setter in the generic subclass keeps it
 		/// equal to the typed owner field.
 		/// </summary>
-		protected BasicBehaviors it;
+		protected BasicBehaviors ownerBehavior;
 		/// <summary>
 		/// Set by SetExitAction on the following action and cleared when the chain advances in
 		/// Complete, so the running action is always the root.
@@ -36,7 +36,7 @@ namespace RENNOTIA.Nullpoint.Actions
 
 		public CommandAction(BasicBehaviors owner)
 		{
-			it = owner;
+			ownerBehavior = owner;
 		}
 
 		//////////////////////////////////////////////////////////////////////////////
@@ -92,7 +92,7 @@ namespace RENNOTIA.Nullpoint.Actions
 			// A refused link leaves any existing exit action in place.
 			if (!IsChainable)
 			{
-				Debug.LogWarning(string.Format("Attempting to set '{0}' as the exit action of '{1}' but '{1}' is not chainable. This will cause unexpected results.", action.GetType().ToString(), GetType().ToString()), it);
+				Debug.LogWarning(string.Format("Attempting to set '{0}' as the exit action of '{1}' but '{1}' is not chainable. This will cause unexpected results.", action.GetType().ToString(), GetType().ToString()), ownerBehavior);
 				return false;
 			}
 
@@ -151,7 +151,7 @@ namespace RENNOTIA.Nullpoint.Actions
 		public virtual void Start()
 		{
 			active = true;
-			ActionDebugger.Log(it, it, "'{0}' starting new {1}", it.RichTextName, RichTextName);
+			ActionDebugger.Log(ownerBehavior, ownerBehavior, "'{0}' starting new {1}", ownerBehavior.RichTextName, RichTextName);
 		}
 
 		/// <summary>
@@ -167,7 +167,7 @@ namespace RENNOTIA.Nullpoint.Actions
 			// The replacement becomes the owner's current action at once. This action's remaining
 			// chain is no longer reached unless the replacement links to it.
 			active = false;
-			it.CurrentCommandAction = action;
+			ownerBehavior.CurrentCommandAction = action;
 			action.Start();
 		}
 
@@ -203,11 +203,11 @@ namespace RENNOTIA.Nullpoint.Actions
 		/// </summary>
 		public virtual void Cancel()
 		{
-			ActionDebugger.Log(it, it, "'{0}' {1} was Canceled!", it.RichTextName, RichTextName);
+			ActionDebugger.Log(ownerBehavior, ownerBehavior, "'{0}' {1} was Canceled!", ownerBehavior.RichTextName, RichTextName);
 			active = false;
 			// Going straight to the default action abandons any ExitAction chain.
-			it.CurrentCommandAction = it.GetDefaultCommandAction();
-			it.CurrentCommandAction.Start();
+			ownerBehavior.CurrentCommandAction = ownerBehavior.GetDefaultCommandAction();
+			ownerBehavior.CurrentCommandAction.Start();
 		}
 
 		protected virtual void Complete()
@@ -216,7 +216,7 @@ namespace RENNOTIA.Nullpoint.Actions
 
 			if (ExitAction != null)
 			{
-				it.CurrentCommandAction = ExitAction;
+				ownerBehavior.CurrentCommandAction = ExitAction;
 				// Clearing the parent link makes the next action the new root for FindRoot.
 				ExitAction.ParentAction = null;
 				ExitAction.Start();
@@ -224,8 +224,8 @@ namespace RENNOTIA.Nullpoint.Actions
 			else
 			{
 				// With no next link, the owner's default action takes over.
-				it.CurrentCommandAction = it.GetDefaultCommandAction();
-				it.CurrentCommandAction.Start();
+				ownerBehavior.CurrentCommandAction = ownerBehavior.GetDefaultCommandAction();
+				ownerBehavior.CurrentCommandAction.Start();
 			}
 		}
 
@@ -277,9 +277,9 @@ namespace RENNOTIA.Nullpoint.Actions
 		public B Owner
 		{
 			get { return owner; }
-			// Both fields are written together so base-class code using it and subclass code using
+			// Both fields are written together so base-class code using ownerBehavior and subclass code using
 			// owner always see the same behavior.
-			set { it = owner = value; }
+			set { ownerBehavior = owner = value; }
 		}
     }
 }
