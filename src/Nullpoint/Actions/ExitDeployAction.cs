@@ -151,10 +151,10 @@ namespace RENNOTIA.Nullpoint.Actions
             // 0.5 s frames gives 0.25, 0.5, 0.75 and then 1.0 on the fourth frame, which completes
             // the action. A zero penalty makes t / penalty infinite for any positive t, which
             // clamps to 1 and completes at once.
-            var p = Mathf.Clamp01(t / penalty);
-            gui.SetInteractionProgress(p);
+            var progress = Mathf.Clamp01(t / penalty);
+            gui.SetInteractionProgress(progress);
 
-            if (p >= 1.0f)
+            if (progress >= 1.0f)
                 Complete();
         }
 

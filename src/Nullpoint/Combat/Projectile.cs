@@ -263,9 +263,9 @@ namespace RENNOTIA.Nullpoint.Combat {
 
             if (_entitiesHit.Contains(hitEntity)) return false;
 
-            bool mask = hitEntity.EvaluateMask(_myWeaponOwner.DamageMask);
-            if (mask) _entitiesHit.Add(hitEntity);
-            return mask;
+            bool inDamageMask = hitEntity.EvaluateMask(_myWeaponOwner.DamageMask);
+            if (inDamageMask) _entitiesHit.Add(hitEntity);
+            return inDamageMask;
         }
 
         // Projectiles that have a splash radius will create an OverlapSphere to generate further DealDamage receive calls
