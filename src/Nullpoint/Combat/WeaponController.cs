@@ -358,12 +358,12 @@ namespace RENNOTIA.Nullpoint.Combat
             if (item.FireSFX != null && source != null) { source.PlayOneShot(item.FireSFX); }
         }
 
-        private void GenerateMuzzleFlash(Vector3 TargetDirection)
+        private void GenerateMuzzleFlash(Vector3 TargetPosition)
         {
             if(item.MuzzleFlash != null)
             {
-                Quaternion dir = Quaternion.LookRotation(TargetDirection - FirePoint.position);
-                GameObject muzzleFlash = Instantiate(item.MuzzleFlash, FirePoint.position, dir) as GameObject;
+                Quaternion rotation = Quaternion.LookRotation(TargetPosition - FirePoint.position);
+                GameObject muzzleFlash = Instantiate(item.MuzzleFlash, FirePoint.position, rotation) as GameObject;
                 
                 if(muzzleFlash.GetComponent<ParticleSystem>() != null)
                 {
