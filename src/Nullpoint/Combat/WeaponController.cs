@@ -337,7 +337,7 @@ namespace RENNOTIA.Nullpoint.Combat
 
         private void GenerateProjectile(Vector3 TargetPosition)
         {
-            GameObject projectile = Instantiate(item.ProjectileVisual, FirePoint.position, FirePoint.rotation) as GameObject;
+            GameObject projectile = Instantiate(item.ProjectileVisual, FirePoint.position, FirePoint.rotation);
             Projectile proj = projectile.GetComponent<Projectile>();
 
             if (!item.DamagesSelf)
@@ -347,7 +347,7 @@ namespace RENNOTIA.Nullpoint.Combat
 
             if(item.ProjectileTrail != null)
             {
-                GameObject trailChild = GameObject.Instantiate<GameObject>(item.ProjectileTrail) as GameObject;
+                GameObject trailChild = GameObject.Instantiate<GameObject>(item.ProjectileTrail);
                 proj.SetTrail(trailChild);
                 trailChild.transform.SetParent(proj.transform, false);
             }
@@ -363,7 +363,7 @@ namespace RENNOTIA.Nullpoint.Combat
             if(item.MuzzleFlash != null)
             {
                 Quaternion rotation = Quaternion.LookRotation(TargetPosition - FirePoint.position);
-                GameObject muzzleFlash = Instantiate(item.MuzzleFlash, FirePoint.position, rotation) as GameObject;
+                GameObject muzzleFlash = Instantiate(item.MuzzleFlash, FirePoint.position, rotation);
                 
                 if(muzzleFlash.GetComponent<ParticleSystem>() != null)
                 {
@@ -423,7 +423,7 @@ namespace RENNOTIA.Nullpoint.Combat
         private void AssessMeleeHit(Collider other)
         {
             if (_hitColliders.Contains(other) == false) { 
-                HitBoxModule hitbox = other.GetComponent<HitBoxModule>() as HitBoxModule;
+                HitBoxModule hitbox = other.GetComponent<HitBoxModule>();
                 if (hitbox != null) {
                     if (hitbox.Entity == null || hitbox.Entity.EvaluateMask(_owner.DamageMask) == false || hitbox.Entity == _owner.Entity) { return; }
                     _hitColliders.Add(other);
