@@ -105,9 +105,7 @@ namespace RENNOTIA.Nullpoint.Actions
 		{
 			// The slot comes from the behavior's position in logList. IndexOf gives -1 when the
 			// behavior is absent, which places the area at x = -350, left of the screen.
-			Rect rect = new Rect(350 * logList.IndexOf(entity.behavior), 0, 350, 300);
-
-			return rect;
+			return new Rect(350 * logList.IndexOf(entity.behavior), 0, 350, 300);
 		}
 
 		//////////////////////////////////////////////////////////////////////////////

@@ -93,11 +93,9 @@ namespace RENNOTIA.Nullpoint.Combat
 
         public PassiveAttackAction GetPassiveAttackAction(CrewAgentBehaviors crewBehavior)
         {
-            PassiveAttackAction action = (IsMelee) ? 
+            return (IsMelee) ? 
                 (PassiveAttackAction)new MeleePassiveAttackAction(crewBehavior) 
                 : (PassiveAttackAction)new RangedPassiveAttackAction(crewBehavior);
-
-            return action;
         }
 
         protected virtual void Awake()
